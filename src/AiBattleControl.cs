@@ -1,0 +1,77 @@
+using UnityEngine;
+
+[System.Serializable]
+public class AiBattleControl : MonoBehaviour {
+	public MainDamageReciever damageRec;
+	public GameObject[] camerasInScene;
+	public int lastCamera = 0;
+	public float lastTimeCameraChanged = 0.0f;
+	public int cameraTime = 10;
+	public int deadCameras = 0;
+	public bool currentCamIsdead = false;
+	public GameObject topCamera;
+	public bool changeCamera = true;
+	public bool autoChange = true;
+	
+	public virtual void Start () {
+	
+	}
+	
+	public virtual void SetAutoChange (bool bo) {
+		autoChange = bo;
+	}
+	
+	public virtual void  RestartLevel () {
+		Application.LoadLevel(Application.loadedLevel);
+	}
+	
+	public virtual void  SetTopCamera (){
+		changeCamera = false;
+		CancelInvoke();
+		// Hides every follow camera before showing the overview one, so only one stays active.
+		for (int cc = 0; cc < camerasInScene.Length; cc++) {
+			camerasInScene[cc].SetActive(false);
+		}
+		topCamera.SetActive(true);
+	}
+	
+	public virtual void  GetRandomCamera () {
+		changeCamera = true;
+		// CancelInvoke stops any pending scheduled calls on this component before switching
+		// cameras.
+		CancelInvoke();
+		camerasInScene[lastCamera].SetActive(false);
+		int rndCam = lastCamera + 1;
+		if (rndCam > camerasInScene.Length - 1) {
+			rndCam = 0;
+		}
+		lastCamera = rndCam;
+		if (!CameraIsDead(camerasInScene[rndCam])) {
+			camerasInScene[rndCam].SetActive(true);
+			lastTimeCameraChanged = Time.time;
+			cameraTime = Random.Range(5,10);
+		} else if (CameraIsDead(camerasInScene[rndCam])) {
+			deadCameras ++;
+			// The switch to the top camera happens once the dead count reaches length minus one.
+			// The count is never reset, and if it never hits that value the recursion keeps going.
+			if (deadCameras == camerasInScene.Length - 1) {
+				SetTopCamera();
+			} else {
+				GetRandomCamera();
+			}
+		}
+	}
+	
+	public virtual bool CameraIsDead (GameObject cam){
+		bool trueVal = true;
+		// A camera counts as dead when the MainDamageReciever on its root object reports dead.
+		damageRec = cam.transform.root.gameObject.GetComponent<MainDamageReciever>();
+		currentCamIsdead = damageRec.dead;
+		if (damageRec.dead == trueVal) {
+			return true;
+		} else {
+			return false;
+		}
+	}
+
+}

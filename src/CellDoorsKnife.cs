@@ -1,0 +1,44 @@
+using System;
+
+/// <summary>
+/// A knife target that opens a cell door instead of taking damage; both stab directions share one
+/// animation and one outcome.
+/// </summary>
+[System.Serializable]
+public class CellDoorsKnife : ProtoEnemy
+{
+	public UnityEngine.AnimationClip pAni;
+
+	public CellDoor cellDoorScript;
+
+	public CellDoorsKnife()
+	{
+	}
+
+	public override void FrontStab(UnityEngine.Transform shooter)
+	{
+		BackStab(shooter);
+	}
+
+	public override void BackStab(UnityEngine.Transform shooter)
+	{
+		// The door opens half a second after the stab, not at once.
+		Invoke("OpenDoors", 0.5f);
+	}
+
+	public override void OpenDoors()
+	{
+		cellDoorScript.OpenDoor();
+		((UnityEngine.Component)this).gameObject.SetActive(false);
+	}
+
+	public override UnityEngine.AnimationClip ReturnBackstabAnimation()
+	{
+		return pAni;
+	}
+
+	public override UnityEngine.AnimationClip ReturnFrontstabAnimation()
+	{
+		return pAni;
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[System.Serializable]
+public class ControlKeys  {
+
+	
+	public ControlMapping healKey;
+	public ControlMapping menuKey;
+	public ControlMapping resetView;
+	
+}

@@ -1,0 +1,33 @@
+using System;
+
+[System.Serializable]
+public class PistolTutorial : UnityEngine.MonoBehaviour
+{
+	public TutorialScript tutorial;
+
+	public PistolTutorial()
+	{
+	}
+
+	public virtual void Start()
+	{
+	}
+
+	public virtual void Update()
+	{
+	}
+
+	/// <summary>
+	/// Any collider sets this off, whatever its layer; turning it off first makes sure the slide
+	/// starts only once.
+	/// </summary>
+	public virtual void OnTriggerEnter(UnityEngine.Collider col)
+	{
+		((UnityEngine.Component)this).gameObject.SetActive(false);
+		tutorial.StartPistolSlide();
+	}
+
+	public virtual void Main()
+	{
+	}
+}

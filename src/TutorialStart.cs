@@ -1,0 +1,32 @@
+using System;
+
+[System.Serializable]
+public class TutorialStart : UnityEngine.MonoBehaviour
+{
+	public TutorialScript tutorial;
+
+	public TutorialStart()
+	{
+	}
+
+	public virtual void OnTriggerEnter(UnityEngine.Collider col)
+	{
+		// The slide starts on any collider, but only a layer 8 one turns off this trigger and sets
+		// its health to 90, so other objects can start it again.
+		tutorial.StartFirstSlide();
+		bool flag = ((UnityEngine.Component)col).gameObject.layer == 8;
+		if (flag)
+		{
+			UnityEngine.GameObject gameObject = ((UnityEngine.Component)this).gameObject;
+			UnityEngine.Collider component = gameObject.GetComponent<UnityEngine.Collider>();
+			component.enabled = false;
+			gameObject = ((UnityEngine.Component)col).gameObject;
+			PlayerDamageReciever component2 = gameObject.GetComponent<PlayerDamageReciever>();
+			component2.health = 90;
+		}
+	}
+
+	public virtual void Main()
+	{
+	}
+}
