@@ -349,6 +349,12 @@ public class AnimationController : MonoBehaviour {
 		thisAnimation.Blend(reloadAnimation.name , 0 , 0.1f) ;
 	}
 	
+	public virtual void AnimateGettingHit (){
+		// The additive spine clip Awake sets up, restarted for each hit.
+		thisAnimation["RickGetHit"].normalizedTime = 0;
+		thisAnimation.CrossFade("RickGetHit", 0.1f) ;
+	}
+
 	public virtual void AnimatePickUp (){
 		thisAnimation["RickPickUp"].normalizedTime = 0;
 		thisAnimation.CrossFade("RickPickUp", 0.2f) ;

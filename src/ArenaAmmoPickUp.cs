@@ -1,12 +1,5 @@
 using UnityEngine;
 
-public enum ammoTypes
-{
-	pistol,
-	shotgun,
-	rifle
-}
-
 [System.Serializable]
 public class ArenaAmmoPickUp : MonoBehaviour
 {	

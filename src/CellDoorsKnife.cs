@@ -15,15 +15,16 @@ public class CellDoorsKnife : ProtoEnemy
 	{
 	}
 
-	public override void FrontStab(UnityEngine.Transform shooter)
+	public override System.Collections.IEnumerator FrontStab(UnityEngine.Transform shooter)
 	{
-		BackStab(shooter);
+		return BackStab(shooter);
 	}
 
-	public override void BackStab(UnityEngine.Transform shooter)
+	public override System.Collections.IEnumerator BackStab(UnityEngine.Transform shooter)
 	{
 		// The door opens half a second after the stab, not at once.
 		Invoke("OpenDoors", 0.5f);
+		return UnityScript.Lang.UnityRuntimeServices.EmptyEnumerator;
 	}
 
 	public override void OpenDoors()

@@ -228,7 +228,7 @@ public class ColtMK5 : UnityEngine.MonoBehaviour
 			num = bulletsInMag;
 			if (num < magazineSize)
 			{
-				WeaponState state = weaponController.state;
+				PlayerStateMachine state = weaponController.state;
 				state.ReloadState();
 			}
 		}

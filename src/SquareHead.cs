@@ -258,7 +258,7 @@ public class SquareHead : ProtoEnemy
         }
     }
 
-    public override void GetConfused(){
+    public override IEnumerator GetConfused(){
 
         completelyCalm = false;
         if (navAgent.enabled)
@@ -269,6 +269,7 @@ public class SquareHead : ProtoEnemy
         lastActionTimer.Reset();
         currentAction = Confusion;
         audioSrc.PlayOneShot(reactionSounds[Random.Range(0, reactionSounds.Length)]);
+        return UnityScript.Lang.UnityRuntimeServices.EmptyEnumerator;
     }
 
     public override void Confusion()

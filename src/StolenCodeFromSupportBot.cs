@@ -248,12 +248,14 @@ public class SupportBot : ProtoEnemy
         }
     }
 
-    public override void BackStab(Transform shooter)
+    public override System.Collections.IEnumerator BackStab(Transform shooter)
     {
+        return UnityScript.Lang.UnityRuntimeServices.EmptyEnumerator;
     }
 
-    public override void FrontStab(Transform shooter)
+    public override System.Collections.IEnumerator FrontStab(Transform shooter)
     {
+        return UnityScript.Lang.UnityRuntimeServices.EmptyEnumerator;
     }
 
     public override void BloodyKill()

@@ -142,6 +142,14 @@ public class Ubot : ProtoEnemy {
 	public override void makeEnemyRun(){
 		enemyMustRun = true;
 	}
+
+	// Runs the state the bot is in; each state replaces currentAction itself.
+	public override void Update () {
+		currentAction();
+		// The stab alignment runs each frame until LerpingPosRot clears the flag.
+		if (stabInProcess)
+			LerpingPosRot();
+	}
 	
 	// general initialization
 	public override void Awake () {
@@ -320,6 +328,11 @@ public class Ubot : ProtoEnemy {
 		}
 	}
 	
+	// A bot in the middle of a stab, or without its agent, does not react to sounds.
+	public virtual bool BotCanHear() {
+		return !stabInProcess && navAgent.enabled;
+	}
+
 	public override IEnumerator GetConfused () {
 		completelyCalm = false;
 
@@ -392,6 +405,25 @@ public class Ubot : ProtoEnemy {
 
 			navAgent.speed = runSpeed;
 
+			Navigate(destinationPosition);
+		}
+	}
+
+	// Chases the enemy in sight and attacks once it is within attackDistance: with the gun when the
+	// bot carries one, in melee otherwise. An enemy unseen for long is searched for where it probably went.
+	public override void Pursuiting() {
+		if (FoundEnemy()) {
+			if (AIHelper.ArrivedAtPosition(thisTransform.position, destinationPosition, attackDistance)) {
+				if (weaponScript)
+					AimWeapon();
+				else
+					MakeSimpleAttack();
+			} else {
+				Navigate(destinationPosition);
+			}
+		} else if (LostEnemy() && !enemyMustRun) {
+			CalculateProbablisticVector();
+		} else {
 			Navigate(destinationPosition);
 		}
 	}
@@ -695,6 +727,19 @@ public class Ubot : ProtoEnemy {
 		}
 
 		thisCollider.enabled = true;
+	}
+
+	// A hitbox reports a hit: the bot stops, plays a hit clip and then turns to whoever shot.
+	public override void GetHit(Transform shooter) {
+		if (mainDamageRec.dead)
+			return;
+		targetObject = shooter;
+		lastMoveTimer.Reset();
+		if (navAgent.enabled == true)
+			navAgent.Stop();
+		aniManager.AnimateGettingHit();
+		soundManager.HitSound();
+		currentAction = GettingHit;
 	}
 
 	public override void GettingHit() {

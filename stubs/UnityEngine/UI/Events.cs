@@ -1,0 +1,56 @@
+// Stand-in for the Unity engine: UnityEvent and UnityAction, the events the UI fires.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+
+	public delegate void UnityAction<T0>(T0 arg0);
+
+	[Serializable]
+	public abstract class UnityEventBase
+	{
+		public int GetListenerCount() { return Count(); }
+
+		internal abstract int Count();
+	}
+
+	[Serializable]
+	public class UnityEvent : UnityEventBase
+	{
+		readonly List<UnityAction> listeners = new List<UnityAction>();
+
+		public void AddListener(UnityAction call) { listeners.Add(call); }
+
+		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
+
+		public void RemoveAllListeners() { listeners.Clear(); }
+
+		public void Invoke()
+		{
+			foreach (UnityAction call in listeners.ToArray()) call();
+		}
+
+		internal override int Count() { return listeners.Count; }
+	}
+
+	[Serializable]
+	public abstract class UnityEvent<T0> : UnityEventBase
+	{
+		readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+
+		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
+
+		public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
+
+		public void RemoveAllListeners() { listeners.Clear(); }
+
+		public void Invoke(T0 arg0)
+		{
+			foreach (UnityAction<T0> call in listeners.ToArray()) call(arg0);
+		}
+
+		internal override int Count() { return listeners.Count; }
+	}
+}
