@@ -18,7 +18,7 @@ namespace UnityEngine
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
 		public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor; } }
 		public static string version { get; set; } = "1.0";
-		public static string dataPath { get { return Path.Combine(Directory.GetCurrentDirectory(), "Data"); } }
+		public static string dataPath { get { return Path.Combine(Directory.GetCurrentDirectory(), "Assets"); } }
 		public static int targetFrameRate { get; set; } = -1;
 
 		public static void LoadLevel(int index) { Host.RequestLoad(index); }

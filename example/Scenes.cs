@@ -1,0 +1,16 @@
+using UnityEngine;
+
+// The build settings: the scenes the scripts load by index, and the builders this host has for them.
+public static class Scenes
+{
+	public const int Menu = 0;
+	public const int Arena = 7;
+
+	public static void Register()
+	{
+		Host.RegisterScene(Menu, "MainMenu", MenuScene.Build);
+		for (int level = 1; level <= 6; level++)
+			Host.RegisterScene(level, "Level" + level, null);
+		Host.RegisterScene(Arena, "Arena", null);
+	}
+}
