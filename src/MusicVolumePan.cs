@@ -21,8 +21,9 @@ public class MusicVolumePan : MonoBehaviour {
 	}
 	
 	public new void  SetNewVolume ( float vol   ){ 
-		// Also sets the global listener volume, the same value GlobalVolumePan sets.
-		AudioListener.volume = vol;
+		// The music source of a loaded level plays at the new volume at once; the master volume is GlobalVolumePan's.
+		if (MusicPlayer.aud)
+			MusicPlayer.aud.volume = vol;
 		PlayerPrefs.SetFloat("MusicVolume", vol);
 	}
 }

@@ -105,6 +105,13 @@ namespace UnityEngine
 			Input.Reset();
 			Application.loadedLevel = 0;
 			Application.loadedLevelName = "";
+			Application.platform = RuntimePlatform.LinuxPlayer;
+			Application.targetFrameRate = -1;
+			Screen.SetResolution(1280, 800, true);
+			Cursor.visible = true;
+			AudioListener.volume = 1f;
+			QualitySettings.SetQualityLevel(1, true);
+			Random.InitState(0);
 		}
 
 		// ---- the frame loop ----
