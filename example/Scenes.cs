@@ -10,7 +10,7 @@ public static class Scenes
 	{
 		Host.RegisterScene(Menu, "MainMenu", MenuScene.Build);
 		for (int level = 1; level <= 6; level++)
-			Host.RegisterScene(level, "Level" + level, null);
+			Host.RegisterScene(level, "Level" + level, LevelScene.Build);
 		Host.RegisterScene(Arena, "Arena", null);
 	}
 }

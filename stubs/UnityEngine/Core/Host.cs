@@ -318,12 +318,15 @@ namespace UnityEngine
 		{
 			if (obj is GameObject go)
 			{
-				foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
-				bool active = go.activeInHierarchy;
-				foreach (Component c in go.components.ToArray()) DestroyComponent(c, active);
-				if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
-				roots.Remove(go);
-				go.destroyed = true;
+				// As in Unity, the scripts of the whole hierarchy get OnDisable while all of it still
+				// stands (a parent's OnDisable may use its children), and then it is destroyed.
+				var objects = new List<GameObject>();
+				Collect(go.transform, objects);
+				foreach (GameObject o in objects)
+					if (o.activeInHierarchy)
+						foreach (Component c in o.components.ToArray())
+							if (c is MonoBehaviour mb && !mb.destroyed && mb.awoken && mb.enabled) Messages.Call(mb, "OnDisable");
+				DestroyTree(go);
 			}
 			else if (obj is Component c)
 			{
@@ -335,6 +338,15 @@ namespace UnityEngine
 				}
 			}
 			else if (obj != null) obj.destroyed = true;
+		}
+
+		static void DestroyTree(GameObject go)
+		{
+			foreach (Transform child in go.transform.children.ToArray()) DestroyTree(child.gameObject);
+			foreach (Component c in go.components.ToArray()) DestroyComponent(c, false);
+			if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
+			roots.Remove(go);
+			go.destroyed = true;
 		}
 
 		static void DestroyComponent(Component c, bool active)

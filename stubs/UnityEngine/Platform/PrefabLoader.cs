@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: reads the plain-text prefab files under Resources. One line an entry;
 // a tab of indent makes an entry belong to the object above it.
-//   Name tag=Enemy layer=13 active=false pos=0,1,0 rot=0,90,0 scale=1,1,1   an object (a child when indented)
+//   Name tag=Enemy layer=13 active=false pos=0,1,0 rot=0,90,0 scale=1,1,1   an object (a child when indented;
+//                                                                          a name with spaces is quoted)
 //   +TypeName field=value field=value                                      a component of the object above
 //   field=value                                                            more fields of that component
 // Values: numbers, true/false, enum names, "quoted text", vectors as 1,2,3 (a rotation as Euler angles),
@@ -51,7 +52,7 @@ namespace UnityEngine
 				else
 				{
 					while (stack.Count > depth) stack.RemoveAt(stack.Count - 1);
-					var go = new GameObject(tokens[0]);
+					var go = new GameObject(Unquote(tokens[0]));
 					if (stack.Count > 0) go.transform.SetParent(stack[stack.Count - 1].transform, false);
 					else root = go;
 					stack.Add(go);
