@@ -12,6 +12,11 @@ using UnityEngine.UI;
 //   slide <object path> <v>   move a slider to v
 //   toggle <object path> on|off
 //   show                      print the screen: the scene and the active texts (and a level's HUD)
+//   mouse <dx> <dy>           move the mouse for one frame (the axes "Mouse X" and "Mouse Y"); its buttons
+//                             are the keys "mouse 0" (left) and "mouse 1" (right): hold mouse 1, release mouse 1
+//   axis <name> <value>|off   hold an input axis ("Horizontal", "Vertical") at a value, or let it go
+//   touch <id> <phase> <x> <y>  a finger on the screen (pixels from the bottom left): began, moved, stationary, ended
+//   player                    print the player in a level: where, camera, weapons and ammunition, health
 // Blank lines and lines starting with # are skipped.
 public static class Commands
 {
@@ -33,6 +38,10 @@ public static class Commands
 			case "slide": With<Slider>(Path(arg), s => s.value = Number(Last(arg))); break;
 			case "toggle": With<Toggle>(Path(arg), t => t.isOn = Last(arg) == "on"); break;
 			case "show": ScreenReport.Show(); return;
+			case "mouse": Input.SetAxis("Mouse X", Number(Word(arg, 0))); Input.SetAxis("Mouse Y", Number(Word(arg, 1))); break;
+			case "axis": if (Last(arg) == "off") Input.ClearAxis(Path(arg)); else Input.SetAxis(Path(arg), Number(Last(arg))); break;
+			case "touch": Finger(arg); break;
+			case "player": PlayerReport.Show(); return;
 			default: Host.Say("[host] unknown command: " + line); return;
 		}
 		Host.Frame(Step);
@@ -43,6 +52,20 @@ public static class Commands
 	static string Path(string arg) { return arg.Substring(0, arg.LastIndexOf(' ')); }
 
 	static string Last(string arg) { return arg.Substring(arg.LastIndexOf(' ') + 1); }
+
+	static string Word(string arg, int n) { return arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)[n]; }
+
+	/// <summary>Puts finger id on the screen, moves it (the move since its last place) or lifts it.</summary>
+	static void Finger(string arg)
+	{
+		int id = (int)Number(Word(arg, 0));
+		var phase = (TouchPhase)Enum.Parse(typeof(TouchPhase), Word(arg, 1), true);
+		var position = new Vector2(Number(Word(arg, 2)), Number(Word(arg, 3)));
+		Vector2 last = position;
+		foreach (Touch t in Input.touches)
+			if (t.fingerId == id) last = t.position;
+		Input.SetTouch(new Touch { fingerId = id, phase = phase, position = position, deltaPosition = position - last, deltaTime = Step, tapCount = 1 });
+	}
 
 	/// <summary>Clicks the button at that path, as a player's click would reach it.</summary>
 	public static void Click(string path)

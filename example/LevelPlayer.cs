@@ -26,6 +26,9 @@ public static class LevelPlayer
 		("RickStrafe", 1f, WrapMode.Loop),
 		("RickPickUp", 1f, WrapMode.Once),
 		("RickGetHit", 0.4f, WrapMode.Once),
+		// the knife stabs: a stabbed enemy that is a ProtoEnemy hands over its own clip for them
+		("BackStab", 1.5f, WrapMode.Once),
+		("FrontStab", 1.5f, WrapMode.Once),
 		("TiltRight", 1f, WrapMode.Loop),
 		("TiltLeft", 1f, WrapMode.Loop),
 		("RickAimGrenade", 0.5f, WrapMode.ClampForever),
@@ -106,6 +109,8 @@ public static class LevelPlayer
 		Transform hand = Bone("RightHand", Bone("RightForeArm", Bone("RightArm", shoulderR, new Vector3(0.1f, 0, 0)), new Vector3(0.25f, 0, 0)), new Vector3(0.25f, 0, 0));
 		Transform handBone = Bone("Bone", hand, new Vector3(0.05f, 0, 0));
 		Transform backHolder = Bone("BackHolder", spine2, new Vector3(0, 0.1f, -0.15f));
+		// a second holder on the back: a holstered long weapon put away again moves to the free one
+		Transform backHolder2 = Bone("BackHolder2", spine2, new Vector3(0, 0.1f, -0.2f));
 		Transform rightLeg = Bone("RightUpLeg", hips, new Vector3(0.1f, -0.05f, 0));
 		Bone("PistolHolder", rightLeg, new Vector3(0.08f, -0.15f, 0));
 		Transform leftLeg = Bone("LeftUpLeg", hips, new Vector3(-0.1f, -0.05f, 0));
@@ -116,7 +121,7 @@ public static class LevelPlayer
 		grenade.SetActive(false);
 		GameObject knife = Part("Knife", handBone, typeof(MeshRenderer), typeof(PWMelee));
 		weapons.melee = knife.transform;
-		weapons.backHolders = new[] { backHolder };
+		weapons.backHolders = new[] { backHolder, backHolder2 };
 		weapons.maximumBullets = new MaxBullets();
 		weapons.ammoPickSound = new AudioClip { name = "AmmoPick" };
 		weapons.medpackSound = new AudioClip { name = "Medpack" };

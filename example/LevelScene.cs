@@ -11,6 +11,9 @@ using UnityEngine.UI;
 //                      holds its note and music triggers
 //   Doors              the sector doors the portal closes and opens
 //   Portals            the MidSectorPortal between sector 1 and sector 2
+//   Sector1/Props      the props yard east of the start and, in level 1, the tutorial west (LevelProps)
+//   Sector1/Items      things lying behind the start (x = 0, z = -3.5..-9.5) to be taken: a weapon,
+//                      ammunition, a grenade, a health pack, and the ammunition crate (PlayerScene)
 // Sector 1 runs along +z from the start; its triggers, in the order the player meets them: the first
 // objective (at the start), an info note, the action music; the door into sector 2 stands at z = 18 and
 // the portal just past it at z = 21 (sector 2 runs from z = 20).
@@ -52,6 +55,9 @@ public static class LevelScene
 		BuildSectors(2);
 		BuildTriggers();
 		BuildDoorsAndPortal();
+		LevelStory.Build();
+		LevelProps.Build(spec);
+		PlayerScene.BuildItems(sectors[0].transform);
 	}
 
 	/// <summary>"Player". The engine calls Awake, then Start, in the order the components were added:
@@ -144,7 +150,7 @@ public static class LevelScene
 		{
 			float z = i * SectorLength;
 			GameObject sector = Object("Sector" + (i + 1), null, new Vector3(0, 0, z));
-			Transform spawners = Object("Spawners", sector.transform, Vector3.zero).transform;
+			Transform spawners = Object("Spawners", sector.transform, sector.transform.position).transform;
 			EnemySpawner(spawners, "Spawner1", new Vector3(-6, 0, 10), gType.Thug);
 			EnemySpawner(spawners, "Spawner2", new Vector3(6, 0, 14), i == 0 ? gType.Spec : gType.Neutral);
 			EnemySpawner(spawners, "Spawner3", new Vector3(0, 0, 17), gType.Thug).generateOnly = true;

@@ -35,6 +35,10 @@ public class LevelSpec
 	public string levelMusic;
 	public string actionMusic;
 
+	// the enemies each sector's spawners make first (LevelStory): per sector module, the kind of
+	// Spawner1, Spawner2, ... (firstGen.None or a missing entry: that spawner makes none)
+	public firstGen[][] sectorEnemies = new firstGen[0][];
+
 	/// <summary>The settings of story level 1..6, as the scene files hold them.</summary>
 	public static LevelSpec Story(int index)
 	{
@@ -46,6 +50,8 @@ public class LevelSpec
 			startmm42 = 36,
 			levelMusic = "Level" + index + "Music",
 			actionMusic = "Level" + index + "Action",
+			// the second sector holds a gangster soldier and a square-head
+			sectorEnemies = new[] { new firstGen[0], new[] { firstGen.Ubot, firstGen.SquareHead } },
 		};
 		// later chapters hand out the second pistol and more ammunition
 		if (index >= 3)

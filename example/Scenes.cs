@@ -11,6 +11,6 @@ public static class Scenes
 		Host.RegisterScene(Menu, "MainMenu", MenuScene.Build);
 		for (int level = 1; level <= 6; level++)
 			Host.RegisterScene(level, "Level" + level, LevelScene.Build);
-		Host.RegisterScene(Arena, "Arena", null);
+		Host.RegisterScene(Arena, "Arena", ArenaScene.Build);
 	}
 }

@@ -99,6 +99,7 @@ public class AmbushHitGuy : ArenaBot {
 			navAgent.Resume();
 			
 			ReviveAnimations();
+			Follow();
 		}
 	}
 }

@@ -240,8 +240,7 @@ public class ArenaBot : ProtoEnemy {
 			yield return new WaitForSeconds(thisAnimation[backStabAnimation.name].length * 0.5f);
 			mainDamageRec.GenerateBlood();
 			yield return new WaitForSeconds(thisAnimation[backStabAnimation.name].length * 0.4f);
-			// Only the sides listed in stabReaction kill the bot. Otherwise its agent is
-			// re-enabled, but currentAction stays Wait.
+			// Only the sides listed in stabReaction kill the bot. Otherwise it chases again.
 			if (stabReaction == StabReactions.BothSides || stabReaction == StabReactions.BackOnly) {
 				thisAnimation.Stop();
 				mainDamageRec.Kill();
@@ -250,6 +249,7 @@ public class ArenaBot : ProtoEnemy {
 				navAgent.enabled = true;
 				navAgent.Resume ();
 				ReviveAnimations();
+				Follow();
 			}
 			thisCollider.enabled = true;
 		}
@@ -275,6 +275,7 @@ public class ArenaBot : ProtoEnemy {
 				navAgent.enabled = true;
 				navAgent.Resume ();
 				ReviveAnimations();
+				Follow();
 			}
 			thisCollider.enabled = true;
 		}

@@ -201,11 +201,13 @@ public class Battery : MonoBehaviour {
 			{
 				weaponController.state.inGameGui.SetMessageText(dropDescr);
 				dropAction = true;
+				batteryAtPlace = false;
 				interactObject = nearestCollider.gameObject;
 				allowAction = true;
 			}else if(nearestCollider.name == "BatteryPlace")
 			{
 				batteryAtPlace = true;
+				dropAction = false;
 				weaponController.state.inGameGui.SetMessageText(installDescr);
 				interactObject = nearestCollider.gameObject;
 				allowAction = true;

@@ -31,9 +31,9 @@ public class BossSettings : MonoBehaviour {
 	public virtual void Update () {
 		// Health is passed as a fraction of the default health.
 		LevelControl.gameGui.UpdateBossHealth (bossDamageRec.health / bossDamageRec.defaultHealth);
-		// The flag ensures the post-boss sequence starts only once; health must go strictly below
-		// zero.
-		if (!bossIsDead && bossDamageRec.health < 0) {
+		// The flag ensures the post-boss sequence starts only once; the boss is dead at zero, as
+		// MainDamageReciever counts it.
+		if (!bossIsDead && bossDamageRec.health <= 0) {
 			StartPostBotScript ();
 		}
 	}

@@ -54,6 +54,30 @@ public class GenericDoor : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Whoever walks into the doorway opens the door away from them; a locked door tells the player
+	/// instead, and a door for bots only does not open for the player.
+	/// </summary>
+	public virtual void OnTriggerEnter (Collider col)
+	{
+		bool player = col.gameObject.layer == 8;
+		if (lockParameters.locked) {
+			if (player) LockedDoorAction ();
+		} else if (!opened && !(botsOnly && player)) {
+			currentOwner = col.transform;
+			SetOpenDirection ();
+			OpenDoor ();
+		}
+	}
+
+	public virtual void OpenDoor ()
+	{
+		audioSrc.PlayOneShot (openSound);
+		opened = true;
+		closeTimer.Reset ();
+		doorAction = new System.Action (AutoOpen);
+	}
+
+	/// <summary>
 	/// Snaps the leaf shut, clears the owner and stops all per-frame door logic.
 	/// </summary>
 	public virtual void CloseDoor ()

@@ -870,14 +870,14 @@ public class InGameGUI : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Scans from the top and stops at the first child without an SmsItem. Only the first matching
+	/// Scans from the top, passing over the items without an SmsItem (MMS). Only the first matching
 	/// item is removed, and Destroy takes effect at the end of the frame.
 	/// </summary>
 	public void RemoveObjectiveByCode(string code) {
 		for (int i = 0; i < messagesScroll.childCount; i++ ) {
 			SmsItem item = ((SmsItem)messagesScroll.GetChild(i).gameObject.GetComponent(typeof(SmsItem)));
 			if (!(bool)item ) {
-				break;
+				continue;
 			}
 			if (item.objectiveCode == code ) {
 				Destroy(messagesScroll.GetChild(i).gameObject);
@@ -886,7 +886,16 @@ public class InGameGUI : MonoBehaviour
 		}
 	}
 	
+	/// <summary>
+	/// Notes are the list items that show the note icon (AddNewSMS with note set); SMS and MMS stay.
+	/// </summary>
 	public void RemoveAllObjectives() {
+		for (int i = 0; i < messagesScroll.childCount; i++ ) {
+			SmsItem item = ((SmsItem)messagesScroll.GetChild(i).gameObject.GetComponent(typeof(SmsItem)));
+			if ((bool)item && item.pic.sprite == item.noteIcon ) {
+				Destroy(messagesScroll.GetChild(i).gameObject);
+			}
+		}
 	}
 	
 	public void AddNewSMS(string code, bool note) {

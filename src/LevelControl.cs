@@ -324,7 +324,7 @@ public class LevelControl : MonoBehaviour
 	public virtual void SaveLevelData ()
 	{
 		string secondary, primary ;
-		if (playerWeapon.weapons[1])
+		if (playerWeapon.weapons[2])
 		{
 			
 			secondary = ""+playerWeapon.weapons[2].GetComponent<ProtoWeapon>().id+"";
@@ -735,8 +735,8 @@ public class LevelControl : MonoBehaviour
 			}
 		}
 		
-		// additional check to make sure that we have all enemies
-		if (numberToRespawn>allNewEnemies.length)
+		// New enemies are made at the first spawner for the places still left.
+		if (numberToRespawn>0)
 		{
 			int numberOfEnemiesToSpawn = numberToRespawn;
 			for (int i = 0;i<numberOfEnemiesToSpawn;i++)

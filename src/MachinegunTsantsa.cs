@@ -160,12 +160,12 @@ public class MachinegunTsantsa : MonoBehaviour
         else
         {
             // Spread is ±disaccuracy per axis around a forward z of 1, and vertical spread is
-            // further scaled by verticalDisaccuracy. The offset is added to pointer, which is a
-            // world position used here as a direction.
+            // further scaled by verticalDisaccuracy. The offset is added to the direction from the
+            // turret to pointer.
             Vector3 offset = new Vector3(Random.Range(-disaccuracy, disaccuracy), Random.Range(-disaccuracy, disaccuracy) * verticalDisaccuracy, 1);
             RaycastHit hit = new RaycastHit();
             int layerMask = 2816;
-            if (Physics.Raycast(transform.position + new Vector3(0, 1.5f, 0), pointer + offset, out hit, 200, layerMask))
+            if (Physics.Raycast(transform.position + new Vector3(0, 1.5f, 0), relativePos + offset, out hit, 200, layerMask))
             {
                 if (hit.collider.gameObject.layer == 8)
                 {

@@ -147,7 +147,7 @@ public class MeleeGuyUbotExt : Ubot
         }
     }
 
-    public virtual void MakeSimpleAttack()
+    public override void MakeSimpleAttack()
     {
         damageDone = false;
         // Random.Range(-1, 1) on integers returns -1 or 0, so this is a 50% chance.

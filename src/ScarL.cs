@@ -195,13 +195,13 @@ public class ScarL : MonoBehaviour {
 		UpdateBulletGui();
 	}
 	/// <summary>
-	/// Ammo is given at most once per Renew, and only while the picker is below the pistolBullets
+	/// Ammo is given at most once per Renew, and only while the picker is below the autoBullets
 	/// cap.
 	/// </summary>
 	public virtual void PickAmmo(GameObject picker) {
 		if (bulletsToPickUp > 0) {
 			weaponController = picker.GetComponent<WeaponController>();
-			if (!(weaponController.bullets >= weaponController.maximumBullets.pistolBullets)) {
+			if (!(weaponController.bullets >= weaponController.maximumBullets.autoBullets)) {
 				weaponController.AddBullets(bulletsToPickUp);
 				bulletsToPickUp = 0;
 			}

@@ -64,11 +64,12 @@ public class SectorDoor : MonoBehaviour
 
 	/// <summary>
 	/// Falls back to finding the player by name when none was assigned; this fails if the player
-	/// has not spawned yet.
+	/// has not spawned yet. The player camera is found by name either way.
 	/// </summary>
 	public virtual void ShowDoorCamera ()
 	{
 		if (playerStateMachine) {
+			playerCamera = GameObject.Find ("PlayerCamera").GetComponent<Camera> ();
 			playerStateMachine.DisablePlayerAndCameraControl ();
 		} else {
 			FindPlayerAndCamera ();

@@ -375,8 +375,7 @@ using UnityEngine;
         }
         else if (FoundEnemyToPursuit())
         {
-            // Within 2 units the bomber explodes; nothing here stops Pursuiting from calling it
-            // again next frame, as alreadyExplode is not checked.
+            // Within 2 units the bomber explodes; Explode itself makes sure that happens once a life.
             if (AIHelper.ArrivedAtPosition(thisTransform.position, targetObject.position, 2))
             {
                 MakeSimpleAttack();
@@ -629,6 +628,8 @@ using UnityEngine;
 
     public virtual void Explode()
     {
+        if (alreadyExplode)
+            return;
         lightObj.gameObject.SetActive(true);
         Invoke("LightOff", 0.1f);
         // The blast is heard in a radius of 5, drawing nearby listeners toward it.

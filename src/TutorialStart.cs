@@ -11,12 +11,11 @@ public class TutorialStart : UnityEngine.MonoBehaviour
 
 	public virtual void OnTriggerEnter(UnityEngine.Collider col)
 	{
-		// The slide starts on any collider, but only a layer 8 one turns off this trigger and sets
-		// its health to 90, so other objects can start it again.
-		tutorial.StartFirstSlide();
+		// Only a layer 8 collider starts the slide, turns off this trigger and sets its health to 90.
 		bool flag = ((UnityEngine.Component)col).gameObject.layer == 8;
 		if (flag)
 		{
+			tutorial.StartFirstSlide();
 			UnityEngine.GameObject gameObject = ((UnityEngine.Component)this).gameObject;
 			UnityEngine.Collider component = gameObject.GetComponent<UnityEngine.Collider>();
 			component.enabled = false;

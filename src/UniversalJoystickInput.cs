@@ -132,8 +132,8 @@ public partial class UniversalJoystick {
 		}
 	}
 
-	// runs the action Search chose; the grenade (the action with nothing near) is aimed first and
-	// thrown on the next commit
+	// runs the action Search chose while it offers one (the action button is shown); the grenade (the
+	// action with nothing near) is aimed first and thrown on the next commit
 	public virtual void CommitAction (){
 		if (inActionAiming) {
 			TryToDisaim();
@@ -142,6 +142,8 @@ public partial class UniversalJoystick {
 		if (weaponScript.action == null)
 			return;
 		bool grenade = weaponScript.action.Method.Name == "AimGrenade";
+		if (!grenade && !weaponScript.actionButtonIsActive)
+			return; // Search leaves the last action set by a weapon already held
 		if (grenade) {
 			if (inAiming || state.semiLockedState || weaponScript.grenades <= 0)
 				return;

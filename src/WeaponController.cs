@@ -487,9 +487,11 @@ public class WeaponController : MonoBehaviour
 		
 		// An angle of 120 degrees or less between the enemy's facing and the line from us to it
 		// means we are behind it, so a back stab plays.
+		// Zil, the sentry and the bomber are no ProtoEnemy: the player keeps the stab clip it has.
 		if (!(diffAngle > 120))
 		{
-			state.aniCont.SetBackStabAnimation(script.ReturnBackstabAnimation());
+			if (script)
+				state.aniCont.SetBackStabAnimation(script.ReturnBackstabAnimation());
 			state.BackMeleeAttack();
 			enemy.SendMessage(
 				"BackStab",
@@ -498,7 +500,8 @@ public class WeaponController : MonoBehaviour
 		}
 		else
 		{
-			state.aniCont.SetFrontStabAnimation(script.ReturnFrontstabAnimation());
+			if (script)
+				state.aniCont.SetFrontStabAnimation(script.ReturnFrontstabAnimation());
 			state.FrontMeleeAttack();
 			enemy.SendMessage(
 				"FrontStab",
@@ -562,7 +565,7 @@ public class WeaponController : MonoBehaviour
 										SendMessageOptions.DontRequireReceiver);
 				
 				SelectWeapon(j);
-				weapons[j].SendMessage("RecalculateBullets",
+				weapons[j].SendMessage("UpdateTotalBullets",
 										SendMessageOptions.DontRequireReceiver);
 				break;
 			}
@@ -588,7 +591,7 @@ public class WeaponController : MonoBehaviour
 									SendMessageOptions.DontRequireReceiver);
 			
 			SelectWeapon(slot);
-			weapons[slot].SendMessage("RecalculateBullets",
+			weapons[slot].SendMessage("UpdateTotalBullets",
 									SendMessageOptions.DontRequireReceiver);
 			emptySlots--;
 		}
@@ -604,7 +607,7 @@ public class WeaponController : MonoBehaviour
 									SendMessageOptions.DontRequireReceiver);
 			
 			SelectWeapon(slot);
-			weapons[slot].SendMessage("RecalculateBullets",
+			weapons[slot].SendMessage("UpdateTotalBullets",
 									SendMessageOptions.DontRequireReceiver);
 		}
 	}

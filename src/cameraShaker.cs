@@ -56,9 +56,8 @@ public class CameraShaker : MonoBehaviour {
  		float val= Random.Range(-0.1f,0.1f);
  		float velFact = shakeMultiplier*velocity;
  		val *= velFact;
- 		// Adds to the raw quaternion x and passes it as Euler degrees, so the result is a tilt of
- 		// only a few degrees.
- 		var r = new Vector3(defaultRotation.x + val,defaultRotation.y, defaultRotation.z);
+ 		// Tilts the default rotation's pitch by a random amount scaled by the player's movement.
+ 		var r = new Vector3(defaultRotation.eulerAngles.x + val,defaultRotation.eulerAngles.y, defaultRotation.eulerAngles.z);
 		qRot = Quaternion.Euler(r.x,r.y, r.z);
 		lastShakeTimer.Reset();
 		currentAction = Shaking;

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: legacy Animation. Clips are art here: a placeholder clip has a name, a length
-// and its events. States keep time, speed, weight, layer and wrap mode; time advances every frame, a clip that
-// does not loop stops at its end, and an event calls the method of that name on the object when play passes it.
+// and its events (and the position or scale curves a scene gives it). States keep time, speed, weight, layer and
+// wrap mode; time advances every frame, a clip that does not loop stops at its end, and an event calls the method
+// of that name on the object when play passes it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,9 +19,13 @@ namespace UnityEngine
 	{
 		public float time;
 		public string functionName = "";
-		public float floatParameter;
-		public string stringParameter;
+		float floatValue;
+		string stringValue;
 		internal bool hasParameter;
+
+		// An event given a parameter passes it to the method it calls.
+		public float floatParameter { get { return floatValue; } set { floatValue = value; hasParameter = true; } }
+		public string stringParameter { get { return stringValue; } set { stringValue = value; hasParameter = true; } }
 	}
 
 	public class AnimationClip : Object
@@ -33,6 +38,12 @@ namespace UnityEngine
 		public AnimationEvent[] events { get { return eventList.ToArray(); } }
 
 		public void AddEvent(AnimationEvent evt) { eventList.Add(evt); }
+
+		// Curves that move the transforms under the Animation's object (by relative path; "" is the object
+		// itself): "localPosition.x/y/z" and "localScale.x/y/z", sampled at the state's time every frame.
+		internal readonly List<(string path, string property, AnimationCurve curve)> curves = new List<(string, string, AnimationCurve)>();
+
+		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve) { curves.Add((relativePath, propertyName, curve)); }
 
 		/// <summary>A clip written as Name:length[:loop|:once][:time=Method(arg)]...</summary>
 		internal static AnimationClip Literal(string spec)
@@ -261,6 +272,7 @@ namespace UnityEngine
 					else if (to >= length)
 					{
 						Fire(s, from, length, fromStart);
+						Sample(s, length);
 						if (wrap == WrapMode.ClampForever) s.time = length;
 						else Halt(s);
 						continue;
@@ -273,6 +285,8 @@ namespace UnityEngine
 					if (to <= 0f)
 					{
 						if (wrap == WrapMode.Loop && length > 0f) to += length;
+						// played backwards, a clamped clip keeps its first frame, as it keeps its last forwards
+						else if (wrap == WrapMode.ClampForever) to = 0f;
 						else
 						{
 							Halt(s);
@@ -281,6 +295,22 @@ namespace UnityEngine
 					}
 				}
 				s.time = to;
+				Sample(s, to);
+			}
+		}
+
+		void Sample(AnimationState s, float time)
+		{
+			if (s.clip == null) return;
+			foreach (var (path, property, curve) in s.clip.curves)
+			{
+				Transform t = path.Length == 0 ? transform : transform.Find(path);
+				if (t == null) continue;
+				string[] p = property.Split('.');
+				Vector3 v = p[0] == "localScale" ? t.localScale : t.localPosition;
+				float value = curve.Evaluate(time);
+				if (p[1] == "x") v.x = value; else if (p[1] == "y") v.y = value; else v.z = value;
+				if (p[0] == "localScale") t.localScale = v; else t.localPosition = v;
 			}
 		}
 

@@ -90,7 +90,12 @@ namespace UnityEngine
 		static object CopyEngineValue(object value, Dictionary<Object, Object> map)
 		{
 			if (value is Object o) return Remap(o, map);
-			if (value is UnityEventBase ev) return System.Activator.CreateInstance(ev.GetType(), true);
+			if (value is UnityEventBase ev)
+			{
+				var fresh = (UnityEventBase)System.Activator.CreateInstance(ev.GetType(), true);
+				foreach (var call in ev.persistentCalls) fresh.persistentCalls.Add((call.target == null ? null : (Object)Remap(call.target, map), call.method, call.argument));
+				return fresh;
+			}
 			if (value is Array arr && !arr.GetType().GetElementType().IsPrimitive)
 			{
 				var copy = (Array)arr.Clone();

@@ -7,7 +7,8 @@
 // Values: numbers, true/false, enum names, "quoted text", vectors as 1,2,3 (a rotation as Euler angles),
 // &path for an object of this prefab ("&" is the root; a component field gets that object's component),
 // @path for another resource, %Name:length[:loop][:time=Method(arg)]... for an animation clip,
-// [a b c] for an array, null. A dotted field (standartAnimations.idle=...) sets a field of a field.
+// [a b c] for an array, null. A dotted field (standartAnimations.idle=...) sets a field of a field. An event
+// (a Button's onClick) takes its persistent calls: [&path:Method &path:Method(argument)] on the objects there.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -165,6 +166,7 @@ namespace UnityEngine
 		static object Value(string text, Type type, GameObject root)
 		{
 			if (text == "null") return null;
+			if (typeof(Events.UnityEventBase).IsAssignableFrom(type)) return Event(text, type, root);
 			if (text.StartsWith("[") && text.EndsWith("]"))
 			{
 				Type elem = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
@@ -192,6 +194,25 @@ namespace UnityEngine
 			if (type == typeof(Color)) return new Color(F(n[0]), F(n[1]), F(n[2]), n.Length > 3 ? F(n[3]) : 1f);
 			if (type == typeof(Rect)) return new Rect(F(n[0]), F(n[1]), F(n[2]), F(n[3]));
 			return Convert.ChangeType(text, type, Inv);
+		}
+
+		// An event's persistent calls: [&path:Method &path:Method(argument) ...] on the object at that path.
+		static object Event(string text, Type type, GameObject root)
+		{
+			var ev = (Events.UnityEventBase)System.Activator.CreateInstance(type, true);
+			foreach (string item in Tokens(text.Trim('[', ']')))
+			{
+				int colon = item.IndexOf(':'), paren = item.IndexOf('(');
+				string method = paren < 0 ? item.Substring(colon + 1) : item.Substring(colon + 1, paren - colon - 1);
+				object argument = null;
+				if (paren >= 0)
+				{
+					string arg = item.Substring(paren + 1, item.Length - paren - 2);
+					argument = bool.TryParse(arg, out bool b) ? b : float.TryParse(arg, NumberStyles.Float, Inv, out float f) ? (object)f : Unquote(arg);
+				}
+				ev.persistentCalls.Add(((Object)Reference(root, item.Substring(1, colon - 1), typeof(GameObject)), method, argument));
+			}
+			return ev;
 		}
 
 		static object Reference(GameObject root, string path, Type type)

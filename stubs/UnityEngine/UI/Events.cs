@@ -11,9 +11,30 @@ namespace UnityEngine.Events
 	[Serializable]
 	public abstract class UnityEventBase
 	{
+		// The calls set on the event in the editor (a scene's or a prefab's): an object, a method of it by
+		// name and an optional argument. They are copied by Instantiate and run before the listeners added
+		// by scripts.
+		internal readonly List<(Object target, string method, object argument)> persistentCalls = new List<(Object, string, object)>();
+
 		public int GetListenerCount() { return Count(); }
 
+		public int GetPersistentEventCount() { return persistentCalls.Count; }
+
 		internal abstract int Count();
+
+		internal void InvokePersistent()
+		{
+			foreach (var (target, method, argument) in persistentCalls.ToArray())
+			{
+				if (target == null) continue;
+				foreach (System.Reflection.MethodInfo m in target.GetType().GetMethods())
+					if (m.Name == method && m.GetParameters().Length == (argument == null ? 0 : 1))
+					{
+						m.Invoke(target, argument == null ? null : new[] { argument });
+						break;
+					}
+			}
+		}
 	}
 
 	[Serializable]
@@ -29,6 +50,7 @@ namespace UnityEngine.Events
 
 		public void Invoke()
 		{
+			InvokePersistent();
 			foreach (UnityAction call in listeners.ToArray()) call();
 		}
 

@@ -1,0 +1,389 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The arena bots in the arena scene (before its first wave), the ambushes and the bosses in a story level
+// scene with the example's builders (AmbushParts), each bot made from its prefab under
+// Resources/Prefabs/Enemies; hits, stabs and the player's keys reach them as in play.
+public class ArenaBotTests : EngineTest
+{
+	static void Run(float seconds) { Host.Run(seconds, 0.02f); }
+
+	static Transform Player { get { return LevelControl.player.transform; } }
+
+	static float PlayerHealth { get { return LevelControl.playerDamage.health; } }
+
+	static void Load(int scene)
+	{
+		Scenes.Register();
+		Host.LoadScene(scene);
+		Run(0.1f);
+	}
+
+	static GameObject Spawn(string kind, Vector3 position, float yaw = 180)
+	{
+		var prefab = (GameObject)Resources.Load("Prefabs/Enemies/" + kind, typeof(GameObject));
+		return (GameObject)Object.Instantiate(prefab, position, Quaternion.Euler(0, yaw, 0));
+	}
+
+	static T Bot<T>(string kind, Vector3 position, float yaw = 180) where T : Component { return Spawn(kind, position, yaw).GetComponent<T>(); }
+
+	static void Shoot(Component target, float damage, string part = "metarig/Hips/Chest")
+	{
+		target.transform.Find(part).SendMessage("GetDamage", new DamageParams(Player, target.transform.position, 10, damage));
+	}
+
+	static string Action(ArenaBot bot) { return bot.currentAction.Method.Name; }
+
+	static bool Playing(Component c, string clip) { return c.GetComponent<Animation>().IsPlaying(clip); }
+
+	static void Stab()
+	{
+		Input.PressKey("mouse 1");
+		Host.Frame(0.02f);
+	}
+
+	static void Heal() { LevelControl.playerDamage.health = 100; }
+
+	[Fact]
+	public void MeleeBotsChaseAndStrikeReactToHitsAndStabsAndPayWhenKilled()
+	{
+		Load(Scenes.Arena);
+		var slave = Bot<ArenaBot>("Arena/Slave", new Vector3(0, 0, 8));
+		Run(2.5f);
+		Assert.True(slave.transform.position.z < 2);
+		Run(1);
+		Assert.Equal("MakingSimpleAttack", Action(slave));
+		Assert.True(PlayerHealth < 100);
+		Shoot(slave, 10);
+		Assert.Equal("GettingHit", Action(slave));
+		Assert.Equal(50, slave.mainDamageRec.health);
+		Run(0.6f);
+		Assert.NotEqual("GettingHit", Action(slave));
+		Player.rotation = Quaternion.LookRotation(slave.transform.position - Player.position);
+		Stab();
+		Run(1.5f);
+		Assert.True(slave.mainDamageRec.dead);
+		Assert.Equal(160, Exp.cache);
+		Assert.Equal(10, Exp.currentExp);
+
+		Heal();
+		var knifeman = Bot<ArenaMelee>("Arena/MeleeGuy", new Vector3(0, 0, 8));
+		Run(1.5f);
+		Assert.Equal("AttackingInAir", Action(knifeman));
+		Run(1.2f);
+		Assert.True(PlayerHealth < 100);
+		knifeman.transform.position = Player.position + Player.forward * 1.2f;
+		knifeman.transform.rotation = Player.rotation;
+		Run(0.1f);
+		Stab();
+		Assert.True(Playing(knifeman, "BackStab"));
+		Run(1.5f);
+		Assert.False(knifeman.mainDamageRec.dead);
+		Assert.Equal("Following", Action(knifeman));
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void TheLumberjackRagesAfterLosingAQuarterOfItsHealthAndCalmsDownAfterTwentySeconds()
+	{
+		Load(Scenes.Arena);
+		LevelControl.playerDamage.debugImmortal = true;
+		var lumberjack = Bot<ArenaLumberjack>("Arena/Lumberjack", new Vector3(0, 0, 7));
+		Run(0.5f);
+		Assert.Equal(1.5f, lumberjack.navAgent.speed);
+		Shoot(lumberjack, 45);
+		Run(0.1f);
+		Assert.False(lumberjack.rageMode);
+		Shoot(lumberjack, 10);
+		Run(0.1f);
+		Assert.True(lumberjack.rageMode);
+		Assert.Equal(4, lumberjack.navAgent.speed);
+		Assert.Equal(45, lumberjack.damage);
+		Run(0.6f);
+		Assert.Equal("AttackingInAir", Action(lumberjack));
+		Run(20);
+		Assert.False(lumberjack.rageMode);
+		Assert.Equal(20, lumberjack.damage);
+		lumberjack.transform.position = Player.position + Player.forward * 1.2f;
+		Run(0.1f);
+		Stab();
+		Assert.Equal("Wait", Action(lumberjack));
+		Run(1.5f);
+		Assert.False(lumberjack.mainDamageRec.dead);
+		Assert.NotEqual("Wait", Action(lumberjack));
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void GunmenAimAndShootTheShotgunnerReloadsAndTheGrenadiersThrow()
+	{
+		Load(Scenes.Arena);
+		var pistol = Bot<ArenaPistolGuy>("Arena/PistolGuy", new Vector3(0, 0, 8));
+		Run(1.7f);
+		Assert.True(Playing(pistol, "Aim"));
+		Assert.True(PlayerHealth < 100);
+		Object.Destroy(pistol.gameObject);
+		Heal();
+
+		var shotgun = Bot<ArenaShotgunGuy>("Arena/ShotgunGuy", new Vector3(0, 0, 7));
+		Run(1.2f);
+		Assert.True(PlayerHealth < 90);
+		Assert.Equal(1, shotgun.bulletsLeft);
+		Run(3.2f);
+		Assert.Equal("Reloading", Action(shotgun));
+		Assert.Equal(2, shotgun.bulletsLeft);
+		Object.Destroy(shotgun.gameObject);
+		Heal();
+
+		var tommy = Bot<ArenaTommy>("Arena/Tommy", new Vector3(0, 0, 8));
+		Run(1.2f);
+		Assert.NotNull(GameObject.Find("ZilGrenade(Clone)"));
+		Run(1.2f);
+		Assert.True(PlayerHealth < 100);
+		Object.Destroy(tommy.gameObject);
+		Heal();
+
+		var zil = Bot<ArenaZil>("Arena/Zil", new Vector3(0, 0, 8));
+		Run(1.2f);
+		Assert.True(Playing(zil, "ZilThrow"));
+		Assert.Equal(140, zil.mainDamageRec.health);
+		Assert.NotNull(GameObject.Find("ArenaZilGrenade(Clone)"));
+		Run(1.2f);
+		Assert.True(PlayerHealth < 100);
+		zil.transform.position = Player.position + Player.forward * 1.2f;
+		Run(0.1f);
+		float health = zil.mainDamageRec.health;
+		Stab();
+		Assert.Equal(health - 30, zil.mainDamageRec.health);
+		Assert.True(Playing(zil, "ZilPunch"));
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void ABotChasesASwatAllyInSightInsteadOfThePlayer()
+	{
+		Load(Scenes.Arena);
+		var ally = Spawn("Allies/SupportStorm", new Vector3(6, 0, 8), 0);
+		var slave = Bot<ArenaBot>("Arena/Slave", new Vector3(6, 0, 14));
+		Run(1);
+		Assert.Same(ally.transform, slave.targetObject);
+		Assert.Empty(Host.errors);
+	}
+
+	// ---- the ambushes, in story level 1 (x = 8, behind the start) ----
+
+	static T Build<T>(System.Func<Transform, Vector3, T> build, System.Action<T> settings = null)
+	{
+		Load(1);
+		T part = default;
+		Host.BuildScene(() =>
+		{
+			part = build(LevelScene.sectors[0].transform, new Vector3(8, 0, -8));
+			settings?.Invoke(part);
+		});
+		Run(0.1f);
+		LevelControl.playerDamage.debugImmortal = true;
+		// the ambushes place and respawn their own enemies: the sector's own respawn stands aside
+		LevelScene.levelControl.ConfigureSpawnMethod(spawnTypes.manual, 10, true);
+		return part;
+	}
+
+	static void KillAll()
+	{
+		foreach (Transform enemy in LevelScene.levelControl.enemiesOnSector)
+			if (enemy) enemy.GetComponent<MainDamageReciever>().GetDamage(new DamageParams(Player, enemy.position, 1, 1000));
+	}
+
+	static string[] Enemies() { return LevelScene.levelControl.enemiesOnSector.Select(e => e.name).ToArray(); }
+
+	static AudioSource Music { get { return LevelControl.musicPlayer.GetComponent<AudioSource>(); } }
+
+	[Fact]
+	public void AnAmbushClosesTheDoorsRunsItsListAndOpensThemWhenAllAreDead()
+	{
+		var ambush = Build(AmbushParts.BuildAmbush);
+		Player.position = new Vector3(8, 0, -8);
+		Run(0.1f);
+		Assert.False(ambush.GetComponent<Collider>().enabled);
+		Assert.False(LevelControl.guiHolder.gameObject.activeSelf);
+		Run(1);
+		Assert.True(Playing(AmbushParts.cellDoors[1], "CellDoorClose"));
+		Run(1.1f);
+		Assert.Equal("Level1Action", Music.clip.name);
+		Assert.Equal(new[] { "HitGuy(Clone)", "MeleeGuy(Clone)" }, Enemies());
+		for (int i = 0; i < 15 && ambush.ambushStarted; i++)
+		{
+			KillAll();
+			Run(2.5f);
+		}
+		Assert.Equal(6, ambush.nextSpawnId);
+		Assert.Equal("Lumberjack(Clone)", Enemies().Last());
+		Run(1.5f);
+		Assert.True(Playing(AmbushParts.cellDoors[0], "CellDoorOpen"));
+		Assert.Equal("Level1Music", Music.clip.name);
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void TheAmbushBrawlerDiesOnlyFromABackStabTheShieldBearerDropsItsShield()
+	{
+		Load(1);
+		var brawler = Bot<AmbushHitGuy>("Ambush/HitGuy", Player.position + Player.forward * 1.2f);
+		Run(0.1f);
+		Stab();
+		Assert.True(Playing(brawler, "FrontStab"));
+		Assert.Equal("PlayerFrontStab", LevelControl.player.GetComponent<Animation>()["FrontStab"].clip.name);
+		Run(1.5f);
+		Assert.False(brawler.mainDamageRec.dead);
+		Assert.NotEqual("Wait", Action(brawler));
+		brawler.transform.position = Player.position + Player.forward * 1.2f;
+		brawler.transform.rotation = Player.rotation;
+		Run(0.1f);
+		Stab();
+		Run(1.5f);
+		Assert.True(brawler.mainDamageRec.dead);
+		Assert.False(brawler.navAgent.enabled);
+
+		var shield = Bot<AmbushShieldGuy>("Ambush/ShieldGuy", new Vector3(0, 0, 6));
+		Run(0.1f);
+		Shoot(shield, 200);
+		Assert.False(shield.shieldRef.activeSelf);
+		Assert.NotNull(GameObject.Find("Shield(Clone)"));
+		shield.SendMessage("MainRevive");
+		Assert.True(shield.shieldRef.activeSelf);
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void TheGasStationShowsTheTimeLeftOnTheBossBarAndLoadsTheNextLevel()
+	{
+		var gas = Build(AmbushParts.BuildGasStation, g => g.ambushTime = 10);
+		Player.position = new Vector3(8, 0, -8);
+		Run(0.1f);
+		Assert.Equal("Hold out", LevelControl.gameGui.bossPanel.Find("BossName").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Equal(new[] { "Ubot(Clone)", "Ubot(Clone)" }, Enemies().Select(n => n.Substring(0, 11)));
+		Run(5);
+		Assert.Equal(0.5f, LevelControl.gameGui.bossHealth.fillAmount, 1);
+		Run(5.1f);
+		Assert.Equal(5, Application.loadedLevel);
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void TheSawmillSealsItsDoorsAndOpensThemWhenAllItsThugsAreDead()
+	{
+		var sawmill = Build(AmbushParts.BuildSawmill);
+		Player.position = new Vector3(8, 0, -8);
+		Run(0.1f);
+		Assert.True(Playing(sawmill.sectorDoor, "BigDoorClose"));
+		Assert.True(Playing(AmbushParts.cellDoors[0], "CellDoorClose"));
+		Assert.True(LevelControl.gameGui.bossPanel.gameObject.activeInHierarchy);
+		for (int i = 0; i < 4; i++)
+		{
+			KillAll();
+			Run(5.5f);
+		}
+		Assert.True(Playing(sawmill.sectorDoor, "BigDoorOpen"));
+		Assert.True(Playing(AmbushParts.cellDoors[0], "CellDoorOpen"));
+		Assert.False(LevelControl.gameGui.bossPanel.gameObject.activeInHierarchy);
+		Assert.Empty(Host.errors);
+	}
+
+	// ---- the bosses, in story level 1 (along x = 0: the player at z = -8) ----
+
+	static T Boss<T>(System.Func<Transform, Vector3, T> build, Vector3 at, System.Action<T> settings = null) where T : Component
+	{
+		Load(1);
+		Player.position = new Vector3(0, 0, -8);
+		T boss = null;
+		Host.BuildScene(() => boss = build(LevelScene.sectors[0].transform, at));
+		settings?.Invoke(boss);
+		return boss;
+	}
+
+	static string Bar()
+	{
+		InGameGUI gui = LevelControl.gameGui;
+		return gui.bossPanel.gameObject.activeInHierarchy ? gui.bossPanel.Find("BossName").GetComponent<UnityEngine.UI.Text>().text + " " + gui.bossHealth.fillAmount.ToString("0.0") : "";
+	}
+
+	[Fact]
+	public void CorpGrabsThePlayerOpensAStabWindowAfterAChaseAndItsLastStabEndsInTheCutscene()
+	{
+		var corp = Boss(AmbushParts.BuildCorp, new Vector3(0, 0, -2), c => c.chaseTime = 3);
+		Run(1);
+		Assert.Equal("Corp 1.0", Bar());
+		Assert.False(corp.thisCollider.enabled);
+		Run(2.5f);
+		Assert.Equal("MakingAttack", Action(corp));
+		Assert.True(LevelControl.playerStateMachine.lockedState);
+		Run(1);
+		Assert.True(PlayerHealth < 100);
+		Heal();
+		Player.position = new Vector3(10, 0, -8);
+		Run(4.5f);
+		Assert.Equal("StartingChainsawSlow", Action(corp));
+		Assert.True(corp.thisCollider.enabled && corp.knifeIcon.activeSelf);
+
+		Shoot(corp, 420);
+		Player.position = corp.transform.position - corp.transform.forward * 1.2f;
+		Player.rotation = corp.transform.rotation;
+		Run(0.1f);
+		Assert.Equal("Corp 0.3", Bar());
+		Stab();
+		Assert.True(corp.deathStab);
+		Assert.True(Playing(corp, "CorpKilled"));
+		Run(3);
+		Assert.True(corp.mainDamageRec.dead);
+		Assert.Equal("", Bar());
+		Run(1.8f);
+		Assert.True(LevelControl.player.GetComponent<Animation>().IsPlaying("RickCorpDeath"));
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void MickeyThrowsStonesTwiceThenABarrelAndABarrelBurstNearHimHurtsHim()
+	{
+		var mickey = Boss(AmbushParts.BuildMickey, new Vector3(0, 0, 4));
+		Run(1.6f);
+		Assert.Equal("ThrowingStones", Action(mickey));
+		Assert.Equal(new Vector3(4, 0, 4), mickey.currentStonePoint.position);
+		Run(1.2f);
+		Assert.True(PlayerHealth < 100);
+		for (int i = 0; i < 500 && !mickey.newBarrel; i++)
+		{
+			Heal();
+			Host.Frame(0.02f);
+		}
+		Assert.Equal("ThrowingBarrel", Action(mickey));
+		Assert.Equal(new Vector3(4, 0, 10), mickey.currentBarrelPoint.position);
+		GameObject barrel = mickey.newBarrel;
+		Assert.Same(mickey.barrel.transform.parent, barrel.transform.parent);
+		for (int i = 0; i < 3; i++) barrel.SendMessage("GetDamage", new DamageParams(Player, barrel.transform.position, 1, 10));
+		Assert.Equal(300, mickey.mainDamageRec.health);
+		Assert.Equal("Reacting", Action(mickey));
+		Host.Frame(0.02f);
+		Assert.Equal("Mickey 0.8", Bar());
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void TsantsaPanicsRunsToItsPointRestsWhenThePlayerFallsBehindAndIsGoneThere()
+	{
+		var tsantsa = Boss(AmbushParts.BuildTsantsa, new Vector3(0, 0, -6));
+		Run(1);
+		Assert.Equal("Tsantsa 1.0", Bar());
+		Assert.Equal("PanicState", Action(tsantsa));
+		Run(1);
+		Assert.Equal("RunningToTheEnd", Action(tsantsa));
+		Run(5.8f);
+		Assert.Equal("TiredUpdate", Action(tsantsa));
+		Player.position = tsantsa.transform.position - new Vector3(0, 0, 5);
+		Run(0.1f);
+		Assert.Equal("RunningToTheEnd", Action(tsantsa));
+		Run(3);
+		Assert.False(tsantsa);
+		Assert.Empty(Host.errors);
+	}
+}
