@@ -11,6 +11,8 @@ using UnityEngine.UI;
 //                      holds its note and music triggers
 //   Doors              the sector doors the portal closes and opens
 //   Portals            the MidSectorPortal between sector 1 and sector 2
+//   Sector1, Sector2   also the story parts: the sectors' enemies, messages, diary, cutscenes, conveyor,
+//                      ambush, and the pause menu's extra buttons (LevelStory)
 //   Sector1/Props      the props yard east of the start and, in level 1, the tutorial west (LevelProps)
 //   Sector1/Items      things lying behind the start (x = 0, z = -3.5..-9.5) to be taken: a weapon,
 //                      ammunition, a grenade, a health pack, and the ammunition crate (PlayerScene)

@@ -1,11 +1,11 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 // The story parts of a level scene that LevelScene's builders leave out: the enemies the sectors'
 // spawners make (LevelSpec.sectorEnemies), the messages, the diary, the cutscenes, the conveyor, the
 // restart zone, the ambush, the calm music, and the pause menu's quality, frame-rate and next-level
 // buttons. Built by LevelScene.Build after the rest, off the straight path from the start to the
-// portal (along x = 0), so a walk along +z meets only LevelScene's own triggers.
+// portal (along x = 0), so a walk along +z meets only LevelScene's own triggers. The camera trigger
+// and the restart zone take any body that enters (their scripts test no layer).
 //   Sector1, east row (z = 0, the player walks there with "d", 5 units a second; the yard of
 //   LevelProps begins at x = 14):
 //     x = 3.5  SmsTrigger      SMSTrigger, a plain message
@@ -33,8 +33,6 @@ public static class LevelStory
 	public static VideoCutscene video;
 	public static GameObject conveyor;
 	public static SpawnTrigger ambush;
-
-	public const float East = 0f;
 
 	public static void Build()
 	{

@@ -3,7 +3,7 @@ using System.Globalization;
 using UnityEngine;
 
 // "player": the state of the player in a level, read from the scripts where they keep it: where he stands
-// and how fast he moves, the camera (yaw, pitch, distance, first or third person, zoomed), the weapon
+// and how fast he moves, whether he aims (and the crosshair shows), the camera (yaw, pitch, distance, first or third person, zoomed), the weapon
 // slots and the one held, the ammunition pools, grenades, the health pack, health, and the locks.
 public static class PlayerReport
 {
@@ -28,7 +28,7 @@ public static class PlayerReport
 		PlayerDamageReciever damage = LevelControl.playerDamage;
 		Vector3 v = player.GetComponent<CharacterController>().velocity;
 		lines.Add("[player] at " + V(t.position) + " facing " + N(t.eulerAngles.y) + ", speed " + N(new Vector3(v.x, 0, v.z).magnitude)
-			+ (state.aimed ? ", aiming" : "") + (state.lockedState ? ", locked" : "") + (state.charMot.canControl ? "" : ", no control")
+			+ (state.aimed ? ", aiming" : "") + (LevelControl.gameGui.crossGui.enabled ? ", crosshair" : "") + (state.lockedState ? ", locked" : "") + (state.charMot.canControl ? "" : ", no control")
 			+ (state.semiLockedState ? ", carrying" : ""));
 		lines.Add("[player] camera yaw " + N(motion.cameraVector.x) + " pitch " + N(motion.cameraVector.y)
 			+ (motion.fpsMode ? ", first person" : ", distance " + N(motion.cameraDistance)) + (motion.zoomed ? ", zoomed" : "")

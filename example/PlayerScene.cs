@@ -56,8 +56,8 @@ public static class PlayerScene
 		return Item("HealthPack", "HealthPack", position, parent);
 	}
 
-	/// <summary>The breakable ammunition crate (AmmoBox): a solid box, the wider trigger "DamRec" (layer
-	/// 12) that takes the hits and blasts and passes them on, its "Hit" and "Open" clips, the light over it, and inside
+	/// <summary>The breakable ammunition crate (AmmoBox): a solid box in the slightly wider "DamRec"
+	/// (layer 12) that takes the hits and blasts and passes them on, its "Hit" and "Open" clips, the light over it, and inside
 	/// ("Contents", shown when it opens) rifle and pistol ammunition.</summary>
 	public static AmmoBox AmmoCrate(Vector3 position, Transform parent = null)
 	{
@@ -67,10 +67,9 @@ public static class PlayerScene
 		box.size = new Vector3(0.8f, 0.8f, 0.8f);
 		GameObject damRec = LevelScene.Object("DamRec", go.transform, position, typeof(BoxCollider));
 		damRec.layer = 12; // shots and blasts reach it, the aim that fires by itself does not
-		var trigger = damRec.GetComponent<BoxCollider>();
-		trigger.center = box.center;
-		trigger.size = box.size + new Vector3(0.1f, 0.1f, 0.1f);
-		trigger.isTrigger = true;
+		var hull = damRec.GetComponent<BoxCollider>();
+		hull.center = box.center;
+		hull.size = box.size + new Vector3(0.1f, 0.1f, 0.1f);
 		var receiver = damRec.AddComponent<DamageReciever>();
 		receiver.sendMessageMode = true;
 		receiver.mainReciever = go;

@@ -149,6 +149,13 @@ public class MeleeGuyUbotExt : Ubot
 
     public override void MakeSimpleAttack()
     {
+        // The mood rolled by the last attack makes this one a leap.
+        if (inMoodToJump)
+        {
+            inMoodToJump = false;
+            MakeJumpAttack();
+            return;
+        }
         damageDone = false;
         // Random.Range(-1, 1) on integers returns -1 or 0, so this is a 50% chance.
         inMoodToJump = 0 > Random.Range(-1, 1);

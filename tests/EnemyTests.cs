@@ -97,6 +97,28 @@ public class EnemyTests : EngineTest
 	}
 
 	[Fact]
+	public void AShieldGuyDropsItsShieldNotItsGunAndAGrenadierThrowsItsGrenadeAtThePlayer()
+	{
+		StartLevel();
+		GameObject shieldGuy = Spawn("Spec/ShieldGuy", new Vector3(8, 0, 30), 0);
+		Run(0.1f);
+		Hit(shieldGuy, "metarig/hips/spine/chest/neck/head", 50);
+		Assert.True(shieldGuy.GetComponent<MainDamageReciever>().dead);
+		Assert.False(shieldGuy.GetComponent<ShieldGuy>().shieldRef.activeSelf);
+		Assert.NotNull(GameObject.Find("Shield(Clone)"));
+		Assert.Equal(-100, LevelControl.objPools.usps[0].transform.position.y);
+
+		Run(10);
+		LevelControl.playerDamage.debugImmortal = true;
+		var grom = Spawn("Spec/GromSpecialUbot", new Vector3(0, 0, 8)).GetComponent<GromSpecialUbot>();
+		for (int i = 0; i < 2000 && grom.currentAction.Method.Name != "EndThrowingGrenade"; i++) Host.Frame(0.02f);
+		Assert.Equal("EndThrowingGrenade", grom.currentAction.Method.Name);
+		Assert.True(grom.grenadeScript.grenadeRenderer.enabled);
+		Assert.True(grom.grenade.GetComponent<Rigidbody>().velocity.z < -5);
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
 	public void BotAnimationLayersItsClipsBlendsWalkAndRunSendsFootstepsAndTurnsItsHead()
 	{
 		StartLevel();
@@ -149,10 +171,13 @@ public class EnemyTests : EngineTest
 		Assert.True(melee.aniManager.thisAnimation.IsPlaying("Attack01") || melee.aniManager.thisAnimation.IsPlaying("Attack02"));
 		Assert.True(PlayerHealth < 100);
 
-		// nothing in the scripts starts the leap (inMoodToJump is set and never read): started here
+		// the mood rolled by one attack makes the next a leap
 		float health = PlayerHealth;
 		Vector3 from = knifeman.transform.position;
-		melee.MakeJumpAttack();
+		melee.inMoodToJump = true;
+		melee.StartPursuit();
+		Run(0.1f);
+		Assert.True(melee.aniManager.thisAnimation.IsPlaying("MgJumpAttack"));
 		Run(1.3f);
 		Assert.True(PlayerHealth < health);
 		Assert.NotEqual(from, knifeman.transform.position);
@@ -345,6 +370,7 @@ public class EnemyTests : EngineTest
 		Host.Frame(0.02f);
 		Assert.False(control);
 		Assert.Equal(1, Application.loadedLevel);
+		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
@@ -457,6 +483,7 @@ public class EnemyTests : EngineTest
 		LevelControl.playerWeapon.LoudSphere(8f, 1f);
 		Assert.Equal("Confusion", near.currentAction.Method.Name);
 		Assert.Equal("Idling", far.currentAction.Method.Name);
+		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
@@ -473,27 +500,5 @@ public class EnemyTests : EngineTest
 			gun.ParseSettingsFile();
 			Assert.Equal((weapon.damage, weapon.magazine, weapon.magazine, weapon.rays), (gun.damage, gun.magazineSize, gun.bulletsLeft, gun.directions.Length));
 		}
-	}
-
-	[Fact]
-	public void AShieldGuyDropsItsShieldNotItsGunAndAGrenadierThrowsItsGrenadeAtThePlayer()
-	{
-		StartLevel();
-		GameObject shieldGuy = Spawn("Spec/ShieldGuy", new Vector3(8, 0, 30), 0);
-		Run(0.1f);
-		Hit(shieldGuy, "metarig/hips/spine/chest/neck/head", 50);
-		Assert.True(shieldGuy.GetComponent<MainDamageReciever>().dead);
-		Assert.False(shieldGuy.GetComponent<ShieldGuy>().shieldRef.activeSelf);
-		Assert.NotNull(GameObject.Find("Shield(Clone)"));
-		Assert.Equal(-100, LevelControl.objPools.usps[0].transform.position.y);
-
-		Run(10);
-		LevelControl.playerDamage.debugImmortal = true;
-		var grom = Spawn("Spec/GromSpecialUbot", new Vector3(0, 0, 8)).GetComponent<GromSpecialUbot>();
-		for (int i = 0; i < 2000 && grom.currentAction.Method.Name != "EndThrowingGrenade"; i++) Host.Frame(0.02f);
-		Assert.Equal("EndThrowingGrenade", grom.currentAction.Method.Name);
-		Assert.True(grom.grenadeScript.grenadeRenderer.enabled);
-		Assert.True(grom.grenade.GetComponent<Rigidbody>().velocity.z < -5);
-		Assert.Empty(Host.errors);
 	}
 }

@@ -51,17 +51,17 @@ public class PlayerRulesTests : PlayerTest
 		P.position = new Vector3(0, 2, -5);
 		Run(0.3f);
 		Hold("w", 0.5f);
-		Run(0.2f);
+		Run(0.6f);
 		Assert.True(P.position.y < 0.1f);
 		Assert.Equal(100, D.health);
 
 		P.position = new Vector3(6, 25, -5);
 		Run(0.3f);
 		Hold("w", 0.5f);
-		Run(1.5f);
+		Run(1.8f); // past 100 (6 a unit) on the way down
 		Assert.True(Ani.IsPlaying("FallingToDeath"));
 		Assert.False(D.dead);
-		Run(1.5f);
+		Run(1);
 		Assert.True(D.dead && D.health > 0);
 		Assert.Empty(Host.errors);
 	}
@@ -73,8 +73,7 @@ public class PlayerRulesTests : PlayerTest
 		foreach (float yaw in new float[] { 100, 180 })
 		{
 			GameObject bot = Enemy("Thug/Ubot", new Vector3(0, 0, 1.2f), yaw);
-			Run(0.1f);
-			Key("mouse 1");
+			Key("mouse 1"); // before the enemy turns to face the player
 			string stab = yaw == 180 ? "FrontStab" : "BackStab";
 			Assert.True(Ani.IsPlaying(stab));
 			Assert.Same(yaw == 180 ? bot.GetComponent<Ubot>().ReturnFrontstabAnimation() : bot.GetComponent<Ubot>().ReturnBackstabAnimation(), Ani[stab].clip);
