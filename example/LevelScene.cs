@@ -230,10 +230,11 @@ public static class LevelScene
 		return spawner;
 	}
 
-	/// <summary>A trigger box at a world position.</summary>
+	/// <summary>A trigger box at a world position, on layer 1, which the player's shots pass through.</summary>
 	public static GameObject Trigger(string name, Transform parent, Vector3 position, Vector3 size)
 	{
 		GameObject go = Object(name, parent, position, typeof(BoxCollider));
+		go.layer = 1;
 		var box = go.GetComponent<BoxCollider>();
 		box.size = size;
 		box.isTrigger = true;

@@ -32,7 +32,7 @@ public static class PlayerReport
 			+ (state.semiLockedState ? ", carrying" : ""));
 		lines.Add("[player] camera yaw " + N(motion.cameraVector.x) + " pitch " + N(motion.cameraVector.y)
 			+ (motion.fpsMode ? ", first person" : ", distance " + N(motion.cameraDistance)) + (motion.zoomed ? ", zoomed" : "")
-			+ (state.cameraIsLocked ? ", over the shoulder" : "") + ", at " + V(MotorMotionInput.cameraObject.position));
+			+ (state.cameraIsLocked && !motion.fpsMode ? ", over the shoulder" : "") + ", at " + V(MotorMotionInput.cameraObject.position));
 		var slots = new List<string>();
 		for (int i = 0; i < weapons.weapons.Length; i++)
 			slots.Add((i == weapons.currentWeapon ? "*" : "") + i + ":" + (weapons.weapons[i] != null ? weapons.weapons[i].name : "-"));

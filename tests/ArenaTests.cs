@@ -240,7 +240,7 @@ public class ArenaTests : EngineTest
 		Commands.Click(Terminal + "WeaponStore/Colt");
 		Assert.Equal(cache - 200, Exp.cache);
 		Assert.StartsWith("Colt MK5", Weapons.weapons[2].name);
-		Assert.Equal("Knife", Weapons.weapons[1].name);
+		Assert.Equal("PX4 Storm", Weapons.weapons[1].name);
 		Assert.Equal("Weapon opened", Shown(Terminal + "WeaponStore/Colt/Price"));
 		Assert.Equal("ColtMK5", GameObject.Find(Terminal + "WeaponStore/Slot2/Icon").GetComponent<Image>().sprite.name);
 

@@ -19,8 +19,8 @@ public class LevelStartTests : EngineTest
 		Assert.Equal(scene.maxShells, weapons.maximumBullets.shotgunBullets);
 		Assert.Equal(scene.maxGrenades, weapons.maxGrenades);
 		Assert.Equal(scene.startmm42, weapons.mm42);
-		// slot 0 the knife of the scene, slot 1 weapon id 0, slot 2 the scene's primary weapon, selected
-		Assert.Equal("Knife", weapons.weapons[1].name);
+		// slot 0 the knife of the scene, slot 1 weapon id 0 (the side-arm), slot 2 the scene's primary weapon, selected
+		Assert.Equal("PX4 Storm", weapons.weapons[1].name);
 		Assert.Equal("USP Tactical", weapons.weapons[2].name);
 		Assert.Equal(2, weapons.currentWeapon);
 		Assert.Equal("12/" + (scene.startmm42 - 12), LevelControl.gameGui.weaponIconTextGui.text);

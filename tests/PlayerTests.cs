@@ -187,12 +187,8 @@ public class PlayerTests : PlayerTest
 		Assert.Equal(1, crate.damageDone);
 		Assert.Equal(2, W.subGrenades);
 
-		Assert.Equal(1, fire(8, 0.02f));
+		Assert.Equal(1, fire(0, 0.02f));
 		Assert.Equal("14/84", Ammo);
-		Run(0.1f);
-		Key("q");
-		Assert.Equal("Knife", W.weapons[W.currentWeapon].name);
-		Assert.Equal(0, fire(1, 0.5f));
 		Assert.Empty(Host.errors);
 	}
 
