@@ -118,13 +118,8 @@ public static class LevelScene
 	{
 		loadScreen = Ui.Object("LoadScreenCanvas", null, typeof(RectTransform));
 		var splash = loadScreen.AddComponent<SplashScreen>();
-		Transform black = Ui.Panel("Black", loadScreen.transform);
-		splash.blackImg = black.gameObject.AddComponent<Image>();
-		splash.blackImg.color = Color.black;
-		splash.picture = Ui.Image("Picture", black);
-		splash.text = Ui.Label("Text", black, "");
-		splash.levelSplashes = new Sprite[Scenes.Arena + 1];
-		for (int i = 0; i < splash.levelSplashes.Length; i++) splash.levelSplashes[i] = Ui.Sprite("Splash" + i);
+		Ui.SplashPanel(loadScreen.transform, out splash.blackImg, out splash.picture, out splash.text);
+		splash.levelSplashes = Ui.Splashes();
 		return splash;
 	}
 

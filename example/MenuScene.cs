@@ -72,13 +72,8 @@ public static class MenuScene
 	{
 		GameObject canvas = Ui.Object("SplashCanvas", null, typeof(RectTransform));
 		var splash = canvas.AddComponent<SplashScreenMenu>();
-		Transform black = Ui.Panel("Black", canvas.transform);
-		splash.blackImg = black.gameObject.AddComponent<Image>();
-		splash.blackImg.color = Color.black;
-		splash.picture = Ui.Image("Picture", black);
-		splash.text = Ui.Label("Text", black, "");
-		splash.levelSplashes = new Sprite[Scenes.Arena + 1];
-		for (int i = 0; i < splash.levelSplashes.Length; i++) splash.levelSplashes[i] = Ui.Sprite("Splash" + i);
+		Ui.SplashPanel(canvas.transform, out splash.blackImg, out splash.picture, out splash.text);
+		splash.levelSplashes = Ui.Splashes();
 		return splash;
 	}
 

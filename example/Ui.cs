@@ -68,6 +68,24 @@ public static class Ui
 		return d;
 	}
 
+	/// <summary>A loading splash's "Black" panel: the black image, the level's picture and the loading text.</summary>
+	public static void SplashPanel(Transform canvas, out Image black, out Image picture, out Text text)
+	{
+		Transform panel = Panel("Black", canvas);
+		black = panel.gameObject.AddComponent<Image>();
+		black.color = Color.black;
+		picture = Image("Picture", panel);
+		text = Label("Text", panel, "");
+	}
+
+	/// <summary>The splash pictures, one per build index.</summary>
+	public static Sprite[] Splashes()
+	{
+		var splashes = new Sprite[Scenes.Arena + 1];
+		for (int i = 0; i < splashes.Length; i++) splashes[i] = Sprite("Splash" + i);
+		return splashes;
+	}
+
 	/// <summary>A blank placeholder for art the scene would hold.</summary>
 	public static Sprite Sprite(string name) { return new Sprite { name = name }; }
 }
