@@ -224,12 +224,6 @@ namespace UnityEngine
 			if (s != null) Halt(s);
 		}
 
-		public void Rewind(string name)
-		{
-			AnimationState s = Find(name);
-			if (s != null) s.time = 0f;
-		}
-
 		static void Start(AnimationState s, float weight)
 		{
 			if (!s.enabled) s.justStarted = true;

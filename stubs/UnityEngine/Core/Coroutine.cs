@@ -20,7 +20,6 @@ namespace UnityEngine
 	{
 		internal readonly MonoBehaviour owner;
 		internal readonly IEnumerator routine;
-		internal string methodName;
 		internal bool done;
 		internal object waiting;
 		internal float resumeAt;

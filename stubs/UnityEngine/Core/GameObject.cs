@@ -99,11 +99,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return Host.AllObjects().FindAll(go => go.objectTag == tag && go.activeInHierarchy).ToArray();
-		}
-
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
 		public Component AddComponent(Type type)
@@ -174,16 +169,6 @@ namespace UnityEngine
 			foreach (Transform child in go.transform.children) CollectInChildren(child.gameObject, type, includeInactive, found);
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transform; t != null; t = t.parent)
-			{
-				Component c = t.gameObject.GetComponent(typeof(T));
-				if (c != null) return (T)(object)c;
-			}
-			return default;
-		}
-
 		// Messages: every script on the object, the most-derived method of that name.
 		public void SendMessage(string methodName) { SendMessage(methodName, null, false, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, true, SendMessageOptions.RequireReceiver); }
@@ -194,26 +179,6 @@ namespace UnityEngine
 		{
 			if (!Messages.Send(this, methodName, value, hasValue) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
-		}
-
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-		{
-			bool received = false;
-			foreach (Transform t in transform.GetComponentsInChildren<Transform>())
-				received |= Messages.Send(t.gameObject, methodName, value, value != null);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver! (" + name + ")");
-		}
-
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			bool received = false;
-			for (Transform t = transform; t != null; t = t.parent)
-				received |= Messages.Send(t.gameObject, methodName, value, value != null);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessageUpwards " + methodName + " has no receiver! (" + name + ")");
 		}
 	}
 }

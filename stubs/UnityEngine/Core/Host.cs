@@ -185,8 +185,7 @@ namespace UnityEngine
 				foreach (MonoBehaviour.Invocation inv in mb.invokes.ToArray())
 				{
 					if (Time.time < inv.due || !mb.invokes.Contains(inv)) continue;
-					if (inv.repeat > 0) inv.due += inv.repeat;
-					else mb.invokes.Remove(inv);
+					mb.invokes.Remove(inv);
 					Messages.Invoke(mb, inv.method, null, false, out bool found);
 					if (!found) Debug.LogError("Trying to Invoke method: " + mb.GetType().Name + "." + inv.method + " couldn't be called.");
 				}

@@ -60,8 +60,6 @@ namespace UnityEngine
 			return fallback;
 		}
 
-		internal static bool Has(MonoBehaviour mb, string name) { return Candidates(mb.GetType(), name).Length > 0; }
-
 		// Calls the method; an IEnumerator result is started as a coroutine. Exceptions are logged, as Unity does.
 		internal static object Invoke(MonoBehaviour mb, string name, object value, bool hasValue, out bool found)
 		{
@@ -85,11 +83,7 @@ namespace UnityEngine
 		{
 			if (Candidates(mb.GetType(), name).Length == 0) return false;
 			object result = Invoke(mb, name, value, hasValue, out bool found);
-			if (result is IEnumerator routine && !mb.destroyed)
-			{
-				Coroutine co = mb.StartCoroutine(routine);
-				co.methodName = name;
-			}
+			if (result is IEnumerator routine && !mb.destroyed) mb.StartCoroutine(routine);
 			return found;
 		}
 

@@ -17,7 +17,6 @@ namespace UnityEngine
 		{
 			public string method;
 			public float due;
-			public float repeat;
 		}
 
 		public bool useGUILayout { get; set; } = true;
@@ -26,21 +25,10 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time)
 		{
-			invokes.Add(new Invocation { method = methodName, due = Time.time + time, repeat = -1f });
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			invokes.Add(new Invocation { method = methodName, due = Time.time + time, repeat = repeatRate });
+			invokes.Add(new Invocation { method = methodName, due = Time.time + time });
 		}
 
 		public void CancelInvoke() { invokes.Clear(); }
-
-		public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
-
-		public bool IsInvoking() { return invokes.Count > 0; }
-
-		public bool IsInvoking(string methodName) { return invokes.Exists(i => i.method == methodName); }
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -48,32 +36,6 @@ namespace UnityEngine
 			coroutines.Add(co);
 			co.Step();
 			return co;
-		}
-
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			object result = Messages.Invoke(this, methodName, value, value != null, out bool found);
-			if (!found) Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-			return result is IEnumerator e ? StartCoroutine(e) : null;
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null) routine.Stop();
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine co in coroutines.ToArray())
-				if (co.routine == routine) co.Stop();
-		}
-
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine co in coroutines.ToArray())
-				if (co.methodName == methodName) co.Stop();
 		}
 
 		public void StopAllCoroutines()

@@ -59,7 +59,6 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode key) { return GetKeyUp(Name(key)); }
 		public static bool GetMouseButton(int button) { return GetKey("mouse " + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown("mouse " + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp("mouse " + button); }
 
 		// Axes: a value the host set, else the keys Unity's default input settings give them.
 		public static float GetAxis(string axisName)
@@ -73,16 +72,12 @@ namespace UnityEngine
 			}
 		}
 
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
-
 		static float KeyAxis(string pos, string pos2, string neg, string neg2)
 		{
 			return (held.Contains(pos) || held.Contains(pos2) ? 1f : 0f) - (held.Contains(neg) || held.Contains(neg2) ? 1f : 0f);
 		}
 
 		public static Touch[] touches { get { return touchList.ToArray(); } }
-		public static int touchCount { get { return touchList.Count; } }
-		public static Touch GetTouch(int index) { return touchList[index]; }
 
 		// ---- the host's side ----
 

@@ -39,8 +39,6 @@ namespace UnityEngine
 		public Color color { get; set; } = Color.white;
 
 		public void SetFloat(string name, float value) { floats[name] = value; }
-
-		public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0f; }
 	}
 
 	public class Renderer : Component
@@ -114,8 +112,6 @@ namespace UnityEngine
 			get { return customProjection ?? Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane); }
 			set { customProjection = value; }
 		}
-
-		public void ResetProjectionMatrix() { customProjection = null; }
 
 		/// <summary>World to camera space, looking down -z as OpenGL does.</summary>
 		public Matrix4x4 worldToCameraMatrix

@@ -16,12 +16,6 @@ namespace UnityEngine.Events
 		// by scripts.
 		internal readonly List<(Object target, string method, object argument)> persistentCalls = new List<(Object, string, object)>();
 
-		public int GetListenerCount() { return Count(); }
-
-		public int GetPersistentEventCount() { return persistentCalls.Count; }
-
-		internal abstract int Count();
-
 		internal void InvokePersistent()
 		{
 			foreach (var (target, method, argument) in persistentCalls.ToArray())
@@ -44,8 +38,6 @@ namespace UnityEngine.Events
 
 		public void AddListener(UnityAction call) { listeners.Add(call); }
 
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-
 		public void RemoveAllListeners() { listeners.Clear(); }
 
 		public void Invoke()
@@ -53,8 +45,6 @@ namespace UnityEngine.Events
 			InvokePersistent();
 			foreach (UnityAction call in listeners.ToArray()) call();
 		}
-
-		internal override int Count() { return listeners.Count; }
 	}
 
 	[Serializable]
@@ -64,15 +54,11 @@ namespace UnityEngine.Events
 
 		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
 
-		public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-
 		public void RemoveAllListeners() { listeners.Clear(); }
 
 		public void Invoke(T0 arg0)
 		{
 			foreach (UnityAction<T0> call in listeners.ToArray()) call(arg0);
 		}
-
-		internal override int Count() { return listeners.Count; }
 	}
 }
