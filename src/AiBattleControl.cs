@@ -48,12 +48,12 @@ public class AiBattleControl : MonoBehaviour {
 		lastCamera = rndCam;
 		if (!CameraIsDead(camerasInScene[rndCam])) {
 			camerasInScene[rndCam].SetActive(true);
+			deadCameras = 0;
 			lastTimeCameraChanged = Time.time;
 			cameraTime = Random.Range(5,10);
 		} else if (CameraIsDead(camerasInScene[rndCam])) {
 			deadCameras ++;
 			// The switch to the top camera happens once the dead count reaches length minus one.
-			// The count is never reset, and if it never hits that value the recursion keeps going.
 			if (deadCameras == camerasInScene.Length - 1) {
 				SetTopCamera();
 			} else {

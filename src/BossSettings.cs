@@ -42,7 +42,7 @@ public class BossSettings : MonoBehaviour {
 		LevelControl.gameGui.HideBossHealthBar ();
 		bossIsDead = true;
 		if (postbossObj) {
-			postbossObj.SendMessage ("StartPostBossSequence");
+			postbossObj.SendMessage ("StartCutsceneActions");
 		}
 	}
 

@@ -419,6 +419,8 @@ public class Ubot : ProtoEnemy {
 				else
 					MakeSimpleAttack();
 			} else {
+				if (navAgent.enabled)
+					navAgent.Resume();
 				Navigate(destinationPosition);
 			}
 		} else if (LostEnemy() && !enemyMustRun) {
