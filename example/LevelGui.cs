@@ -165,14 +165,17 @@ public static class LevelGui
 		aim.onValueChanged.AddListener(joystick.SetAimSensivity);
 		Ui.Label("MusicLabel", content, "MUSICVOLUME");
 		MusicPlayer music = canvas.parent.GetComponentInChildren<MusicPlayer>();
+		// the loaders set the widgets from the stored values when the panel first shows
 		Slider musicVolume = Ui.Slider("MusicSlider", content, 0f, 1f);
-		musicVolume.value = PlayerPrefs.HasKey("MusicVolume") ? PlayerPrefs.GetFloat("MusicVolume") : 0.3f;
+		musicVolume.gameObject.AddComponent<MusicVolumePan>();
 		musicVolume.onValueChanged.AddListener(music.SetNewVolume);
 		Toggle trigger = Ui.Toggle("TriggerMode", content, "TRIGGERMODE");
-		trigger.isOn = !PlayerPrefs.HasKey("triggermode") || PlayerPrefs.GetInt("triggermode") == 1;
+		trigger.isOn = true;
+		trigger.gameObject.AddComponent<TriggerModeLoader>();
 		trigger.onValueChanged.AddListener(gameGui.TurnTriggerMode);
 		Toggle fps = Ui.Toggle("FPSMode", content, "FPSMODE");
-		fps.isOn = PlayerPrefs.HasKey("fpsmode") && PlayerPrefs.GetInt("fpsmode") == 1;
+		fps.isOn = false;
+		fps.gameObject.AddComponent<FPSModeLoader>();
 		fps.onValueChanged.AddListener(gameGui.TurnFPSMode);
 
 		Transform debug = Ui.Panel("Debug", panels, false);

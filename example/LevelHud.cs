@@ -80,7 +80,7 @@ public static class LevelHud
 		if (music != null && music.clip != null)
 			lines.Add("[level] music: " + music.clip.name + (music.isPlaying ? "" : " (stopped)") + ", volume " + Number(music.volume));
 		foreach (GameObject go in Host.AllObjects())
-			if (go.activeInHierarchy && go.GetComponent<Camera>() != null && go.name != "PlayerCameraRigth")
+			if (go.activeInHierarchy && go.GetComponent<Camera>() != null && go.GetComponent<Camera>().enabled && go.name != "PlayerCameraRigth")
 				lines.Add("[level] camera: " + ScreenReport.PathOf(go) + " at " + Position(go.transform.position));
 		return lines;
 	}

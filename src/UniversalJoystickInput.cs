@@ -139,8 +139,8 @@ public partial class UniversalJoystick {
 			TryToDisaim();
 			return;
 		}
-		if (weaponScript.action == null)
-			return;
+		if (weaponScript.action == null || (state.lockedState && !state.semiLockedState))
+			return; // a press while an action plays is not a second use
 		bool grenade = weaponScript.action.Method.Name == "AimGrenade";
 		if (!grenade && !weaponScript.actionButtonIsActive)
 			return; // Search leaves the last action set by a weapon already held

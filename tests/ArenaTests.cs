@@ -120,6 +120,18 @@ public class ArenaTests : EngineTest
 	}
 
 	[Fact]
+	public void AKnifemanShotWithThePistolDiesAndPaysItsPrice()
+	{
+		StartArena();
+		Run(20);
+		Input.HoldKey("mouse 1"); // aimed in trigger mode: the pistol fires at what it aims at
+		Run(8);
+		Input.ReleaseKey("mouse 1");
+		Assert.Single(Enemies, e => e.GetComponent<MainDamageReciever>().dead);
+		Assert.Equal("$165", Hud("Cache"));
+	}
+
+	[Fact]
 	public void KillsPayExperienceAndCreditsALevelRaisesTheCapsAndTheLevelIsKeptForTheNextArena()
 	{
 		StartArena();

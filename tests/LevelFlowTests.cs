@@ -293,7 +293,7 @@ public class LevelFlowTests : LevelTest
 	public void ThePoolsPreloadTheLevelsEnemyListAndAnEnemyOffTheListComesFromResources()
 	{
 		StartLevel();
-		Assert.Equal(new[] { "Thug/Ubot", "Neutral/SquareHead" }, ObjectPools.enemyPathList);
+		Assert.Equal(new[] { "Thug/Ubot", "Neutral/SquareHead", "Thug/MeleeGuy" }, ObjectPools.enemyPathList);
 		Assert.Same(Resources.Load("Prefabs/Enemies/Thug/Ubot", typeof(GameObject)), ObjectPools.GetEnemyByType("Thug/Ubot"));
 		Assert.Null(ObjectPools.GetEnemyByType("Spec/Ubot"));
 

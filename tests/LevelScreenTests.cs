@@ -114,8 +114,11 @@ public class LevelScreenTests : LevelTest
 		Assert.False(LevelControl.guiHolder.gameObject.activeSelf);
 		Assert.True(Gui.smsPanel.gameObject.activeSelf);
 		Commands.Click("_global/Menu Canvas/MainPanel/Buttons/Settings");
+		Run(0.02f);
 		Assert.False(Gui.smsPanel.gameObject.activeSelf);
 		string settings = "_global/Menu Canvas/MainPanel/MenuDescription/Settings/ScrollContent/";
+		Assert.True(GameObject.Find(settings + "FPSMode").GetComponent<Toggle>().isOn); // the stored values
+		Assert.False(GameObject.Find(settings + "TriggerMode").GetComponent<Toggle>().isOn);
 		Commands.Click(settings + "QualityHigh");
 		Commands.Click(settings + "Fps60");
 		Commands.Run("toggle " + settings + "FPSMode off");

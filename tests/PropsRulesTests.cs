@@ -131,7 +131,7 @@ public class PropsRulesTests : PropsTest
 		DropBatteryZone zone = L.dropZone;
 		Place(L.Lane7, 5.5f);
 		Assert.Equal("Kick the planks", Prompt);
-		for (int i = 0; i < 10; i++) Use(0.9f);
+		for (int i = 0; i < 10; i++) { Use(0.1f); Use(0.1f); Use(0.7f); } // a press while the kick plays is no kick
 		Assert.Equal(10, zone.legHitCount);
 		Assert.True(zone.transform.Find("Floor").gameObject.activeSelf);
 		Assert.Single(Inbox(), "NOTEWEAKFLOOR");

@@ -266,10 +266,13 @@ public class PropsTests : PropsTest
 		Assert.NotNull(GameObject.Find("DoorSmoke(Clone)"));
 		Assert.False(breakIn.gameObject.activeSelf);
 		Assert.Single(EnemiesNear(breakIn.spawners[0].position, 1));
+		LevelControl.playerWeapon.LoudSphere(15f, 1f); // a shot: the knifeman is confused first
 		Assert.False(breakIn.ambushGen.ambushStarted);
 		Run(2.1f);
 		Assert.True(breakIn.ambushGen.ambushStarted);
 		Assert.Single(LevelScene.levelControl.enemiesOnSector);
+		Run(2.5f);
+		Assert.True(LevelControl.playerDamage.health < 100); // then it closes in and strikes
 		Assert.Empty(Host.errors);
 	}
 
@@ -372,6 +375,20 @@ public class PropsTests : PropsTest
 		Use(1);
 		Assert.DoesNotContain("NOTESOCKET", Inbox());
 		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void OneShotSpringsTheTrapEmpty()
+	{
+		StartLevel();
+		Place(L.Lane8 - 0.5f, L.trap.transform.position.z - 3); // the aimed camera stands off to the right
+		Commands.Run("mouse 0 -12"); // looking down at it
+		Input.PressKey("q"); // the side-arm, whose shots pass the trigger volumes
+		Run(2);
+		Walk("mouse 0", 0.6f);
+		Assert.False(L.trap.GetComponent<Collider>().enabled);
+		Assert.True(L.trap.transform.parent.Find("TrapAnimated").GetComponent<Animation>().IsPlaying("TrapSnap"));
+		Assert.Equal(100, LevelControl.playerDamage.health);
 	}
 
 	[Fact]
