@@ -60,6 +60,7 @@ public static class ArenaScene
 		BuildTurretPost();
 		BuildAmmoPickup();
 		BuildPress();
+		LevelScene.BuildBounds();
 	}
 
 	/// <summary>"ArenaWaveGenerator" with its spawners, terminal and support spawn point.</summary>

@@ -17,6 +17,8 @@ using UnityEngine.UI;
 //   axis <name> <value>|off   hold an input axis ("Horizontal", "Vertical") at a value, or let it go
 //   touch <id> <phase> <x> <y>  a finger on the screen (pixels from the bottom left): began, moved, stationary, ended
 //   player                    print the player in a level: where, camera, weapons and ammunition, health
+//   send <object path> <method>  a message from outside the program (the platform's): calls the method of
+//                             the object's scripts (SendMessage), e.g. send MainMenu OpenResourcesFail
 // Blank lines and lines starting with # are skipped.
 public static class Commands
 {
@@ -42,6 +44,7 @@ public static class Commands
 			case "axis": if (Last(arg) == "off") Input.ClearAxis(Path(arg)); else Input.SetAxis(Path(arg), Number(Last(arg))); break;
 			case "touch": Finger(arg); break;
 			case "player": PlayerReport.Show(); return;
+			case "send": With<Transform>(Path(arg), t => t.gameObject.SendMessage(Last(arg))); break;
 			default: Host.Say("[host] unknown command: " + line); return;
 		}
 		Host.Frame(Step);

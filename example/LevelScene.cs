@@ -57,9 +57,11 @@ public static class LevelScene
 		BuildSectors(2);
 		BuildTriggers();
 		BuildDoorsAndPortal();
+		BuildExit(spec);
 		LevelStory.Build();
 		LevelProps.Build(spec);
 		PlayerScene.BuildItems(sectors[0].transform);
+		BuildBounds();
 	}
 
 	/// <summary>"Player". The engine calls Awake, then Start, in the order the components were added:
@@ -109,6 +111,9 @@ public static class LevelScene
 		global = LevelGui.BuildGlobal();
 		levelControl = global.GetComponent<LevelControl>();
 		gameGui = global.GetComponent<InGameGUI>();
+		// a phone's build of the scene has the joystick in touch mode (the touch pad turns the camera)
+		if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
+			global.GetComponentInChildren<UniversalJoystick>().touchTheScreen = true;
 		return global;
 	}
 
@@ -199,8 +204,116 @@ public static class LevelScene
 		portal.nextSector = 1;
 		portal.prevSectorDoor = doors[0];
 		portal.nextSectorDoor = doors[1];
-		portal.nextSectorSpawnDelay = 10;
-		portal.sectorSpawnMethod = spawnTypes.random;
+		portal.nextSectorSpawnDelay = (int)spec.respawnTime;
+		portal.sectorSpawnMethod = spec.respawnType;
+	}
+
+	/// <summary>The exit area past Door2Exit (z = 40..70, in "Geometry"): "ExitFloor" behind the door, then
+	/// "ExitWalk" along x = 0 (x = -5..5) between two pits to "ExitEnd" (z = 64..70), where the level ends
+	/// (BuildLevelEnd, in sector 2, at z = 67). The pits (z = 46..64) are falls: PlayerStateMachine counts
+	/// the drop from where the fall starts (half a second after leaving the ground), 6 health a unit past
+	/// 3 units, and kills at 100: "LowFloor" (x = -15..-5) lies 8 below, a drop that hurts; "DeepFloor"
+	/// (x = 5..15) lies 30 below, a drop that kills.</summary>
+	public static void BuildExit(LevelSpec levelSpec)
+	{
+		Transform geometry = GameObject.Find("Geometry").transform;
+		float z = SectorLength * 2;
+		LevelProps.Floor("ExitFloor", geometry, new Vector3(0, -0.5f, z + 3), new Vector3(30, 1, 6));
+		LevelProps.Floor("ExitWalk", geometry, new Vector3(0, -0.5f, z + 15), new Vector3(10, 1, 18));
+		LevelProps.Floor("ExitEnd", geometry, new Vector3(0, -0.5f, z + 27), new Vector3(30, 1, 6));
+		LevelProps.Floor("LowFloor", geometry, new Vector3(-10, -8.5f, z + 15), new Vector3(10, 1, 18));
+		LevelProps.Floor("DeepFloor", geometry, new Vector3(10, -30.5f, z + 15), new Vector3(10, 1, 18));
+		BuildLevelEnd(sectors[sectors.Length - 1].transform, new Vector3(0, 1, z + 27), levelSpec);
+	}
+
+	/// <summary>"LevelEnd", a trigger across the end of the exit: the level ends by a movie (VideoCutscene
+	/// with loadLevel) or by a cutscene (CutsceneStartTrigger with isLevelEnd and nextLevel, playing
+	/// "EndCutscene": a fade and a camera), and the next scene of the spec loads.</summary>
+	public static GameObject BuildLevelEnd(Transform sector, Vector3 position, LevelSpec levelSpec)
+	{
+		GameObject go = Trigger("LevelEnd", sector, position, new Vector3(30, 2, 1));
+		if (levelSpec.endsWithMovie)
+		{
+			var movie = go.AddComponent<VideoCutscene>();
+			movie.isTrigger = true;
+			movie.actionAnimation = LevelPlayer.Clip("RickWatch", 1f, WrapMode.Once);
+			movie.cutsceneName = levelSpec.sceneName + "End";
+			movie.loadLevel = levelSpec.nextLevel;
+			return go;
+		}
+		GameObject cutscene = Object("EndCutscene", sector, position + new Vector3(0, 0, 2));
+		var animation = cutscene.AddComponent<Animation>();
+		AnimationClip clip = LevelPlayer.Clip("LevelEndCutscene", 3f, WrapMode.Once);
+		clip.AddEvent(new AnimationEvent { time = 0.1f, functionName = "ScreenFadeOut", floatParameter = 1 });
+		clip.AddEvent(new AnimationEvent { time = 2.9f, functionName = "StopCutscene" });
+		animation.clip = clip;
+		animation.clips = new[] { clip };
+		animation.playAutomatically = false;
+		var manager = cutscene.AddComponent<CutsceneManager>();
+		manager.disableControls = true;
+		GameObject camera = Object("Camera", cutscene.transform, position + new Vector3(0, 3, 4), typeof(Camera));
+		camera.SetActive(false);
+		manager.cutsceneCameras = new[] { camera.GetComponent<Camera>() };
+		cutscene.SetActive(false);
+		var end = go.AddComponent<CutsceneStartTrigger>();
+		end.cutscene = cutscene;
+		end.catchEndOfCutscene = true;
+		end.destroyEnemies = true;
+		end.isLevelEnd = true;
+		end.nextLevel = levelSpec.nextLevel;
+		return go;
+	}
+
+	/// <summary>"Bounds" (in "Geometry"): invisible walls, 4 high, along the open edges of every floor (a
+	/// layer-9 box no more than 1 thick and at least 2 across), so that no one falls off the level. An edge
+	/// stays open where another floor lies just beyond it no more than a step (0.5) higher: the passage to a
+	/// floor that touches it, or the drop onto a lower one. Built last, over every floor the scene holds.</summary>
+	public static GameObject BuildBounds()
+	{
+		var floors = new System.Collections.Generic.List<Bounds>();
+		foreach (GameObject go in Host.AllObjects())
+		{
+			var box = go.GetComponent<BoxCollider>();
+			if (go.layer != 9 || box == null || box.isTrigger || !box.enabled) continue;
+			Bounds b = box.bounds;
+			if (b.size.y <= 1 && b.size.x >= 2 && b.size.z >= 2) floors.Add(b);
+		}
+		GameObject bounds = Object("Bounds", GameObject.Find("Geometry").transform, Vector3.zero);
+		foreach (Bounds floor in floors)
+			for (int side = 0; side < 4; side++)
+			{
+				bool alongX = side < 2; // the edges at min z and max z run along x
+				float outward = side % 2 == 0 ? -1 : 1;
+				float edge = alongX ? (outward < 0 ? floor.min.z : floor.max.z) : (outward < 0 ? floor.min.x : floor.max.x);
+				float probe = edge + outward * 0.05f;
+				var open = new System.Collections.Generic.List<Vector2>();
+				foreach (Bounds other in floors)
+				{
+					float lo = alongX ? other.min.z : other.min.x, hi = alongX ? other.max.z : other.max.x;
+					if (other.max.y <= floor.max.y + 0.5f && probe >= lo && probe <= hi)
+						open.Add(alongX ? new Vector2(other.min.x, other.max.x) : new Vector2(other.min.z, other.max.z));
+				}
+				open.Sort((a, b) => a.x.CompareTo(b.x));
+				float from = alongX ? floor.min.x : floor.min.z, to = alongX ? floor.max.x : floor.max.z;
+				foreach (Vector2 gap in open)
+				{
+					if (gap.x > from) Wall(bounds.transform, floor, alongX, edge + outward * 0.1f, from, Mathf.Min(gap.x, to));
+					from = Mathf.Max(from, gap.y);
+				}
+				if (to > from) Wall(bounds.transform, floor, alongX, edge + outward * 0.1f, from, to);
+			}
+		return bounds;
+	}
+
+	static void Wall(Transform parent, Bounds floor, bool alongX, float at, float from, float to)
+	{
+		if (to - from < 0.01f) return;
+		float middle = (from + to) / 2;
+		Vector3 center = alongX ? new Vector3(middle, floor.max.y + 2, at) : new Vector3(at, floor.max.y + 2, middle);
+		Vector3 size = alongX ? new Vector3(to - from, 4, 0.2f) : new Vector3(0.2f, 4, to - from);
+		GameObject wall = Object("Bound", parent, center, typeof(BoxCollider));
+		wall.layer = 9;
+		wall.GetComponent<BoxCollider>().size = size;
 	}
 
 	// ---- parts ----

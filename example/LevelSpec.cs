@@ -23,9 +23,15 @@ public class LevelSpec
 	public int maxBullets = 50;
 	public int maxGrenades = 2;
 
+	// how LevelControl brings dead enemies back, from the start and past the portal (MidSectorPortal)
 	public spawnTypes respawnType = spawnTypes.random;
 	public float respawnTime = 10;
 	public bool spawnByFurtherSpawner = true;
+
+	// the level's end past the exit (LevelScene.BuildLevelEnd): the scene it loads next, by a movie
+	// (VideoCutscene) or by a cutscene (CutsceneStartTrigger)
+	public int nextLevel;
+	public bool endsWithMovie;
 
 	// the player's pose at the start of sector 1 (the scene's own placement of "Player")
 	public Vector3 playerPosition = Vector3.zero;
@@ -52,7 +58,16 @@ public class LevelSpec
 			actionMusic = "Level" + index + "Action",
 			// the second sector holds a gangster soldier and a square-head
 			sectorEnemies = new[] { new firstGen[0], new[] { firstGen.Ubot, firstGen.SquareHead } },
+			// the chapters follow each other; the last one ends in the final movie
+			nextLevel = index < 6 ? index + 1 : Scenes.FinalMovie,
+			endsWithMovie = index % 2 == 0,
 		};
+		// level 2 brings all its dead back at once, every 30 seconds
+		if (index == 2)
+		{
+			spec.respawnType = spawnTypes.burst;
+			spec.respawnTime = 30;
+		}
 		// later chapters hand out the second pistol and more ammunition
 		if (index >= 3)
 		{

@@ -81,7 +81,7 @@ public static class Ui
 	/// <summary>The splash pictures, one per build index.</summary>
 	public static Sprite[] Splashes()
 	{
-		var splashes = new Sprite[Scenes.Arena + 1];
+		var splashes = new Sprite[Scenes.FinalMovie + 1];
 		for (int i = 0; i < splashes.Length; i++) splashes[i] = Sprite("Splash" + i);
 		return splashes;
 	}
