@@ -265,7 +265,8 @@ public static class LevelScene
 	}
 
 	/// <summary>"Bounds" (in "Geometry"): invisible walls, 4 high, along the open edges of every floor (a
-	/// layer-9 box no more than 1 thick and at least 2 across), so that no one falls off the level. An edge
+	/// layer-9 box no more than 1 thick and at least 2 across), so that no one falls off the level; they are
+	/// on layer 2 (Ignore Raycast), so they stop the player but not sight, shots or the fall check. An edge
 	/// stays open where another floor lies just beyond it no more than a step (0.5) higher: the passage to a
 	/// floor that touches it, or the drop onto a lower one. Built last, over every floor the scene holds.</summary>
 	public static GameObject BuildBounds()
@@ -312,7 +313,7 @@ public static class LevelScene
 		Vector3 center = alongX ? new Vector3(middle, floor.max.y + 2, at) : new Vector3(at, floor.max.y + 2, middle);
 		Vector3 size = alongX ? new Vector3(to - from, 4, 0.2f) : new Vector3(0.2f, 4, to - from);
 		GameObject wall = Object("Bound", parent, center, typeof(BoxCollider));
-		wall.layer = 9;
+		wall.layer = 2;
 		wall.GetComponent<BoxCollider>().size = size;
 	}
 

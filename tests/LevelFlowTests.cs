@@ -267,6 +267,45 @@ public class LevelFlowTests : LevelTest
 	}
 
 	[Fact]
+	public void Level2sPortalPassesOnItsBurstRespawnWhichBringsItsDeadBackAllAtOnceAfterItsTime()
+	{
+		Scenes.Register();
+		Host.LoadScene(2);
+		Run(0.1f);
+		LevelControl.playerDamage.InvSet(true);
+		Player.position = new Vector3(0, 0, 21);
+		Run(0.1f);
+		foreach (Transform enemy in Level.enemiesOnSector) Kill(enemy.gameObject);
+		Run(29.5f);
+		Assert.All(Level.enemiesOnSector, e => Assert.True(e.GetComponent<MainDamageReciever>().dead));
+		Run(0.5f);
+		Assert.All(Level.enemiesOnSector, e => Assert.False(e.GetComponent<MainDamageReciever>().dead));
+	}
+
+	[Fact]
+	public void TheExitsPitsHurtAndKillAndTheFloorsEdgesHoldThePlayer()
+	{
+		StartLevel(save: SavedInSector1);
+		Level.DestroyAllEnemies();
+		Player.position = new Vector3(0, 0, 43);
+		Walk("d", 4);
+		Assert.Equal(14.65f, Player.position.x, 2);
+
+		Player.position = new Vector3(-4.5f, 0, 50);
+		Walk("a", 1);
+		Run(2);
+		Assert.Equal(-8, Player.position.y, 1);
+		Assert.InRange(LevelControl.playerDamage.health, 60, 90);
+		Assert.False(LevelControl.playerDamage.dead);
+
+		Player.position = new Vector3(4.5f, 0, 50);
+		Walk("d", 1);
+		Run(3);
+		Assert.Equal(-30, Player.position.y, 1);
+		Assert.True(LevelControl.playerDamage.dead);
+	}
+
+	[Fact]
 	public void TheAmbushTriggerRevivesTheDeadGangsterAtItsFirstSpotAndMakesANewOneForTheSecond()
 	{
 		StartInSector1(spawnTypes.manual, 10);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class LevelStartTests : EngineTest
@@ -27,5 +28,29 @@ public class LevelStartTests : EngineTest
 		Assert.Equal("hp: 100", LevelControl.gameGui.healthTextGui.text);
 		Assert.Equal(1, PlayerPrefs.GetInt("Level1IsOpened"));
 		Assert.Equal(1, PlayerPrefs.GetInt("LastPlayedLevel"));
+	}
+
+	[Fact]
+	public void OnAPhoneTheMenuKeepsItsRatingAndVersionThePlatformsMessageShowsTheWarningAndTheLevelLooksByTouch()
+	{
+		Application.platform = RuntimePlatform.Android;
+		PlayerPrefs.SetString("Language", "English");
+		Scenes.Register();
+		Host.LoadScene(Scenes.Menu);
+		Host.Frame(0.02f);
+		Assert.NotNull(GameObject.Find("MainMenu/MainPart/RateUs"));
+		Assert.Equal("ver: 1.0", GameObject.Find("MainMenu/MainPart/Version").GetComponent<Text>().text);
+
+		Commands.Run("send MainMenu OpenResourcesFail");
+		Assert.Null(GameObject.Find("MainMenu/MainPart"));
+		Assert.StartsWith("Game resources not found.", GameObject.Find("MainMenu/ResourcesPanel/Warning").GetComponent<Text>().text);
+
+		Host.LoadScene(1);
+		Host.Frame(0.02f);
+		Commands.Run("touch 2 began 900 500");
+		Commands.Run("touch 2 moved 1000 500");
+		Commands.Run("mouse 10 0");
+		// 100 pixels of 1280 across 360 degrees, times the look sensitivity (2); the mouse is not read
+		Assert.Equal(56.25f, LevelScene.levelControl.motionInput.cameraVector.x, 2);
 	}
 }

@@ -103,27 +103,54 @@ public class LevelStoryTests : LevelTest
 		Assert.Empty(Host.errors);
 	}
 
+	// through the portal (sector 2 shows) to the level's end at the far end of the exit
+	static void WalkToTheEnd()
+	{
+		Player.position = new Vector3(0, 0, 21);
+		Run(0.1f);
+		Player.position = new Vector3(0, 0, 67);
+	}
+
 	[Fact]
 	public void ALevelEndCutsceneFreezesThePlayerPlaysToItsEndAndLoadsTheNextLevelFromItsStart()
 	{
 		PlayerPrefs.SetString("Level2SavedData", SavedInSector1);
 		StartLevel();
 		Run(2.1f);
-		LevelStory.cutsceneTrigger.isLevelEnd = true;
-		LevelStory.cutsceneTrigger.nextLevel = 2;
-		LevelStory.cutscene.GetComponent<CutsceneManager>().hidePlayer = false;
-		Player.position = new Vector3(-7, 0, 4);
+		WalkToTheEnd();
 		Run(0.1f);
 		Assert.True(LevelControl.player.activeSelf);
 		Assert.False(Level.motionInput.enabled);
 
-		Run(4.9f);
+		Run(2.9f);
 		Assert.True(Level.motionInput.enabled);
 		Assert.Equal(1, PlayerPrefs.GetInt("DryStart"));
 		Run(1.02f);
 		Assert.Equal(2, Application.loadedLevel);
 		Assert.Equal(0, Level.currentSector);
 		Assert.False(PlayerPrefs.HasKey("Level2SavedData"));
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void TheStoryLevelsEndEachInTheNextByMovieOrCutsceneAndTheLastInTheFinalMovieAndTheMenu()
+	{
+		var output = new StringWriter();
+		Host.output = output;
+		Scenes.Register();
+		Host.LoadScene(2);
+		for (int level = 2; level <= 6; level++)
+		{
+			Run(2.1f);
+			Assert.Equal(level, Application.loadedLevel);
+			WalkToTheEnd();
+			Run(4.5f);
+		}
+		Assert.Equal(Scenes.Menu, Application.loadedLevel);
+		Assert.Contains("[movie] Level2End.mp4", output.ToString());
+		Assert.DoesNotContain("[movie] Level3End.mp4", output.ToString());
+		Assert.Contains("[movie] Level6End.mp4", output.ToString());
+		Assert.Contains("[movie] FinalCutscene.mp4", output.ToString());
 		Assert.Empty(Host.errors);
 	}
 
@@ -146,7 +173,7 @@ public class LevelStoryTests : LevelTest
 	}
 
 	[Fact]
-	public void TheVideoTriggerPlaysItsMovieBehindBlackThenMovesThePlayerOrLoadsItsLevel()
+	public void TheVideoTriggerPlaysItsMovieBehindBlackThenMovesThePlayer()
 	{
 		var output = new StringWriter();
 		StartLevel();
@@ -163,26 +190,6 @@ public class LevelStoryTests : LevelTest
 		Run(2.1f);
 		Assert.Equal(0, Gui.blackScreenGui.color.a);
 		Assert.False(LevelStory.video.gameObject.activeSelf);
-
-		Host.LoadScene(1);
-		Run(2);
-		LevelStory.video.loadLevel = 3;
-		Player.position = new Vector3(-3.5f, 0, 0);
-		Run(2.2f);
-		Assert.Equal(3, Application.loadedLevel);
 		Assert.Empty(Host.errors);
-	}
-
-	[Fact]
-	public void TheFinalMovieScenePlaysItsMovieAndGoesBackToTheMenu()
-	{
-		var output = new StringWriter();
-		Host.output = output;
-		Scenes.Register();
-		Host.RegisterScene(8, "FinalMovie", () => new GameObject("Movie").AddComponent<MoviePlayer>());
-		Host.LoadScene(8);
-		Run(0.1f);
-		Assert.Contains("[movie] FinalCutscene.mp4", output.ToString());
-		Assert.Equal(0, Application.loadedLevel);
 	}
 }
