@@ -19,6 +19,9 @@ using UnityEngine.UI;
 // Sector 1 runs along +z from the start; its triggers, in the order the player meets them: the first
 // objective (at the start), an info note, the action music; the door into sector 2 stands at z = 18 and
 // the portal just past it at z = 21 (sector 2 runs from z = 20).
+// Past the door out of sector 2 (z = 38) lies the exit (BuildExit): a walkway between two pits to the
+// level's end (z = 67), which loads the next level (LevelSpec.nextLevel). Last, every floor's open edges
+// get invisible walls (BuildBounds).
 // The parts are separate methods so that other scenes (the arena) can reuse them; the objects made are
 // kept in the public fields below.
 public static class LevelScene
