@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -25,6 +26,18 @@ using UnityEngine.UI;
 //           (z 8, door z 10), the gates fly-by trigger (z 13, gates z 15), the scene behind the glass
 //           (z 18)
 //   x = 56  the break-in door: its trigger (z 8), the door (z 11), its spawners and its ambush
+// The extension (x 60..80, its own floor):
+//   x = 62  weapons lying beside the lane (x 62.7) and their ammunition: the pump shotgun (z 3), shells (z 4.5), the double gun
+//           (z 6), the crossbow (z 9), arrows (z 10.5), the pump launcher (z 12), launcher grenades
+//           (z 13.5); the trigger (z 15) that brings a melee thug out of its spawner (x 62.6, z 21), his back
+//           to the player
+//   x = 66  the gate console (z 4) that shows the battery (z 7) and its socket (z 13), which powers it;
+//           the weapon reveal trigger (z 10.5) between them; the gate the console opens (z 17)
+//   x = 70  the gate switch (z 3, DoorUnlocker) and its gate (z 6); the trigger (z 9) that shows the
+//           camera room: a swaying camera (z 20) and a mirror camera (z 21) behind the mirror (z 18)
+//           on its wall (z 19.5)
+//   x = 76  (level 1) the turret pen, walled toward the rest (x 72.5, 79.5, z 23): the trigger (z 6)
+//           that wakes the machine-gun turret boss (z 20), the cover (x 77.8, z 11)
 // Player clips are placeholders with a length; the door and prop clips carry the names the scripts play.
 public static class LevelProps
 {
@@ -32,6 +45,7 @@ public static class LevelProps
 	// a part that shots hit: the layer the weapons' aim looks for (an enemy's hit box)
 	public const int Target = 11;
 	public const float Lane1 = 20, Lane2 = 24, Lane3 = 28, Lane4 = 32, Lane5 = 36, Lane6 = 40, Lane7 = 44, Lane8 = 48, Lane9 = 52, Lane10 = 56;
+	public const float Lane11 = 62, Lane12 = 66, Lane13 = 70, Lane14 = 76;
 	public const float TutorialLane = -20;
 
 	public static Transform root;
@@ -68,6 +82,18 @@ public static class LevelProps
 	public static TsantsaGates tsaGates;
 	public static TsantsaGlassAction glassScene;
 	public static ArrivalBreakDoor breakInDoor;
+	public static Transform[] weapons;
+	public static SpawnTrigger targetTrigger;
+	public static StreetsSector4OpenGates batteryConsole;
+	public static SectorDoor batteryGate, unlockGate;
+	public static Battery gateBattery;
+	public static BatteryPlace gateSocket;
+	public static RevealWeapon reveal;
+	public static DoorUnlocker gateUnlocker;
+	public static Activator cameraRoomTrigger, turretTrigger;
+	public static CameraShaker swayCamera;
+	public static ObliqueNear mirrorCamera;
+	public static MachinegunTsantsa turret;
 	public static TutorialScript tutorial;
 	public static PistolLockTutorial pistolLock;
 	public static GenericDoor[] tutorialDoors;
@@ -134,6 +160,7 @@ public static class LevelProps
 		// x = 56: the break-in
 		breakInDoor = BreakInDoor(root, new Vector3(Lane10, 0, 8));
 
+		BuildExtension(root, spec);
 		if (spec.buildIndex == 1) BuildTutorial(root);
 	}
 
@@ -159,7 +186,26 @@ public static class LevelProps
 			lines.Add("[props] battery " + (battery.pickedUp ? "carried" : "in " + battery.transform.parent.name));
 		if (tripWire != null && tripWire.ready) lines.Add("[props] tripwire armed");
 		if (closet != null && closet.occupied) lines.Add("[props] closet taken, the player " + (LevelControl.player.tag == "Player" ? "seen" : "hidden"));
+		foreach (StreetsSector4OpenGates powered in root.GetComponentsInChildren<StreetsSector4OpenGates>())
+			if (powered.isActive) lines.Add("[props] " + powered.name + " at z " + Mathf.RoundToInt(powered.transform.position.z) + ": powered");
+		foreach (GameObject go in Host.AllObjects())
+			if (go.GetComponent<ArrowBleed>() != null && go.transform.parent != null)
+				lines.Add("[props] arrow in " + go.transform.parent.name + " of " + go.transform.root.name + ", its health " + Mathf.RoundToInt(go.transform.root.GetComponent<MainDamageReciever>().health));
+		if (swayCamera != null && swayCamera.gameObject.activeInHierarchy)
+			lines.Add("[props] SwayCamera: pitch " + (swayCamera.transform.localEulerAngles.x).ToString("0.###", System.Globalization.CultureInfo.InvariantCulture));
+		if (mirrorCamera != null && mirrorCamera.gameObject.activeInHierarchy)
+			lines.Add("[props] MirrorCamera: " + Seen(mirrorCamera.GetComponent<Camera>(), mirrorCamera.transform.parent.Find("MirrorWall").position, "MirrorWall")
+				+ ", " + Seen(mirrorCamera.GetComponent<Camera>(), LevelControl.player.transform.position + Vector3.up, "the player"));
+		if (turret != null && turret.gameObject.activeInHierarchy)
+			lines.Add("[props] turret facing " + Mathf.RoundToInt(turret.transform.eulerAngles.y) + ", " + turret.currentAction.Method.Name);
 		return lines;
+	}
+
+	/// <summary>Whether a point lies within what the camera draws (its projection, the near plane too).</summary>
+	static string Seen(Camera camera, Vector3 point, string name)
+	{
+		Vector4 p = camera.projectionMatrix * (camera.worldToCameraMatrix * new Vector4(point.x, point.y, point.z, 1));
+		return name + (p.w > 0 && Mathf.Abs(p.x) <= p.w && Mathf.Abs(p.y) <= p.w && Mathf.Abs(p.z) <= p.w ? " seen" : " cut off");
 	}
 
 	// ---- parts ----
@@ -674,6 +720,102 @@ public static class LevelProps
 		breakIn.doorParticles = Particles("DoorSmoke");
 		breakIn.ambushGen = ambush;
 		return breakIn;
+	}
+
+	// ---- the extension ----
+
+	/// <summary>The extension east of the yard (x 60..80, its own floor): the weapons not handed out at
+	/// the start and a thug to try the crossbow on, the battery-powered gate console, the weapon reveal,
+	/// the gate switch, the camera room and, in level 1, the turret boss's pen. What shows a camera or
+	/// fires waits hidden until its trigger.</summary>
+	public static void BuildExtension(Transform parent, LevelSpec spec)
+	{
+		Floor("ExtensionFloor", parent, new Vector3(70, -0.5f, 10), new Vector3(20, 1, 26));
+
+		// x = 62: the weapons of Settings/WeaponLoadInfo lines 4-7 with their ammunition, and a target
+		weapons = new[] { 4, 5, 6, 7 }.Select((id, i) => PlayerScene.Weapon(id, new Vector3(Lane11 + 0.7f, 0.1f, 3 + i * 3), parent)).ToArray();
+		foreach (Transform weapon in weapons) weapon.rotation = Quaternion.Euler(0, 90, 0); // beside the lane, as a solid body
+		PlayerScene.Ammo(ammoTypes.shotgun, 8, new Vector3(Lane11, 0.1f, 4.5f), parent);
+		PlayerScene.Ammo(ammoTypes.crossbow, 5, new Vector3(Lane11, 0.1f, 10.5f), parent);
+		PlayerScene.Ammo(ammoTypes.subGrenade, 3, new Vector3(Lane11, 0.1f, 13.5f), parent);
+		targetTrigger = CrossbowTarget(parent, new Vector3(Lane11, 0, 15), new Vector3(Lane11 + 0.6f, 0, 21));
+
+		// x = 66: the gate console powered by a battery, and the reveal between battery and socket
+		batteryGate = Gate("BatteryGate", parent, new Vector3(Lane12, 0, 17), false);
+		gateBattery = Battery(parent, new Vector3(Lane12, 0, 7));
+		gateSocket = Socket(parent, new Vector3(Lane12, 0, 13), null);
+		batteryConsole = PowerConsole(parent, new Vector3(Lane12, 0, 4), batteryGate, gateBattery.gameObject, gateSocket.gameObject);
+		batteryConsole.messageCode = "NOTESOCKET";
+		gateSocket.swithcToPower = batteryConsole.transform;
+		gateBattery.gameObject.SetActive(false);
+		gateSocket.gameObject.SetActive(false);
+		reveal = Trigger("RevealWeapon", parent, new Vector3(Lane12, 0, 10.5f)).AddComponent<RevealWeapon>();
+
+		// x = 70: the gate switch, and the camera room
+		unlockGate = Gate("UnlockGate", parent, new Vector3(Lane13, 0, 6), false);
+		gateUnlocker = Button("GateUnlocker", parent, new Vector3(Lane13, 0, 3), "USESWITCH").AddComponent<DoorUnlocker>();
+		gateUnlocker.actionAnimation = Clip("RickPushButton", 1f);
+		gateUnlocker.sectorDoor = unlockGate.transform;
+		gateUnlocker.actionMessageCode = "NOTEUNLOCKED";
+		gateUnlocker.removeMessage = "";
+		cameraRoomTrigger = CameraRoom(parent, new Vector3(Lane13, 0, 9));
+
+		if (spec.buildIndex == 1) turretTrigger = TurretPen(parent, new Vector3(Lane14, 0, 6));
+	}
+
+	/// <summary>A walk-in trigger that brings a melee thug out of its spawner, his back to the player.</summary>
+	public static SpawnTrigger CrossbowTarget(Transform parent, Vector3 position, Vector3 spawnAt)
+	{
+		Transform spawners = LevelScene.Object("TargetSpawners", parent, Vector3.zero).transform;
+		EnemySpawner spawner = LevelScene.EnemySpawner(spawners, "TargetSpawner", spawnAt, gType.Thug);
+		spawner.firstGeneration = firstGen.MeleeGuy;
+		spawner.dontSetToRespawn = true;
+		var trigger = Trigger("TargetTrigger", parent, position).AddComponent<SpawnTrigger>();
+		trigger.complexGeneration = false;
+		trigger.spawners = new[] { spawner.transform };
+		return trigger;
+	}
+
+	/// <summary>The camera room, hidden until its trigger: a camera on the wall that sways with the
+	/// player's steps (CameraShaker; "l" starts a new sway), and behind the mirror a camera whose near
+	/// plane lies on the mirror (ObliqueNear), so that the wall the mirror hangs on ("MirrorWall",
+	/// solid) is cut off and the room before it is seen.</summary>
+	public static Activator CameraRoom(Transform parent, Vector3 position)
+	{
+		GameObject room = LevelScene.Object("CameraRoom", parent, position);
+		GameObject sway = LevelScene.Object("SwayCamera", room.transform, position + new Vector3(-1.5f, 3, 11), typeof(Camera));
+		sway.transform.rotation = Quaternion.Euler(20, 180, 0);
+		swayCamera = sway.AddComponent<CameraShaker>();
+		swayCamera.shakeMultiplier = 100; // a tilt of up to a degree at a walk (0.1 a frame)
+		Transform mirror = LevelScene.Object("Mirror", room.transform, position + new Vector3(0, 1.5f, 9)).transform;
+		mirror.rotation = Quaternion.Euler(-90, 0, 0); // its up toward -z, the room
+		PlayerScene.Block("MirrorWall", position + new Vector3(0, 1.5f, 10.5f), new Vector3(3, 3, 0.5f), room.transform);
+		GameObject camera = LevelScene.Object("MirrorCamera", room.transform, position + new Vector3(0, 1.5f, 12), typeof(Camera));
+		camera.transform.rotation = Quaternion.Euler(0, 180, 0);
+		mirrorCamera = camera.AddComponent<ObliqueNear>();
+		mirrorCamera.plane = mirror;
+		room.SetActive(false);
+		var trigger = Trigger("CameraRoomTrigger", parent, position).AddComponent<Activator>();
+		trigger.toActivate = new[] { room.transform };
+		trigger.toDeactivate = new Transform[0];
+		return trigger;
+	}
+
+	/// <summary>The turret boss's pen (PlayerScene.Turret, facing -z down the lane), walled so that it
+	/// sees none of the yard: the turret wakes when the player walks in (its trigger), and the cover
+	/// beside the lane hides him from it.</summary>
+	public static Activator TurretPen(Transform parent, Vector3 position)
+	{
+		PlayerScene.Block("PenWallWest", position + new Vector3(-3.5f, 1.5f, 7.5f), new Vector3(0.5f, 3, 19), parent);
+		PlayerScene.Block("PenWallEast", position + new Vector3(3.5f, 1.5f, 7.5f), new Vector3(0.5f, 3, 19), parent);
+		PlayerScene.Block("PenWallBack", position + new Vector3(0, 1.5f, 17), new Vector3(7.5f, 3, 0.5f), parent);
+		PlayerScene.Block("TurretCover", position + new Vector3(1.8f, 1.5f, 5), new Vector3(2, 3, 0.5f), parent);
+		turret = PlayerScene.Turret(position + new Vector3(0, 0, 14), parent);
+		turret.gameObject.SetActive(false);
+		var trigger = Trigger("TurretTrigger", parent, position).AddComponent<Activator>();
+		trigger.toActivate = new[] { turret.transform };
+		trigger.toDeactivate = new Transform[0];
+		return trigger;
 	}
 
 	// ---- the tutorial (level 1) ----

@@ -3,7 +3,7 @@ using System.Globalization;
 using UnityEngine;
 
 // "player": the state of the player in a level, read from the scripts where they keep it: where he stands
-// and how fast he moves, whether he aims (and the crosshair shows), the camera (yaw, pitch, distance, first or third person, zoomed), the weapon
+// and how fast he moves (and whether the weapon in hand is put away), whether he aims (and the crosshair shows), the camera (yaw, pitch, distance, first or third person, zoomed), the weapon
 // slots and the one held, the ammunition pools, grenades, the health pack, health, and the locks.
 public static class PlayerReport
 {
@@ -29,7 +29,7 @@ public static class PlayerReport
 		Vector3 v = player.GetComponent<CharacterController>().velocity;
 		lines.Add("[player] at " + V(t.position) + " facing " + N(t.eulerAngles.y) + ", speed " + N(new Vector3(v.x, 0, v.z).magnitude)
 			+ (state.aimed ? ", aiming" : "") + (LevelControl.gameGui.crossGui.enabled ? ", crosshair" : "") + (state.lockedState ? ", locked" : "") + (state.charMot.canControl ? "" : ", no control")
-			+ (state.semiLockedState ? ", carrying" : ""));
+			+ (state.semiLockedState ? ", carrying" : "") + (weapons.weapons[weapons.currentWeapon].gameObject.activeSelf ? "" : ", weapon put away"));
 		lines.Add("[player] camera yaw " + N(motion.cameraVector.x) + " pitch " + N(motion.cameraVector.y)
 			+ (motion.fpsMode ? ", first person" : ", distance " + N(motion.cameraDistance)) + (motion.zoomed ? ", zoomed" : "")
 			+ (state.cameraIsLocked && !motion.fpsMode ? ", over the shoulder" : "") + ", at " + V(MotorMotionInput.cameraObject.position));
