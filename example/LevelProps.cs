@@ -190,7 +190,10 @@ public static class LevelProps
 			if (powered.isActive) lines.Add("[props] " + powered.name + " at z " + Mathf.RoundToInt(powered.transform.position.z) + ": powered");
 		foreach (GameObject go in Host.AllObjects())
 			if (go.GetComponent<ArrowBleed>() != null && go.transform.parent != null)
-				lines.Add("[props] arrow in " + go.transform.parent.name + " of " + go.transform.root.name + ", its health " + Mathf.RoundToInt(go.transform.root.GetComponent<MainDamageReciever>().health));
+			{
+				MainDamageReciever victim = go.transform.root.GetComponent<MainDamageReciever>();
+				lines.Add("[props] arrow in " + go.transform.parent.name + " of " + victim.name + ", its health " + Mathf.RoundToInt(victim.health) + (victim.dead ? ", dead" : ""));
+			}
 		if (swayCamera != null && swayCamera.gameObject.activeInHierarchy)
 			lines.Add("[props] SwayCamera: pitch " + (swayCamera.transform.localEulerAngles.x).ToString("0.###", System.Globalization.CultureInfo.InvariantCulture));
 		if (mirrorCamera != null && mirrorCamera.gameObject.activeInHierarchy)

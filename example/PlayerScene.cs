@@ -4,7 +4,8 @@ using UnityEngine;
 // (a weapon, ammunition, a grenade, a health pack: layer 10 with the tag WeaponController.Search reads),
 // the breakable ammunition crate, the objects the use key acts on (a note to read, a trip wire, a battery to
 // carry: tag Action or Tripwire with their Description), and the machine-gun turret boss. LevelScene puts a
-// set of them behind the start of sector 1 (BuildItems); tests place others where they need them.
+// set of them behind the start of sector 1 (BuildItems), LevelProps the weapons of the yard's extension and
+// the turret in its pen; tests place others where they need them.
 public static class PlayerScene
 {
 	public const int ItemsLayer = 10;

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 // The player's other jobs in level 1: what he finds and uses, grenades, stabs, health, falls, the scripted
-// actions, his animations, the turret boss and the level's helpers.
+// actions, his animations, the turret boss, the camera room and the level's helpers.
 public class PlayerActionTests : PlayerTest
 {
 	[Fact]
@@ -237,17 +237,20 @@ public class PlayerActionTests : PlayerTest
 	}
 
 	[Fact]
-	public void TheTurretBossFiresAtThePlayerInSightAndSearchesWhenHeHides()
+	public void TheTurretBossWakesAtItsPenFiresAtThePlayerInSightAndSearchesWhenHeHides()
 	{
 		StartLevel();
-		P.position = new Vector3(8, 0, 4);
-		MachinegunTsantsa turret = Place(() => PlayerScene.Turret(new Vector3(8, 0, 16)));
+		MachinegunTsantsa turret = LevelProps.turret;
+		Assert.False(turret.gameObject.activeSelf);
+		P.position = new Vector3(LevelProps.Lane14, 0, 5);
+		Hold("w", 0.3f);
+		Assert.True(turret.gameObject.activeSelf);
 		Run(3.5f);
 		Assert.InRange(turret.barrelSpeed, 59.9f, 60);
 		Assert.True(D.health < 100);
 		Assert.Equal("Tsantsa", GameObject.Find("_global/Menu Canvas/BossHealth/Panel/BossName").GetComponent<UnityEngine.UI.Text>().text);
 
-		GameObject cover = Place(() => PlayerScene.Block("Cover", new Vector3(8, 1, 7), new Vector3(3, 3, 0.5f)));
+		P.position = new Vector3(LevelProps.Lane14 + 1.8f, 0, 10); // behind the cover
 		Run(5.2f);
 		Assert.True(turret.tsantsaAni.IsPlaying("LostPlayer"));
 		Assert.True(State.lockedState);
@@ -258,7 +261,7 @@ public class PlayerActionTests : PlayerTest
 		Assert.Equal("Searching", turret.currentAction.Method.Name);
 		Assert.False(State.lockedState);
 		Assert.True(LevelControl.guiHolder.gameObject.activeSelf);
-		UnityEngine.Object.Destroy(cover);
+		P.position = new Vector3(LevelProps.Lane14, 0, 10);
 		Run(8);
 		Assert.Equal("CheckIfNotVisible", turret.currentAction.Method.Name);
 		Assert.Equal(180, turret.transform.eulerAngles.y, 0);
@@ -266,21 +269,31 @@ public class PlayerActionTests : PlayerTest
 	}
 
 	[Fact]
-	public void TheLevelsHelpersSwayFollowRevealSnapPinAndHide()
+	public void TheCameraRoomsWallCameraSwaysWithTheStepsAndItsMirrorCameraCutsOffTheWallBehindTheMirror()
 	{
 		StartLevel();
-		GameObject swaying = null, camera = null, reveal = null, lamp = null, body = null, hidden = null;
+		Transform sway = LevelProps.swayCamera.transform;
+		Assert.False(sway.gameObject.activeInHierarchy);
+		P.position = new Vector3(LevelProps.Lane13, 0, 7);
+		Input.HoldKey("w");
+		Run(1);
+		Assert.True(sway.gameObject.activeInHierarchy);
+		Assert.Equal(20, sway.localEulerAngles.x, 3); // the first sway, taken standing, is none
+		Key("l", 1);
+		Input.ReleaseKey("w");
+		Assert.NotEqual(20, sway.localEulerAngles.x, 3);
+		Assert.Contains("[props] MirrorCamera: MirrorWall cut off, the player seen", LevelProps.Lines());
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void TheLevelsHelpersFollowSnapPinAndHide()
+	{
+		StartLevel();
+		GameObject lamp = null, body = null, hidden = null;
 		FollowTransform follower = null;
 		Host.BuildScene(() =>
 		{
-			swaying = new GameObject("Sway");
-			swaying.transform.rotation = Quaternion.Euler(0, 90, 0);
-			swaying.AddComponent<CameraShaker>();
-			camera = new GameObject("MirrorCamera", typeof(Camera));
-			camera.AddComponent<ObliqueNear>().plane = new GameObject("Mirror").transform;
-			camera.GetComponent<ObliqueNear>().plane.position = new Vector3(0, 1, 5);
-			reveal = LevelScene.Trigger("Reveal", null, new Vector3(0, 1, 3), new Vector3(2, 2, 1));
-			reveal.AddComponent<RevealWeapon>();
 			lamp = new GameObject("Lamp", typeof(LookForFloor));
 			lamp.transform.position = new Vector3(3, 2, 3);
 			follower = new GameObject("Follower").AddComponent<FollowTransform>();
@@ -290,19 +303,12 @@ public class PlayerActionTests : PlayerTest
 			body.transform.position = new Vector3(4, 3, 4);
 			hidden = new GameObject("Hidden", typeof(MeshRenderer), typeof(HideRenderer));
 		});
-		Matrix4x4 projection = camera.GetComponent<Camera>().projectionMatrix;
-		W.weapons[W.currentWeapon].gameObject.SetActive(false);
-		Gui.weaponIcon.gameObject.SetActive(false);
 		Hold("w", 1);
-		Assert.True(W.weapons[W.currentWeapon].gameObject.activeSelf && Gui.weaponIcon.gameObject.activeSelf);
-		Assert.False(reveal.GetComponent<Collider>().enabled);
 		Assert.Equal(P.position, follower.transform.position);
 		Assert.Equal(P.forward, follower.transform.forward);
 		Assert.Equal(0, lamp.transform.position.y, 3);
 		Assert.Equal(new Vector3(4, 3, 4), body.transform.position);
 		Assert.False(hidden.GetComponent<MeshRenderer>().enabled);
-		Assert.NotEqual(projection, camera.GetComponent<Camera>().projectionMatrix);
-		Assert.Equal(90, swaying.transform.localEulerAngles.y, 0);
 		Assert.Empty(Host.errors);
 	}
 }

@@ -126,15 +126,14 @@ public class PlayerRulesTests : PlayerTest
 	public void TheDefaultSlotIsNotSwappedAWeaponHeldIsNotOfferedAndABoughtOneReplacesTheSlot()
 	{
 		StartLevel();
-		Place(() => PlayerScene.Weapon(3, new Vector3(3, 0.1f, 3)));
 		Place(() => PlayerScene.Weapon(1, new Vector3(-3, 0.1f, 3)));
-		P.position = new Vector3(3, 0, 3);
+		P.position = new Vector3(0, 0, -3.5f); // the submachine gun behind the start
 		Run(0.1f);
 		Key("f");
 		Key("q");
 		Assert.Equal(1, W.currentWeapon);
-		Transform lying = Place(() => PlayerScene.Weapon(4, new Vector3(3, 0.1f, 5)));
-		P.position = new Vector3(3, 0, 5);
+		Transform lying = LevelProps.weapons[0]; // the shotgun in the yard's extension
+		P.position = new Vector3(LevelProps.Lane11 + 0.1f, 0, 3); // where the walk up the lane passes it
 		Run(0.1f);
 		Assert.Equal("Switch to a weapon to swap it", Prompt);
 		Key("f");

@@ -236,6 +236,30 @@ public class PlayerTests : PlayerTest
 	}
 
 	[Fact]
+	public void TheExtensionsCrossbowComesWithArrowsAndItsArrowStaysInTheThugItBringsOutAndBleedsHim()
+	{
+		StartLevel();
+		P.position = new Vector3(LevelProps.Lane11, 0, 9);
+		Run(0.1f);
+		Assert.Equal("Pick up Crossbow", Prompt);
+		Assert.Equal(8, W.arrows);
+		Key("f", 1);
+		Assert.Equal("Crossbow", W.weapons[3].name);
+		P.position = new Vector3(LevelProps.Lane11, 0, 14);
+		Hold("w", 0.6f);
+		var thug = Physics.OverlapSphere(new Vector3(LevelProps.Lane11, 1, 21), 1, 1 << 13)[0].GetComponent<MainDamageReciever>();
+		Input.HoldKey("mouse 1"); // fire by aiming
+		Run(1);
+		Input.ReleaseKey("mouse 1");
+		Assert.Equal(thug.transform, thug.GetComponentInChildren<ArrowBleed>().transform.root);
+		float health = thug.health;
+		Assert.InRange(health, 40, 50);
+		Run(2);
+		Assert.Equal(health - 20, thug.health);
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
 	public void WeaponsArePickedUpIntoTheFreeSlotSwitchedWithQAndSwappedForOthers()
 	{
 		StartLevel();
@@ -255,8 +279,9 @@ public class PlayerTests : PlayerTest
 		Key("q");
 		Assert.Equal(3, W.currentWeapon);
 
-		Transform shotgun = Place(() => PlayerScene.Weapon(4, new Vector3(3, 0.1f, 3)));
-		P.position = new Vector3(3, 0, 3);
+		Transform shotgun = LevelProps.weapons[0]; // in the yard's extension
+		Vector3 lying = shotgun.position;
+		P.position = new Vector3(LevelProps.Lane11 + 0.1f, 0, 3); // where the walk up the lane passes it
 		Run(0.1f);
 		Assert.Equal("Swap MP5 for SPAS-12", Prompt);
 		Transform mp5 = W.weapons[3];
@@ -264,7 +289,7 @@ public class PlayerTests : PlayerTest
 		Assert.Same(shotgun, W.weapons[3]);
 		Assert.Equal("8/0", Ammo);
 		Assert.Null(mp5.parent);
-		Assert.Equal(new Vector3(3, 0.1f, 3), mp5.position);
+		Assert.Equal(lying, mp5.position);
 		Assert.Equal("Weapon", mp5.tag);
 
 		W.SetBoughtWeapon(WeaponLoader.GetWeaponById(6), 2);

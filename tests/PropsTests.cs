@@ -313,6 +313,35 @@ public class PropsTests : PropsTest
 	}
 
 	[Fact]
+	public void TheSecondConsoleShowsItsBatteryWhichRevealedOnTheWayPowersItToOpenItsGateAndTheGateSwitchOpensItsGate()
+	{
+		StartLevel();
+		Place(L.Lane12, 3.4f);
+		Use(1.2f);
+		Assert.Contains("NOTESOCKET", Inbox());
+		Assert.True(L.gateBattery.gameObject.activeSelf && L.gateSocket.gameObject.activeSelf);
+		Place(L.Lane12, 6.4f);
+		Use(1.2f);
+		GameObject weapon = LevelControl.playerWeapon.weapons[LevelControl.playerWeapon.currentWeapon].gameObject;
+		Assert.False(weapon.activeSelf);
+		Walk("w", 2); // through the reveal
+		Assert.True(weapon.activeSelf && L.gateBattery.pickedUp);
+		Place(L.Lane12, 12.4f);
+		Use(1.2f);
+		Assert.True(L.batteryConsole.isActive);
+		Assert.DoesNotContain("NOTESOCKET", Inbox());
+		Place(L.Lane12, 3.4f);
+		Use(1.2f);
+		Assert.True(Playing(L.batteryGate.GetComponent<Animation>(), "BigDoorOpen"));
+
+		Place(L.Lane13, 2.4f);
+		Use(1.2f);
+		Assert.True(Playing(L.unlockGate.GetComponent<Animation>(), "BigDoorOpen"));
+		Assert.Contains("NOTEUNLOCKED", Inbox());
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
 	public void TheBatteryIsCarriedSlowlyDroppedThroughTheFloorTakenAgainAndInstalledToPowerTheCell()
 	{
 		StartLevel();
