@@ -27,10 +27,10 @@ using UnityEngine.UI;
 //           (z 18)
 //   x = 56  the break-in door: its trigger (z 8), the door (z 11), its spawners and its ambush
 // The extension (x 60..80, its own floor):
-//   x = 62  weapons lying beside the lane (x 62.7) and their ammunition: the pump shotgun (z 3), shells (z 4.5), the double gun
-//           (z 6), the crossbow (z 9), arrows (z 10.5), the pump launcher (z 12), launcher grenades
-//           (z 13.5); the trigger (z 15) that brings a melee thug out of its spawner (x 62.6, z 21), his back
-//           to the player
+//   x = 62  weapons lying beside the lane (x 62.7) and their ammunition: the pump shotgun (z 3), shells
+//           (z 4.5), the double gun (z 6), the crossbow (z 9), arrows (z 10.5), the pump launcher (z 12),
+//           launcher grenades (z 13.5); the trigger (z 15) that brings a melee thug out of its spawner
+//           (x 62.6, z 21), his back to the player
 //   x = 66  the gate console (z 4) that shows the battery (z 7) and its socket (z 13), which powers it;
 //           the weapon reveal trigger (z 10.5) between them; the gate the console opens (z 17)
 //   x = 70  the gate switch (z 3, DoorUnlocker) and its gate (z 6); the trigger (z 9) that shows the
