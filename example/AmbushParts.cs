@@ -11,14 +11,70 @@ using UnityEngine;
 //                list Settings/GasStationList, the boss bar with the time left (120 s), then level 5
 //   Sawmill      SawmillAutospawn: the trigger, "Spawner1/2" (thug brawlers) 10 ahead, the cell doors and
 //                the sector door "SawmillGate" behind the trigger, the list Settings/SawmillList
-//   Corp, Mickey, Tsantsa   the bosses from Prefabs/Enemies/Bosses: Corp with its death cutscene
+//   Corp, Mickey, Tsantsa, Zil   the bosses from Prefabs/Enemies/Bosses: Corp with its death cutscene
 //                (VideoCutscene "CorpCutscene"), Mickey with "MicStones" (two piles 4 to its sides) and
-//                "MicBarrels" (two points 6 behind them), Tsantsa with "TsantsaPoint" 66 ahead of it
+//                "MicBarrels" (two points 6 behind them), Tsantsa with "TsantsaPoint" 66 to its west
+//                (-x), Zil with its cutscene trigger (BossCutscene)
+//   Gangster     a gangster soldier (Thug/Ubot) with a boss bar (BossSettings) whose post-boss object is
+//                the cutscene trigger (BossCutscene)
+// In levels 2..6 they stand in the west wing of sector 2 (Build): x -60..-15, z 20..40 on its own floor,
+// behind a wall at x = -15.75 whose doorway (z 20..25) opens onto the main floor just past the portal. The
+// player comes in along z = 22 ("a" from the portal) and walks north ("w") at a part's x into its trigger
+// (z = 24); a boss sleeps (inactive) until its Activator there (z = 25) wakes it:
+//   level 2  x = -24 Ambush              x = -48 Corp (z 32)
+//   level 3  x = -24 Sawmill             x = -48 Mickey (z 36)
+//   level 4  x = -20 Tsantsa (z 27)      x = -52 GasStation (its end loads level 5)
+//   level 5  x = -24 Zil (z 30)
+//   level 6  x = -24 Gangster (z 32)
 public static class AmbushParts
 {
 	public static CellDoor[] cellDoors;
 	public static Transform cameraSpot;
 	public static VideoCutscene cutscene;
+	public static Transform wing;
+	public static AmbushGenerator ambush;
+	public static SawmillAutospawn sawmill;
+	public static GasStationAutospawn gasStation;
+	public static Corp corp;
+	public static Mickey mickey;
+	public static TsantsaRunner tsantsa;
+	public static Zil zil;
+	public static BossSettings gangster;
+	public static CutsceneStartTrigger bossCutscene;
+
+	/// <summary>The hook LevelScene calls: in levels 2..6, the west wing of sector 2 and what the level
+	/// holds there (see above).</summary>
+	public static void Build(LevelSpec spec)
+	{
+		if (spec.buildIndex < 2 || spec.buildIndex > 6 || LevelScene.sectors.Length < 2) return;
+		wing = LevelScene.Object("WestWing", LevelScene.sectors[1].transform, new Vector3(-38, 0, 30)).transform;
+		LevelProps.Floor("WingFloor", wing, new Vector3(-37.5f, -0.5f, 30), new Vector3(45, 1, 20));
+		PlayerScene.Block("WingWall", new Vector3(-15.75f, 1.5f, 32.5f), new Vector3(0.5f, 3, 15), wing);
+		// the ambushes place and respawn their own enemies: the second sector's own respawn stands aside
+		if (spec.buildIndex <= 4) LevelScene.portal.sectorSpawnMethod = spawnTypes.manual;
+		switch (spec.buildIndex)
+		{
+			case 2:
+				ambush = BuildAmbush(wing, new Vector3(-24, 0, 24));
+				corp = Asleep(BuildCorp(wing, new Vector3(-48, 0, 32)));
+				break;
+			case 3:
+				sawmill = BuildSawmill(wing, new Vector3(-24, 0, 24));
+				mickey = Asleep(BuildMickey(wing, new Vector3(-48, 0, 36)));
+				break;
+			case 4:
+				tsantsa = Asleep(BuildTsantsa(wing, new Vector3(-20, 0, 27)));
+				gasStation = BuildGasStation(wing, new Vector3(-52, 0, 24));
+				break;
+			case 5:
+				zil = Asleep(Boss<Zil>("Zil", new Vector3(-24, 0, 30)));
+				zil.cutscene = BuildBossCutscene(wing, new Vector3(-28, 0, 30)).gameObject;
+				break;
+			case 6:
+				gangster = Asleep(BuildGangster(wing, new Vector3(-24, 0, 32)));
+				break;
+		}
+	}
 
 	public static AmbushGenerator BuildAmbush(Transform parent, Vector3 at)
 	{
@@ -83,11 +139,59 @@ public static class AmbushParts
 
 	public static TsantsaRunner BuildTsantsa(Transform parent, Vector3 at)
 	{
-		LevelScene.Object("TsantsaPoint", parent, at + new Vector3(0, 0, 66));
+		LevelScene.Object("TsantsaPoint", parent, at + new Vector3(-66, 0, 0));
 		return Boss<TsantsaRunner>("Tsantsa", at);
 	}
 
+	/// <summary>A gangster soldier with a boss bar: its post-boss object is the cutscene trigger.</summary>
+	public static BossSettings BuildGangster(Transform parent, Vector3 at)
+	{
+		var prefab = (GameObject)Resources.Load("Prefabs/Enemies/Thug/Ubot", typeof(GameObject));
+		var bot = (GameObject)Object.Instantiate(prefab, at, Quaternion.Euler(0, 180, 0));
+		var boss = bot.AddComponent<BossSettings>();
+		boss.bossNameCode = "BOSS";
+		boss.bossImage = Ui.Sprite("BossFace");
+		boss.postbossObj = BuildBossCutscene(parent, at + new Vector3(-4, 0, 0)).gameObject;
+		return boss;
+	}
+
+	/// <summary>"BossCutscene" (inactive until then: one camera looking at the spot, a 3-second clip that
+	/// stops it) and "BossCutsceneTrigger" above it, started by a message (triggerMode off), not by a walk.</summary>
+	public static CutsceneStartTrigger BuildBossCutscene(Transform parent, Vector3 at)
+	{
+		GameObject scene = LevelScene.Object("BossCutscene", parent, at);
+		var animation = scene.AddComponent<Animation>();
+		AnimationClip clip = LevelPlayer.Clip("BossDeath", 3f, WrapMode.Once);
+		clip.AddEvent(new AnimationEvent { time = 2.9f, functionName = "StopCutscene" });
+		animation.clip = clip;
+		animation.clips = new[] { clip };
+		animation.playAutomatically = false;
+		var manager = scene.AddComponent<CutsceneManager>();
+		manager.disableControls = true;
+		GameObject camera = LevelScene.Object("Camera0", scene.transform, at + new Vector3(0, 3, -4), typeof(Camera));
+		camera.SetActive(false);
+		manager.cutsceneCameras = new[] { camera.GetComponent<Camera>() };
+		scene.SetActive(false);
+
+		GameObject go = LevelScene.Trigger("BossCutsceneTrigger", parent, at + Vector3.up, new Vector3(1, 1.8f, 1));
+		bossCutscene = go.AddComponent<CutsceneStartTrigger>();
+		bossCutscene.triggerMode = false;
+		bossCutscene.cutscene = scene;
+		return bossCutscene;
+	}
+
 	// ---- parts ----
+
+	/// <summary>A boss asleep (inactive) until the player walks into its "WakeUp" trigger (an Activator)
+	/// on its x at z = 25.</summary>
+	static T Asleep<T>(T boss) where T : Component
+	{
+		Vector3 at = boss.transform.position;
+		GameObject go = LevelScene.Trigger("WakeUp" + boss.name.Replace("(Clone)", ""), wing, new Vector3(at.x, 1, 25), new Vector3(3, 2, 1));
+		go.AddComponent<Activator>().toActivate = new[] { boss.transform };
+		boss.gameObject.SetActive(false);
+		return boss;
+	}
 
 	static T Boss<T>(string kind, Vector3 at) where T : Component
 	{

@@ -59,6 +59,7 @@ public static class LevelScene
 		BuildDoorsAndPortal();
 		LevelStory.Build();
 		LevelProps.Build(spec);
+		AmbushParts.Build(spec);
 		PlayerScene.BuildItems(sectors[0].transform);
 	}
 
