@@ -171,22 +171,18 @@ public class ArenaBotTests : EngineTest
 		Assert.Empty(Host.errors);
 	}
 
-	// ---- the ambushes, in story level 1 (x = 8, behind the start) ----
+	// ---- the ambushes and the bosses, in the west wing of sector 2 of levels 2..6 (AmbushParts) ----
 
-	static T Build<T>(System.Func<Transform, Vector3, T> build, System.Action<T> settings = null)
+	/// <summary>The level loaded, the player through the portal into sector 2, then on the wing's
+	/// trigger line (z = 24) at x: a part's trigger, or the wake-up of the boss on that x.</summary>
+	static void Enter(int level, float x, float z = 24, System.Action settings = null)
 	{
-		Load(1);
-		T part = default;
-		Host.BuildScene(() =>
-		{
-			part = build(LevelScene.sectors[0].transform, new Vector3(8, 0, -8));
-			settings?.Invoke(part);
-		});
+		Load(level);
+		settings?.Invoke();
+		Player.position = new Vector3(0, 0, 21);
 		Run(0.1f);
-		LevelControl.playerDamage.debugImmortal = true;
-		// the ambushes place and respawn their own enemies: the sector's own respawn stands aside
-		LevelScene.levelControl.ConfigureSpawnMethod(spawnTypes.manual, 10, true);
-		return part;
+		Player.position = new Vector3(x, 0, z);
+		Run(0.1f);
 	}
 
 	static void KillAll()
@@ -202,15 +198,15 @@ public class ArenaBotTests : EngineTest
 	[Fact]
 	public void AnAmbushClosesTheDoorsRunsItsListAndOpensThemWhenAllAreDead()
 	{
-		var ambush = Build(AmbushParts.BuildAmbush);
-		Player.position = new Vector3(8, 0, -8);
-		Run(0.1f);
+		Enter(2, -24);
+		LevelControl.playerDamage.debugImmortal = true;
+		var ambush = AmbushParts.ambush;
 		Assert.False(ambush.GetComponent<Collider>().enabled);
 		Assert.False(LevelControl.guiHolder.gameObject.activeSelf);
 		Run(1);
 		Assert.True(Playing(AmbushParts.cellDoors[1], "CellDoorClose"));
 		Run(1.1f);
-		Assert.Equal("Level1Action", Music.clip.name);
+		Assert.Equal("Level2Action", Music.clip.name);
 		Assert.Equal(new[] { "HitGuy(Clone)", "MeleeGuy(Clone)" }, Enemies());
 		for (int i = 0; i < 15 && ambush.ambushStarted; i++)
 		{
@@ -221,15 +217,18 @@ public class ArenaBotTests : EngineTest
 		Assert.Equal("Lumberjack(Clone)", Enemies().Last());
 		Run(1.5f);
 		Assert.True(Playing(AmbushParts.cellDoors[0], "CellDoorOpen"));
-		Assert.Equal("Level1Music", Music.clip.name);
+		Assert.Equal("Level2Music", Music.clip.name);
 		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
 	public void TheAmbushBrawlerDiesOnlyFromABackStabTheShieldBearerDropsItsShield()
 	{
-		Load(1);
-		var brawler = Bot<AmbushHitGuy>("Ambush/HitGuy", Player.position + Player.forward * 1.2f);
+		Enter(2, -24);
+		LevelControl.playerDamage.debugImmortal = true;
+		Run(3.2f);
+		var brawler = LevelScene.levelControl.enemiesOnSector[0].GetComponent<AmbushHitGuy>();
+		brawler.transform.position = Player.position + Player.forward * 1.2f;
 		Run(0.1f);
 		Stab();
 		Assert.True(Playing(brawler, "FrontStab"));
@@ -245,8 +244,12 @@ public class ArenaBotTests : EngineTest
 		Assert.True(brawler.mainDamageRec.dead);
 		Assert.False(brawler.navAgent.enabled);
 
-		var shield = Bot<AmbushShieldGuy>("Ambush/ShieldGuy", new Vector3(0, 0, 6));
-		Run(0.1f);
+		for (int i = 0; i < 6 && !Enemies().Contains("ShieldGuy(Clone)"); i++)
+		{
+			KillAll();
+			Run(5.5f);
+		}
+		var shield = LevelScene.levelControl.enemiesOnSector.First(e => e.name == "ShieldGuy(Clone)").GetComponent<AmbushShieldGuy>();
 		Shoot(shield, 200);
 		Assert.False(shield.shieldRef.activeSelf);
 		Assert.NotNull(GameObject.Find("Shield(Clone)"));
@@ -258,9 +261,7 @@ public class ArenaBotTests : EngineTest
 	[Fact]
 	public void TheGasStationShowsTheTimeLeftOnTheBossBarAndLoadsTheNextLevel()
 	{
-		var gas = Build(AmbushParts.BuildGasStation, g => g.ambushTime = 10);
-		Player.position = new Vector3(8, 0, -8);
-		Run(0.1f);
+		Enter(4, -52, 24, () => AmbushParts.gasStation.ambushTime = 10);
 		Assert.Equal("Hold out", LevelControl.gameGui.bossPanel.Find("BossName").GetComponent<UnityEngine.UI.Text>().text);
 		Assert.Equal(new[] { "Ubot(Clone)", "Ubot(Clone)" }, Enemies().Select(n => n.Substring(0, 11)));
 		Run(5);
@@ -273,9 +274,9 @@ public class ArenaBotTests : EngineTest
 	[Fact]
 	public void TheSawmillSealsItsDoorsAndOpensThemWhenAllItsThugsAreDead()
 	{
-		var sawmill = Build(AmbushParts.BuildSawmill);
-		Player.position = new Vector3(8, 0, -8);
-		Run(0.1f);
+		Enter(3, -24);
+		LevelControl.playerDamage.debugImmortal = true;
+		var sawmill = AmbushParts.sawmill;
 		Assert.True(Playing(sawmill.sectorDoor, "BigDoorClose"));
 		Assert.True(Playing(AmbushParts.cellDoors[0], "CellDoorClose"));
 		Assert.True(LevelControl.gameGui.bossPanel.gameObject.activeInHierarchy);
@@ -290,18 +291,6 @@ public class ArenaBotTests : EngineTest
 		Assert.Empty(Host.errors);
 	}
 
-	// ---- the bosses, in story level 1 (along x = 0: the player at z = -8) ----
-
-	static T Boss<T>(System.Func<Transform, Vector3, T> build, Vector3 at, System.Action<T> settings = null) where T : Component
-	{
-		Load(1);
-		Player.position = new Vector3(0, 0, -8);
-		T boss = null;
-		Host.BuildScene(() => boss = build(LevelScene.sectors[0].transform, at));
-		settings?.Invoke(boss);
-		return boss;
-	}
-
 	static string Bar()
 	{
 		InGameGUI gui = LevelControl.gameGui;
@@ -311,7 +300,8 @@ public class ArenaBotTests : EngineTest
 	[Fact]
 	public void CorpGrabsThePlayerOpensAStabWindowAfterAChaseAndItsLastStabEndsInTheCutscene()
 	{
-		var corp = Boss(AmbushParts.BuildCorp, new Vector3(0, 0, -2), c => c.chaseTime = 3);
+		Enter(2, -48, 25, () => AmbushParts.corp.chaseTime = 3);
+		var corp = AmbushParts.corp;
 		Run(1);
 		Assert.Equal("Corp 1.0", Bar());
 		Assert.False(corp.thisCollider.enabled);
@@ -321,8 +311,8 @@ public class ArenaBotTests : EngineTest
 		Run(1);
 		Assert.True(PlayerHealth < 100);
 		Heal();
-		Player.position = new Vector3(10, 0, -8);
-		Run(4.5f);
+		Player.position = new Vector3(-38, 0, 25);
+		Run(4.8f);
 		Assert.Equal("StartingChainsawSlow", Action(corp));
 		Assert.True(corp.thisCollider.enabled && corp.knifeIcon.activeSelf);
 
@@ -345,10 +335,11 @@ public class ArenaBotTests : EngineTest
 	[Fact]
 	public void MickeyThrowsStonesTwiceThenABarrelAndABarrelBurstNearHimHurtsHim()
 	{
-		var mickey = Boss(AmbushParts.BuildMickey, new Vector3(0, 0, 4));
+		Enter(3, -48, 25);
+		var mickey = AmbushParts.mickey;
 		Run(1.6f);
 		Assert.Equal("ThrowingStones", Action(mickey));
-		Assert.Equal(new Vector3(4, 0, 4), mickey.currentStonePoint.position);
+		Assert.Equal(new Vector3(-44, 0, 36), mickey.currentStonePoint.position);
 		Run(1.2f);
 		Assert.True(PlayerHealth < 100);
 		for (int i = 0; i < 500 && !mickey.newBarrel; i++)
@@ -357,7 +348,7 @@ public class ArenaBotTests : EngineTest
 			Host.Frame(0.02f);
 		}
 		Assert.Equal("ThrowingBarrel", Action(mickey));
-		Assert.Equal(new Vector3(4, 0, 10), mickey.currentBarrelPoint.position);
+		Assert.Equal(new Vector3(-44, 0, 42), mickey.currentBarrelPoint.position);
 		GameObject barrel = mickey.newBarrel;
 		Assert.Same(mickey.barrel.transform.parent, barrel.transform.parent);
 		for (int i = 0; i < 3; i++) barrel.SendMessage("GetDamage", new DamageParams(Player, barrel.transform.position, 1, 10));
@@ -371,7 +362,8 @@ public class ArenaBotTests : EngineTest
 	[Fact]
 	public void TsantsaPanicsRunsToItsPointRestsWhenThePlayerFallsBehindAndIsGoneThere()
 	{
-		var tsantsa = Boss(AmbushParts.BuildTsantsa, new Vector3(0, 0, -6));
+		Enter(4, -20, 25);
+		var tsantsa = AmbushParts.tsantsa;
 		Run(1);
 		Assert.Equal("Tsantsa 1.0", Bar());
 		Assert.Equal("PanicState", Action(tsantsa));
@@ -379,11 +371,29 @@ public class ArenaBotTests : EngineTest
 		Assert.Equal("RunningToTheEnd", Action(tsantsa));
 		Run(5.8f);
 		Assert.Equal("TiredUpdate", Action(tsantsa));
-		Player.position = tsantsa.transform.position - new Vector3(0, 0, 5);
+		Player.position = tsantsa.transform.position + new Vector3(5, 0, 0);
 		Run(0.1f);
 		Assert.Equal("RunningToTheEnd", Action(tsantsa));
 		Run(3);
 		Assert.False(tsantsa);
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void AGangsterBossBarFallsAndItsDeathStartsThePostBossCutscene()
+	{
+		Enter(6, -24, 25);
+		BossSettings boss = AmbushParts.gangster;
+		Run(0.1f);
+		Assert.Equal("BOSS 1.0", Bar());
+		Shoot(boss, 60, "metarig/hips/spine/chest");
+		Run(0.1f);
+		Assert.Equal("BOSS 0.4", Bar());
+		Shoot(boss, 60, "metarig/hips/spine/chest");
+		Run(0.1f);
+		Assert.Equal("", Bar());
+		Assert.True(AmbushParts.bossCutscene.cutscene.activeSelf);
+		Assert.False(LevelControl.guiHolder.gameObject.activeSelf);
 		Assert.Empty(Host.errors);
 	}
 }
