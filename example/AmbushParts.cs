@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 // The ambushes and the bosses of the story levels, as a level scene holds them; built into a level scene
@@ -143,6 +144,29 @@ public static class AmbushParts
 		return Boss<TsantsaRunner>("Tsantsa", at);
 	}
 
+	/// <summary>What "show" adds about the wing: the clips its doors hold (the cell doors shut, the
+	/// sawmill's gate open) and each boss awake: its action and where it stands (x, z).</summary>
+	public static List<string> Lines()
+	{
+		var lines = new List<string>();
+		if (wing == null) return lines;
+		foreach (Animation a in wing.GetComponentsInChildren<Animation>())
+			if (a.GetComponent<CellDoor>() != null || a.GetComponent<SectorDoor>() != null)
+				foreach (AnimationState state in a)
+					if (state.enabled) lines.Add("[wing] " + a.name + ": " + state.name);
+		foreach (ArenaBot bot in new ArenaBot[] { corp, mickey, tsantsa })
+			if (bot != null && bot.gameObject.activeSelf) lines.Add(Boss(bot, bot.GetType().Name, bot.currentAction.Method.Name));
+		if (zil != null && zil.gameObject.activeSelf) lines.Add(Boss(zil, "Zil", zil.currentAction.Method.Name));
+		if (gangster != null && gangster.gameObject.activeSelf) lines.Add(Boss(gangster, "Gangster", gangster.bot.currentAction.Method.Name));
+		return lines;
+	}
+
+	static string Boss(Component boss, string name, string action)
+	{
+		Vector3 p = boss.transform.position;
+		return "[wing] " + name + ": " + action + " at " + Mathf.Round(p.x) + "," + Mathf.Round(p.z);
+	}
+
 	/// <summary>A gangster soldier with a boss bar: its post-boss object is the cutscene trigger.</summary>
 	public static BossSettings BuildGangster(Transform parent, Vector3 at)
 	{
@@ -156,12 +180,13 @@ public static class AmbushParts
 	}
 
 	/// <summary>"BossCutscene" (inactive until then: one camera looking at the spot, a 3-second clip that
-	/// stops it) and "BossCutsceneTrigger" above it, started by a message (triggerMode off), not by a walk.</summary>
+	/// fades the black screen out and stops it) and "BossCutsceneTrigger" above it, started by a message (triggerMode off), not by a walk.</summary>
 	public static CutsceneStartTrigger BuildBossCutscene(Transform parent, Vector3 at)
 	{
 		GameObject scene = LevelScene.Object("BossCutscene", parent, at);
 		var animation = scene.AddComponent<Animation>();
 		AnimationClip clip = LevelPlayer.Clip("BossDeath", 3f, WrapMode.Once);
+		clip.AddEvent(new AnimationEvent { time = 0.1f, functionName = "ScreenFadeOut", floatParameter = 0.5f });
 		clip.AddEvent(new AnimationEvent { time = 2.9f, functionName = "StopCutscene" });
 		animation.clip = clip;
 		animation.clips = new[] { clip };

@@ -61,6 +61,7 @@ public static class LevelHud
 		if (gui.arenaEndPanel != null && gui.arenaEndPanel.gameObject.activeInHierarchy) lines.Add("[hud] win screen");
 		lines.AddRange(Level(gui.levelControl));
 		lines.AddRange(LevelProps.Lines());
+		lines.AddRange(AmbushParts.Lines());
 		if (gui.guiHolder != null && !gui.guiHolder.gameObject.activeInHierarchy) lines.Add("[hud] (HUD hidden)");
 		return lines;
 	}
