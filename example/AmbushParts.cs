@@ -180,7 +180,8 @@ public static class AmbushParts
 	}
 
 	/// <summary>"BossCutscene" (inactive until then: one camera looking at the spot, a 3-second clip that
-	/// fades the black screen out and stops it) and "BossCutsceneTrigger" above it, started by a message (triggerMode off), not by a walk.</summary>
+	/// fades the black screen out and stops it) and "BossCutsceneTrigger" above it, started by a message
+	/// (triggerMode off), not by a walk.</summary>
 	public static CutsceneStartTrigger BuildBossCutscene(Transform parent, Vector3 at)
 	{
 		GameObject scene = LevelScene.Object("BossCutscene", parent, at);
