@@ -333,6 +333,23 @@ public class ArenaBotTests : EngineTest
 	}
 
 	[Fact]
+	public void CorpSurvivesAStabInItsWindowLosingAFifthAndStartsItsSawAgain()
+	{
+		Enter(2, -48, 25, () => AmbushParts.corp.chaseTime = 0);
+		var corp = AmbushParts.corp;
+		Run(1.5f);
+		Assert.Equal("StartingChainsawSlow", Action(corp));
+		Player.position = corp.transform.position + corp.transform.forward * 1.2f;
+		Player.rotation = Quaternion.LookRotation(-corp.transform.forward);
+		Run(0.1f);
+		Stab();
+		Run(2.5f);
+		Assert.Equal("Corp 0.8", Bar());
+		Assert.Equal("StartingChainsawFast", Action(corp));
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
 	public void MickeyThrowsStonesTwiceThenABarrelAndABarrelBurstNearHimHurtsHim()
 	{
 		Enter(3, -48, 25);
