@@ -63,6 +63,7 @@ public static class LevelScene
 		BuildExit(spec);
 		LevelStory.Build();
 		LevelProps.Build(spec);
+		AmbushParts.Build(spec);
 		PlayerScene.BuildItems(sectors[0].transform);
 		BuildBounds();
 	}
