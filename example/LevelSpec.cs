@@ -62,8 +62,8 @@ public class LevelSpec
 			nextLevel = index < 6 ? index + 1 : Scenes.FinalMovie,
 			endsWithMovie = index % 2 == 0,
 		};
-		// level 2 brings all its dead back at once, every 30 seconds
-		if (index == 2)
+		// level 5 brings all its dead back at once, every 30 seconds
+		if (index == 5)
 		{
 			spec.respawnType = spawnTypes.burst;
 			spec.respawnTime = 30;

@@ -267,10 +267,10 @@ public class LevelFlowTests : LevelTest
 	}
 
 	[Fact]
-	public void Level2sPortalPassesOnItsBurstRespawnWhichBringsItsDeadBackAllAtOnceAfterItsTime()
+	public void Level5sPortalPassesOnItsBurstRespawnWhichBringsItsDeadBackAllAtOnceAfterItsTime()
 	{
 		Scenes.Register();
-		Host.LoadScene(2);
+		Host.LoadScene(5);
 		Run(0.1f);
 		LevelControl.playerDamage.InvSet(true);
 		Player.position = new Vector3(0, 0, 21);
