@@ -87,7 +87,6 @@ namespace UnityEngine
 		public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 
 		public void SetLookRotation(Vector3 view) => this = LookRotation(view, Vector3.up);
-		public void SetLookRotation(Vector3 view, Vector3 up) => this = LookRotation(view, up);
 
 		// Rotation whose matrix has columns r, u, f.
 		static Quaternion FromBasis(Vector3 r, Vector3 u, Vector3 f)
@@ -190,9 +189,6 @@ namespace UnityEngine
 				(xy + wz) * v.x + (1f - (xx + zz)) * v.y + (yz - wx) * v.z,
 				(xz - wy) * v.x + (yz + wx) * v.y + (1f - (xx + yy)) * v.z);
 		}
-
-		public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 1f - 1e-6f;
-		public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
 
 		public bool Equals(Quaternion other) => x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w);
 		public override bool Equals(object obj) => obj is Quaternion other && Equals(other);

@@ -21,9 +21,6 @@ namespace UnityEngine
 
 		public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
 
-		public static bool operator ==(Rect a, Rect b) => a.Equals(b);
-		public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
-
 		public bool Equals(Rect o) => m_X.Equals(o.m_X) && m_Y.Equals(o.m_Y) && m_Width.Equals(o.m_Width) && m_Height.Equals(o.m_Height);
 		public override bool Equals(object obj) => obj is Rect other && Equals(other);
 		public override int GetHashCode() => HashCode.Combine(m_X, m_Y, m_Width, m_Height);
