@@ -88,14 +88,10 @@ namespace UnityEngine
 		public float radius { get; set; } = 0.5f;
 		public float height { get; set; } = 2f;
 
-		/// <summary>The capsule's axis: 0 = x, 1 = y, 2 = z.</summary>
-		public int direction { get; set; } = 1;
-
 		internal override Bounds WorldBounds()
 		{
 			float d = 2f * radius, h = Mathf.Max(height, d);
-			Vector3 size = direction == 0 ? new Vector3(h, d, d) : direction == 2 ? new Vector3(d, d, h) : new Vector3(d, h, d);
-			return Box(transform, center, size);
+			return Box(transform, center, new Vector3(d, h, d));
 		}
 	}
 }

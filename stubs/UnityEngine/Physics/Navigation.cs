@@ -14,16 +14,11 @@ namespace UnityEngine
 	{
 		public Vector3[] corners { get; internal set; } = new Vector3[0];
 		public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
-
-		public void ClearCorners() { corners = new Vector3[0]; }
 	}
 
 	public struct NavMeshHit
 	{
 		public Vector3 position { get; set; }
-		public Vector3 normal { get; set; }
-		public float distance { get; set; }
-		public bool hit { get; set; }
 	}
 
 	public static class NavMesh
@@ -41,7 +36,7 @@ namespace UnityEngine
 		/// <summary>Every point is on the mesh: the hit is the point itself.</summary>
 		public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
 		{
-			hit = new NavMeshHit { position = sourcePosition, normal = Vector3.up, distance = 0f, hit = true };
+			hit = new NavMeshHit { position = sourcePosition };
 			return true;
 		}
 	}
@@ -51,27 +46,15 @@ namespace UnityEngine
 	public class NavMeshAgent : Behaviour, IEngineUpdate
 	{
 		public float speed { get; set; } = 3.5f;
-		public float acceleration { get; set; } = 8f;
 		public float angularSpeed { get; set; } = 120f;
 		public float stoppingDistance { get; set; }
 		public bool updateRotation { get; set; } = true;
 		public bool isStopped { get; set; }
-		public bool pathPending { get { return false; } }
 
 		Vector3 target;
 		bool pathSet;
 		Vector3 currentVelocity;
 		bool velocitySet;
-
-		public bool hasPath { get { return pathSet; } }
-
-		public Vector3 destination
-		{
-			get { return pathSet ? target : transform.position; }
-			set { SetDestination(value); }
-		}
-
-		public float remainingDistance { get { return pathSet ? Vector3.Distance(transform.position, target) : 0f; } }
 
 		/// <summary>A velocity set from outside moves the agent by it in its next update, in place of its own steering.</summary>
 		public Vector3 velocity

@@ -8,18 +8,15 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Collider collider { get; internal set; }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public static class Physics
 	{
 		public const int IgnoreRaycastLayer = 1 << 2;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = ~0;
 
 		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
@@ -47,7 +44,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Every collider hit by a sphere swept from points along the segment; one that the capsule
-		/// overlaps at the start has distance 0, point zero and the normal against the sweep, as Unity.</summary>
+		/// overlaps at the start has distance 0 and point zero, as Unity.</summary>
 		public static RaycastHit[] CapsuleCastAll(Vector3 point1, Vector3 point2, float radius, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
 			var hits = new List<RaycastHit>();
@@ -65,7 +62,7 @@ namespace UnityEngine
 					if (!Sweep(c, from, dir, radius, out RaycastHit hit, out bool inside))
 					{
 						if (!inside) continue;
-						hit = new RaycastHit { point = Vector3.zero, normal = -dir, distance = 0f, collider = c };
+						hit = new RaycastHit { point = Vector3.zero, distance = 0f, collider = c };
 					}
 					if (hit.distance <= maxDistance && (!found || hit.distance < best.distance))
 					{
@@ -132,14 +129,13 @@ namespace UnityEngine
 				if (b > 0f || disc < 0f) return false;
 				float t = -b - Mathf.Sqrt(disc);
 				Vector3 n = (o + d * t - center).normalized;
-				hit = new RaycastHit { point = center + n * radius, normal = n, distance = t, collider = c };
+				hit = new RaycastHit { point = center + n * radius, distance = t, collider = c };
 				return true;
 			}
 			Bounds box = c.WorldBounds();
 			Vector3 lo = box.min - Vector3.one * r, hi = box.max + Vector3.one * r;
 			if (o.x > lo.x && o.x < hi.x && o.y > lo.y && o.y < hi.y && o.z > lo.z && o.z < hi.z) { inside = true; return false; }
 			float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
-			Vector3 normal = Vector3.zero;
 			for (int axis = 0; axis < 3; axis++)
 			{
 				float oi = Get(o, axis), di = Get(d, axis), l = Get(lo, axis), h = Get(hi, axis);
@@ -150,16 +146,11 @@ namespace UnityEngine
 				}
 				float t1 = (l - oi) / di, t2 = (h - oi) / di;
 				float near = Mathf.Min(t1, t2), far = Mathf.Max(t1, t2);
-				if (near > tMin)
-				{
-					tMin = near;
-					normal = Vector3.zero;
-					Set(ref normal, axis, di > 0f ? -1f : 1f);
-				}
+				if (near > tMin) tMin = near;
 				tMax = Mathf.Min(tMax, far);
 			}
 			if (tMin > tMax || tMin < 0f) return false;
-			hit = new RaycastHit { point = Closest(box, o + d * tMin), normal = normal, distance = tMin, collider = c };
+			hit = new RaycastHit { point = Closest(box, o + d * tMin), distance = tMin, collider = c };
 			return true;
 		}
 
@@ -230,11 +221,10 @@ namespace UnityEngine
 			foreach (Collider c in colliders) bodyOf[c] = c.attachedRigidbody;
 
 			// (a) bodies; a body under another moving body is carried by it.
-			var contacts = new List<(Collider own, Collider other, Vector3 velocity)>();
+			var contacts = new List<(Collider own, Collider other)>();
 			foreach (Component comp in Host.AllComponents())
 			{
 				if (!(comp is Rigidbody rb) || rb.destroyed || rb.isKinematic || !rb.gameObject.activeInHierarchy || Carried(rb)) continue;
-				Vector3 before = rb.velocity;
 				rb.Integrate(dt);
 				Transform root = rb.transform.root;
 				foreach (Collider own in colliders)
@@ -247,7 +237,7 @@ namespace UnityEngine
 						rb.transform.position += push;
 						Vector3 v = rb.velocity, n = push.normalized;
 						if (Vector3.Dot(v, n) < 0f) rb.velocity = v - n * Vector3.Dot(v, n);
-						contacts.Add((own, other, before));
+						contacts.Add((own, other));
 					}
 				}
 			}
@@ -286,13 +276,11 @@ namespace UnityEngine
 			foreach (var (a, b) in previous)
 				if (!keys.Contains(Key(a, b))) Deliver(a, b, "OnTriggerExit");
 			var sent = new HashSet<(int, int)>(previousContacts);
-			foreach (var (own, other, velocity) in contacts)
+			foreach (var (own, other) in contacts)
 			{
 				if (!sent.Add(Key(own, other))) continue;
-				Rigidbody ownBody = bodyOf[own], otherBody = bodyOf[other];
-				Vector3 otherVelocity = otherBody != null ? otherBody.velocity : Vector3.zero;
-				To(own, new Collision { collider = other, rigidbody = otherBody, relativeVelocity = velocity - otherVelocity }, "OnCollisionEnter");
-				To(other, new Collision { collider = own, rigidbody = ownBody, relativeVelocity = otherVelocity - velocity }, "OnCollisionEnter");
+				To(own, new Collision(), "OnCollisionEnter");
+				To(other, new Collision(), "OnCollisionEnter");
 			}
 		}
 

@@ -7,8 +7,7 @@ namespace UnityEngine
 	{
 		Force = 0,
 		Impulse = 1,
-		VelocityChange = 2,
-		Acceleration = 5
+		VelocityChange = 2
 	}
 
 	public class Rigidbody : Component
@@ -22,8 +21,6 @@ namespace UnityEngine
 		/// <summary>Radians per second about the vector's axis.</summary>
 		public Vector3 angularVelocity { get; set; }
 
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-
 		public void AddForce(Vector3 force, ForceMode mode) { velocity += Change(force, mode); }
 
 		public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
@@ -36,7 +33,6 @@ namespace UnityEngine
 			switch (mode)
 			{
 				case ForceMode.Force: return v * (Time.fixedDeltaTime / m);
-				case ForceMode.Acceleration: return v * Time.fixedDeltaTime;
 				case ForceMode.Impulse: return v / m;
 				default: return v;
 			}
@@ -54,13 +50,6 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>What OnCollisionEnter receives: the other collider and its body.</summary>
-	public class Collision
-	{
-		public Collider collider { get; internal set; }
-		public Rigidbody rigidbody { get; internal set; }
-		public Vector3 relativeVelocity { get; internal set; }
-		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-	}
+	/// <summary>What OnCollisionEnter receives; the scripts read none of it.</summary>
+	public class Collision { }
 }
