@@ -9,7 +9,7 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, ClampForever = 8 }
 
 	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
 
@@ -34,7 +34,6 @@ namespace UnityEngine
 
 		public float length { get; set; }
 		public WrapMode wrapMode { get; set; }
-		public bool legacy { get; set; } = true;
 		public AnimationEvent[] events { get { return eventList.ToArray(); } }
 
 		public void AddEvent(AnimationEvent evt) { eventList.Add(evt); }
@@ -58,15 +57,6 @@ namespace UnityEngine
 				else clip.AddEvent(ParseEvent(parts[i]));
 			}
 			return clip;
-		}
-
-		/// <summary>A .anim file: the same spec without the name, one part a line.</summary>
-		internal static AnimationClip Parse(string name, string text)
-		{
-			var parts = new List<string> { name };
-			foreach (string line in text.Split('\n'))
-				if (line.Trim().Length > 0) parts.Add(line.Trim());
-			return Literal(string.Join(":", parts));
 		}
 
 		static AnimationEvent ParseEvent(string text)
@@ -115,8 +105,6 @@ namespace UnityEngine
 
 		public void AddMixingTransform(Transform mix, bool recursive) { mixingTransforms.Add(mix); }
 
-		public void RemoveMixingTransform(Transform mix) { mixingTransforms.Remove(mix); }
-
 		internal AnimationState Copy()
 		{
 			var s = (AnimationState)MemberwiseClone();
@@ -149,10 +137,6 @@ namespace UnityEngine
 
 		public IEnumerator GetEnumerator() { return States().ToArray().GetEnumerator(); }
 
-		public int GetClipCount() { return States().Count; }
-
-		public bool isPlaying { get { return States().Exists(s => s.enabled); } }
-
 		public bool IsPlaying(string name)
 		{
 			AnimationState s = Find(name);
@@ -173,11 +157,7 @@ namespace UnityEngine
 
 		public void RemoveClip(AnimationClip clip) { States().RemoveAll(s => s.clip == clip); }
 
-		public void RemoveClip(string clipName) { States().RemoveAll(s => s.name == clipName); }
-
 		public bool Play() { return clip != null && Play(clip.name); }
-
-		public bool Play(PlayMode mode) { return clip != null && Play(clip.name, mode); }
 
 		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
 
@@ -199,12 +179,6 @@ namespace UnityEngine
 
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
 
-		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
-
-		public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
-
-		public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
-
 		public void Blend(string animation, float targetWeight, float fadeLength)
 		{
 			AnimationState s = Find(animation);
@@ -216,12 +190,6 @@ namespace UnityEngine
 		public void Stop()
 		{
 			foreach (AnimationState s in States()) Halt(s);
-		}
-
-		public void Stop(string name)
-		{
-			AnimationState s = Find(name);
-			if (s != null) Halt(s);
 		}
 
 		static void Start(AnimationState s, float weight)

@@ -12,7 +12,6 @@ namespace UnityEngine
 	public sealed class AudioListener : Behaviour
 	{
 		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
 	}
 
 	public sealed class AudioSource : Behaviour, IEngineUpdate
@@ -21,7 +20,6 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
 		public bool playOnAwake = true;
 		float remaining;
 		bool started;
@@ -49,8 +47,6 @@ namespace UnityEngine
 		}
 
 		public void Stop() { isPlaying = false; }
-
-		public void Pause() { isPlaying = false; }
 
 		void IEngineUpdate.EngineUpdate(float deltaTime)
 		{

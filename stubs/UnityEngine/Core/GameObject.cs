@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: GameObject, with its components, active state, lookups by name and tag,
+// Stand-in for the Unity engine: GameObject, with its components, active state, lookups by name,
 // and messages dispatched by name to its scripts.
 using System;
 using System.Collections.Generic;
@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> components = new List<Component>();
 		internal bool isAsset;
-		internal bool keptOnLoad;
 		bool isActive = true;
 		string objectTag = "Untagged";
 
@@ -22,8 +21,6 @@ namespace UnityEngine
 			get { return objectTag; }
 			set { objectTag = value ?? "Untagged"; }
 		}
-
-		public GameObject() : this("New Game Object") { }
 
 		public GameObject(string name, params Type[] components)
 		{
@@ -52,8 +49,6 @@ namespace UnityEngine
 			get { return activeInHierarchy; }
 			set { SetActive(value); }
 		}
-
-		public bool CompareTag(string tag) { return objectTag == tag; }
 
 		public void SetActive(bool value)
 		{
@@ -90,15 +85,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject go in Host.AllObjects())
-				if (go.objectTag == tag && go.activeInHierarchy) return go;
-			return null;
-		}
-
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
 		public Component AddComponent(Type type)
@@ -129,10 +115,6 @@ namespace UnityEngine
 		public Component GetComponent(Type type) { return components.Find(c => Matches(c, type)); }
 
 		public Component GetComponent(string type) { return components.Find(c => Matches(c, type)); }
-
-		public T[] GetComponents<T>() { return Array.ConvertAll(GetComponents(typeof(T)), c => (T)(object)c); }
-
-		public Component[] GetComponents(Type type) { return components.FindAll(c => Matches(c, type)).ToArray(); }
 
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 

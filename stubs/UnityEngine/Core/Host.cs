@@ -45,13 +45,6 @@ namespace UnityEngine
 			scenes[buildIndex] = new KeyValuePair<string, Action>(name, build);
 		}
 
-		internal static int SceneIndex(string name)
-		{
-			foreach (var pair in scenes)
-				if (pair.Value.Key == name) return pair.Key;
-			return -1;
-		}
-
 		internal static string SceneName(int index) { return scenes.TryGetValue(index, out var s) ? s.Key : ""; }
 
 		/// <summary>Builds objects as a scene file would hold them: Awake runs once all of them stand, with their fields set.</summary>
@@ -79,12 +72,10 @@ namespace UnityEngine
 		public static void LoadScene(int index)
 		{
 			pendingLoad = null;
-			foreach (GameObject root in roots.ToArray())
-				if (!root.keptOnLoad) DestroyNow(root);
+			foreach (GameObject root in roots.ToArray()) DestroyNow(root);
 			destroyQueue.RemoveAll(p => p.Key.destroyed);
 			Application.loadedLevel = index;
 			Application.loadedLevelName = SceneName(index);
-			Time.levelStart = Time.time;
 			if (scenes.TryGetValue(index, out var scene) && scene.Value != null) BuildScene(scene.Value);
 			else Say("[scene] scene " + index + " was asked for; this host has no builder for it");
 		}

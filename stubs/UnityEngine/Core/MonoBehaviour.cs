@@ -19,8 +19,6 @@ namespace UnityEngine
 			public float due;
 		}
 
-		public bool useGUILayout { get; set; } = true;
-
 		public static void print(object message) { Debug.Log(message); }
 
 		public void Invoke(string methodName, float time)

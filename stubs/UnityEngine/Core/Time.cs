@@ -5,14 +5,10 @@ namespace UnityEngine
 	{
 		static float scaledTime, unscaledTime, fixedTimeValue, frameDelta, fixedStep;
 		static bool inFixed;
-		internal static float levelStart;
 
 		public static float time { get { return inFixed ? fixedTimeValue : scaledTime; } }
 		public static float deltaTime { get { return inFixed ? fixedStep : frameDelta * timeScale; } }
-		public static float unscaledDeltaTime { get { return frameDelta; } }
-		public static float fixedTime { get { return fixedTimeValue; } }
 		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return scaledTime - levelStart; } }
 		public static int frameCount { get; private set; }
 		public static float timeScale { get; set; } = 1f;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -36,7 +32,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			scaledTime = unscaledTime = fixedTimeValue = frameDelta = levelStart = 0f;
+			scaledTime = unscaledTime = fixedTimeValue = frameDelta = 0f;
 			inFixed = false;
 			frameCount = 0;
 			timeScale = 1f;

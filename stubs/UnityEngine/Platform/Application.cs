@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
+		OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
 		LinuxPlayer = 13, LinuxEditor = 16
 	}
 
@@ -22,8 +22,6 @@ namespace UnityEngine
 		public static int targetFrameRate { get; set; } = -1;
 
 		public static void LoadLevel(int index) { Host.RequestLoad(index); }
-
-		public static void LoadLevel(string name) { Host.RequestLoad(Host.SceneIndex(name)); }
 
 		public static void Quit()
 		{
@@ -53,13 +51,11 @@ namespace UnityEngine
 	{
 		public static int width { get; private set; } = 1280;
 		public static int height { get; private set; } = 800;
-		public static bool fullScreen { get; set; } = true;
 
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{
 			Screen.width = width;
 			Screen.height = height;
-			fullScreen = fullscreen;
 			Host.Say("[screen] resolution " + width + "x" + height);
 		}
 	}
@@ -81,9 +77,9 @@ namespace UnityEngine
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
 	}
 
-	public enum FullScreenMovieControlMode { Full = 0, Minimal = 1, CancelOnInput = 2, Hidden = 3 }
+	public enum FullScreenMovieControlMode { Full = 0, Hidden = 3 }
 
-	public enum FullScreenMovieScalingMode { None = 0, AspectFit = 1, AspectFill = 2, Fill = 3 }
+	public enum FullScreenMovieScalingMode { None = 0, AspectFit = 1 }
 
 	public static class Handheld
 	{

@@ -8,9 +8,7 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None = 0, Escape = 27, Space = 32, LeftShift = 304, Mouse0 = 323, Mouse1 = 324,
-		Joystick1Button0 = 350, Joystick1Button1 = 351, Joystick1Button2 = 352, Joystick1Button3 = 353,
-		Joystick1Button4 = 354, Joystick1Button5 = 355, Joystick1Button10 = 360
+		None = 0, Escape = 27, LeftShift = 304, Joystick1Button1 = 351, Joystick1Button10 = 360
 	}
 
 	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
@@ -34,17 +32,12 @@ namespace UnityEngine
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		static readonly List<Touch> touchList = new List<Touch>();
 
-		public static Vector3 mousePosition { get; set; }
-
 		static string Name(KeyCode key)
 		{
 			switch (key)
 			{
 				case KeyCode.Escape: return "escape";
-				case KeyCode.Space: return "space";
 				case KeyCode.LeftShift: return "left shift";
-				case KeyCode.Mouse0: return "mouse 0";
-				case KeyCode.Mouse1: return "mouse 1";
 				default:
 					string s = key.ToString();
 					return s.StartsWith("Joystick1Button") ? "joystick 1 button " + s.Substring(15) : s.ToLowerInvariant();
@@ -52,7 +45,6 @@ namespace UnityEngine
 		}
 
 		public static bool GetKey(string name) { return held.Contains(name); }
-		public static bool GetKey(KeyCode key) { return GetKey(Name(key)); }
 		public static bool GetKeyDown(string name) { return down.Contains(name); }
 		public static bool GetKeyDown(KeyCode key) { return GetKeyDown(Name(key)); }
 		public static bool GetKeyUp(string name) { return up.Contains(name); }
@@ -138,19 +130,12 @@ namespace UnityEngine
 			tapped.Clear();
 			axes.Clear();
 			touchList.Clear();
-			mousePosition = Vector3.zero;
 		}
 	}
 
 	public struct LayerMask
 	{
 		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Player" };
-
-		public int value { get; set; }
-
-		public static implicit operator int(LayerMask mask) { return mask.value; }
-
-		public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
 
 		public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
 	}

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: Resources.Load from src/Resources as copied next to the built assembly.
-// Text files come back as TextAsset, .prefab files as GameObject (read by PrefabLoader), .anim files as
-// AnimationClip; art files (.wav/.ogg, .png/.jpg, .mat, .mesh) are blank placeholders named after the path.
+// Text files come back as TextAsset, .prefab files as GameObject (read by PrefabLoader); art files (.wav,
+// .png, .mat) are blank placeholders named after the path.
 // A path with no file gives null, as in Unity.
 using System;
 using System.Collections.Generic;
@@ -11,7 +11,6 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; internal set; } = "";
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 	}
 
 	public static class Resources
@@ -52,12 +51,10 @@ namespace UnityEngine
 			switch (Path.GetExtension(file).ToLowerInvariant())
 			{
 				case ".prefab": return PrefabLoader.Load(file);
-				case ".anim": return AnimationClip.Parse(name, File.ReadAllText(file));
-				case ".wav": case ".ogg": case ".mp3": return new AudioClip { name = name };
-				case ".png": case ".jpg": case ".tga": case ".psd":
+				case ".wav": return new AudioClip { name = name };
+				case ".png":
 					return type == typeof(Sprite) ? new Sprite { name = name } : (Object)new Texture2D(1, 1) { name = name };
 				case ".mat": return new Material((Shader)null) { name = name };
-				case ".mesh": return new Mesh { name = name };
 				default: return new TextAsset { name = name, text = File.ReadAllText(file) };
 			}
 		}

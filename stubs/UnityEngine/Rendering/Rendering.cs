@@ -6,24 +6,13 @@ namespace UnityEngine
 {
 	public class Mesh : Object { }
 
-	public class Shader : Object
-	{
-		public static Shader Find(string name) { return new Shader { name = name }; }
-	}
+	public class Shader : Object { }
 
-	public class Texture : Object
-	{
-		public int width { get; protected set; }
-		public int height { get; protected set; }
-	}
+	public class Texture : Object { }
 
 	public class Texture2D : Texture
 	{
-		public Texture2D(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-		}
+		public Texture2D(int width, int height) { }
 	}
 
 	public class Sprite : Object { }
@@ -36,7 +25,6 @@ namespace UnityEngine
 
 		public Shader shader { get; set; }
 		public Texture mainTexture { get; set; }
-		public Color color { get; set; } = Color.white;
 
 		public void SetFloat(string name, float value) { floats[name] = value; }
 	}
@@ -45,12 +33,6 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public Material sharedMaterial;
-
-		public Material material
-		{
-			get { return sharedMaterial; }
-			set { sharedMaterial = value; }
-		}
 
 		/// <summary>A unit box around the object, scaled with it: there is no mesh to measure.</summary>
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
@@ -81,7 +63,6 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public bool isPlaying { get; private set; }
-		public bool playOnAwake = true;
 
 		public void Play() { isPlaying = true; }
 
@@ -95,15 +76,6 @@ namespace UnityEngine
 		public float farClipPlane = 1000f;
 		public Rect rect = new Rect(0, 0, 1, 1);
 		Matrix4x4? customProjection;
-
-		public static Camera main
-		{
-			get
-			{
-				GameObject go = GameObject.FindWithTag("MainCamera");
-				return go != null ? go.GetComponent<Camera>() : null;
-			}
-		}
 
 		public float aspect { get { return Screen.width * rect.width / Mathf.Max(1f, Screen.height * rect.height); } }
 

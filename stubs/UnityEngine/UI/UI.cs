@@ -41,15 +41,12 @@ namespace UnityEngine.UI
 	public struct ColorBlock
 	{
 		public Color normalColor { get; set; }
-		public Color highlightedColor { get; set; }
-		public Color pressedColor { get; set; }
-		public Color disabledColor { get; set; }
 	}
 
 	public class Selectable : EventSystems.UIBehaviour
 	{
 		public bool interactable = true;
-		public ColorBlock colors = new ColorBlock { normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.gray, disabledColor = Color.gray };
+		public ColorBlock colors = new ColorBlock { normalColor = Color.white };
 	}
 
 	public class Button : Selectable
@@ -109,8 +106,6 @@ namespace UnityEngine.UI
 		public class OptionData
 		{
 			public string text = "";
-
-			public OptionData() { }
 
 			public OptionData(string text) { this.text = text; }
 		}
