@@ -12,6 +12,7 @@ namespace UnityEngine
 
 		public Vector3 center { get => m_Center; set => m_Center = value; }
 		public Vector3 extents { get => m_Extents; set => m_Extents = value; }
+		public Vector3 size => m_Extents * 2f;
 		public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
 		public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
 
