@@ -10,18 +10,13 @@ public class ArenaTests : EngineTest
 {
 	const string Terminal = "_global/Menu Canvas/ArenaTerminal(Clone)/";
 
-	static void Run(float seconds) { Host.Run(seconds, 0.02f); }
-
 	static Transform Player { get { return LevelControl.player.transform; } }
 
 	static WeaponController Weapons { get { return LevelControl.playerWeapon; } }
 
 	static void StartArena(System.Action beforeStart = null)
 	{
-		Scenes.Register();
-		Host.LoadScene(Scenes.Arena);
-		beforeStart?.Invoke();
-		Run(0.1f);
+		StartLevel(beforeStart, Scenes.Arena);
 		LevelControl.playerDamage.debugImmortal = true;
 	}
 
@@ -36,12 +31,6 @@ public class ArenaTests : EngineTest
 	static void Shoot(Component target, float damage = 1000)
 	{
 		target.transform.Find("metarig/Hips/Chest").SendMessage("GetDamage", new DamageParams(Player, target.transform.position, 10, damage));
-	}
-
-	static GameObject Spawn(string kind, Vector3 position, float yaw = 180)
-	{
-		var prefab = (GameObject)Resources.Load("Prefabs/Enemies/" + kind, typeof(GameObject));
-		return (GameObject)Object.Instantiate(prefab, position, Quaternion.Euler(0, yaw, 0));
 	}
 
 	static void Hold(string key, int frames)

@@ -38,6 +38,32 @@ public abstract class EngineTest : System.IDisposable
 		foreach (var start in startStatics) start.Key.SetValue(null, start.Value);
 	}
 
+	protected static void Run(float seconds) { Host.Run(seconds, 0.02f); }
+
+	/// <summary>Loads the scene (a story level unless told; with the spec, built from it) and runs 0.1 s;
+	/// beforeStart runs once the scene stands, before its first frame.</summary>
+	protected static void StartLevel(System.Action beforeStart = null, int scene = 1, LevelSpec spec = null)
+	{
+		Scenes.Register();
+		if (spec != null) Host.RegisterScene(scene, "Level" + scene, () => LevelScene.Build(spec));
+		Host.LoadScene(scene);
+		beforeStart?.Invoke();
+		Run(0.1f);
+	}
+
+	/// <summary>An enemy made from its prefab under Resources/Prefabs/Enemies.</summary>
+	protected static GameObject Spawn(string kind, Vector3 position, float yaw = 180)
+	{
+		var prefab = (GameObject)Resources.Load("Prefabs/Enemies/" + kind, typeof(GameObject));
+		return (GameObject)Object.Instantiate(prefab, position, Quaternion.Euler(0, yaw, 0));
+	}
+
+	protected static void PlacePlayer(Vector3 position, float yaw = 0)
+	{
+		LevelControl.player.transform.position = position;
+		LevelControl.player.transform.rotation = Quaternion.Euler(0, yaw, 0);
+	}
+
 	public void Dispose()
 	{
 		Host.Reset();

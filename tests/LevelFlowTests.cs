@@ -9,15 +9,11 @@ public abstract class LevelTest : EngineTest
 	// sector 1 reached at its start (x = 0, z = 22) facing +z, with the USP
 	protected const string SavedInSector1 = "0:0:22:0:0:0:1:1:1:0:2:0:0:36:0:100:0:0:0";
 
-	protected static void Run(float seconds) { Host.Run(seconds, 0.02f); }
-
+	/// <summary>Level 1, built from the spec if given, started from the save if given.</summary>
 	protected static void StartLevel(LevelSpec spec = null, string save = null)
 	{
-		Scenes.Register();
-		if (spec != null) Host.RegisterScene(1, "Level1", () => LevelScene.Build(spec));
 		if (save != null) PlayerPrefs.SetString("Level1SavedData", save);
-		Host.LoadScene(1);
-		Run(0.1f);
+		EngineTest.StartLevel(spec: spec);
 	}
 
 	protected static void Walk(string key, float seconds)
@@ -269,9 +265,7 @@ public class LevelFlowTests : LevelTest
 	[Fact]
 	public void Level5sPortalPassesOnItsBurstRespawnWhichBringsItsDeadBackAllAtOnceAfterItsTime()
 	{
-		Scenes.Register();
-		Host.LoadScene(5);
-		Run(0.1f);
+		StartLevel(scene: 5);
 		LevelControl.playerDamage.InvSet(true);
 		Player.position = new Vector3(0, 0, 21);
 		Run(0.1f);

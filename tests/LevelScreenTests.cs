@@ -52,7 +52,7 @@ public class LevelScreenTests : LevelTest
 		Assert.Equal(0, Hud("ScreenHeal").color.a);
 
 		// a gangster boss: its face, name and health bar
-		GameObject boss = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Enemies/Thug/Ubot"), new Vector3(0, 0, 15), Quaternion.identity);
+		GameObject boss = Spawn("Thug/Ubot", new Vector3(0, 0, 15), 0);
 		var settings = boss.AddComponent<BossSettings>();
 		settings.bossNameCode = "BOSS";
 		settings.bossImage = Ui.Sprite("BossFace");

@@ -42,7 +42,7 @@ public class LevelStoryTests : LevelTest
 	{
 		StartLevel();
 		Run(2);
-		var bot = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Enemies/Thug/Ubot"), new Vector3(3, 0, 6), Quaternion.identity);
+		var bot = Spawn("Thug/Ubot", new Vector3(3, 0, 6), 0);
 		Walk("w", 1.6f);
 
 		AudioSource player = LevelControl.player.GetComponent<AudioSource>();

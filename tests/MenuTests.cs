@@ -288,10 +288,10 @@ public class MenuTests : EngineTest
 		Assert.InRange(camera.position.x - x, 0.95f, 1.05f);
 
 		string shots = Path.Combine(Directory.GetCurrentDirectory(), "Screenshots");
-		int before = Directory.Exists(shots) ? Directory.GetFiles(shots).Length : 0;
+		if (Directory.Exists(shots)) Directory.Delete(shots, true);
 		Input.PressKey("b");
 		Host.Frame(Step);
-		Assert.True(Directory.GetFiles(shots).Length > before || Directory.GetFiles(shots).Length == 1);
+		Assert.Single(Directory.GetFiles(shots, "screenshot_*.png"));
 
 		Click("MainMenu/MainPart/BetaRestart");
 		Assert.Equal(1, PlayerPrefs.GetInt("DryStart"));

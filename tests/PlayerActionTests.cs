@@ -79,8 +79,8 @@ public class PlayerActionTests : PlayerTest
 		Run(0.1f);
 		Assert.Equal(1, W.grenades);
 		P.position = new Vector3(6, 0, 0);
-		var near = Enemy("Thug/Ubot", new Vector3(6, 0, 7), 0).GetComponent<MainDamageReciever>();
-		var far = Enemy("Thug/Ubot", new Vector3(12, 0, 14), 0).GetComponent<Ubot>();
+		var near = Spawn("Thug/Ubot", new Vector3(6, 0, 7), 0).GetComponent<MainDamageReciever>();
+		var far = Spawn("Thug/Ubot", new Vector3(12, 0, 14), 0).GetComponent<Ubot>();
 		Input.HoldKey("g");
 		Run(0.5f);
 		Assert.True(W.grenadeTransform.gameObject.activeSelf && Ani.IsPlaying("RickAimGrenade"));
@@ -103,10 +103,10 @@ public class PlayerActionTests : PlayerTest
 	}
 
 	[Fact]
-	public void AimingAtAnEnemyWithinReachFromBehindStabsItInTheBack()
+	public void AimingAtAnEnemyWithinReachStabsItInTheBackFromBehindElseInTheFront()
 	{
 		StartLevel();
-		GameObject bot = Enemy("Thug/Ubot", new Vector3(0, 0, 1.2f), 0);
+		GameObject bot = Spawn("Thug/Ubot", new Vector3(0, 0, 1.2f), 0);
 		Run(0.1f);
 		Assert.Equal("StabButton", State.joystick.aimButtonGui.texture.name);
 		Transform pistol = W.weapons[W.currentWeapon];
@@ -119,6 +119,12 @@ public class PlayerActionTests : PlayerTest
 		Assert.True(bot.GetComponent<MainDamageReciever>().dead);
 		Assert.False(State.lockedState);
 		Assert.True(pistol.gameObject.activeSelf);
+
+		Object.Destroy(bot);
+		bot = Spawn("Thug/Ubot", P.position + P.forward * 1.2f, P.eulerAngles.y + 180);
+		Key("mouse 1");
+		Assert.True(Ani.IsPlaying("FrontStab"));
+		Assert.Same(bot.GetComponent<Ubot>().ReturnFrontstabAnimation(), Ani["FrontStab"].clip);
 		Assert.Empty(Host.errors);
 	}
 

@@ -16,14 +16,11 @@ public abstract class PlayerTest : EngineTest
 	protected static string Ammo { get { return Gui.weaponIconTextGui.text; } }
 	protected static string Prompt { get { return Gui.messageBar.gameObject.activeSelf ? Gui.messageTextGui.text : ""; } }
 
-	protected static void Run(float seconds) { Host.Run(seconds, 0.02f); }
-
+	/// <summary>Level 1 started, run on till the player's view has settled (0.3 s in all).</summary>
 	protected static void StartLevel(Action beforeStart = null)
 	{
-		Scenes.Register();
-		Host.LoadScene(1);
-		beforeStart?.Invoke();
-		Run(0.3f);
+		EngineTest.StartLevel(beforeStart);
+		Run(0.2f);
 	}
 
 	/// <summary>Builds scene parts as the scene file holds them: their Awake runs once their fields are set.</summary>
@@ -32,12 +29,6 @@ public abstract class PlayerTest : EngineTest
 		T made = default;
 		Host.BuildScene(() => made = build());
 		return made;
-	}
-
-	protected static GameObject Enemy(string kind, Vector3 position, float yaw)
-	{
-		var prefab = Resources.Load("Prefabs/Enemies/" + kind, typeof(GameObject));
-		return (GameObject)UnityEngine.Object.Instantiate(prefab, position, Quaternion.Euler(0, yaw, 0));
 	}
 
 	protected static void Key(string key, float after = 0.1f) { Input.PressKey(key); Run(after); }
@@ -165,7 +156,7 @@ public class PlayerTests : PlayerTest
 		Run(0.1f);
 		Assert.False(W.currentWeaponScript.flash.enabled);
 
-		var listener = Enemy("Thug/Ubot", new Vector3(6, 0, -12), 180).GetComponent<Ubot>();
+		var listener = Spawn("Thug/Ubot", new Vector3(6, 0, -12), 180).GetComponent<Ubot>();
 		int burst = fire(3, 0.3f), shots = 50 - W.bullets;
 		Assert.InRange(shots, 4, 5);
 		Assert.InRange(burst, 2, shots);
@@ -198,7 +189,7 @@ public class PlayerTests : PlayerTest
 		StartLevel();
 		P.position = new Vector3(6, 0, 0); // clear of the triggers across the way, which stop shots
 		Run(1);
-		var bot = Enemy("Thug/Ubot", new Vector3(6.6f, 0, 10), 0).GetComponent<MainDamageReciever>();
+		var bot = Spawn("Thug/Ubot", new Vector3(6.6f, 0, 10), 0).GetComponent<MainDamageReciever>();
 		Input.HoldKey("mouse 1");
 		Run(0.14f);
 		Assert.Equal(Color.red, Gui.crossGui.color);

@@ -12,20 +12,10 @@ public abstract class PropsTest : EngineTest
 	protected static Transform Player { get { return LevelControl.player.transform; } }
 	protected static PlayerStateMachine State { get { return LevelControl.playerStateMachine; } }
 
-	protected static void Run(float seconds) { Host.Run(seconds, 0.02f); }
-
-	protected static void StartLevel()
-	{
-		Scenes.Register();
-		Host.LoadScene(1);
-		Run(0.1f);
-	}
-
 	/// <summary>Sets the player down facing +z (the lanes run that way) and lets it settle.</summary>
 	protected static void Place(float x, float z)
 	{
-		Player.position = new Vector3(x, 0, z);
-		Player.rotation = Quaternion.identity;
+		PlacePlayer(new Vector3(x, 0, z));
 		Run(0.1f);
 	}
 
@@ -60,12 +50,6 @@ public abstract class PropsTest : EngineTest
 	protected static string[] Sounds(Component c) { return c.GetComponent<AudioSource>().played.Select(s => s.name).ToArray(); }
 
 	protected static bool Playing(Animation a, string clip) { return a.IsPlaying(clip); }
-
-	protected static GameObject Spawn(string kind, Vector3 position, float yaw)
-	{
-		var prefab = (GameObject)Resources.Load("Prefabs/Enemies/" + kind, typeof(GameObject));
-		return (GameObject)Object.Instantiate(prefab, position, Quaternion.Euler(0, yaw, 0));
-	}
 
 	/// <summary>Enemy roots (layer 13) within the radius.</summary>
 	protected static Transform[] EnemiesNear(Vector3 at, float radius)
