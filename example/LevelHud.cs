@@ -61,6 +61,7 @@ public static class LevelHud
 		if (gui.arenaEndPanel != null && gui.arenaEndPanel.gameObject.activeInHierarchy) lines.Add("[hud] win screen");
 		lines.AddRange(Level(gui.levelControl));
 		lines.AddRange(LevelProps.Lines());
+		lines.AddRange(LevelEastWing.Lines());
 		if (gui.guiHolder != null && !gui.guiHolder.gameObject.activeInHierarchy) lines.Add("[hud] (HUD hidden)");
 		return lines;
 	}
@@ -79,6 +80,9 @@ public static class LevelHud
 		AudioSource music = MusicPlayer.aud;
 		if (music != null && music.clip != null)
 			lines.Add("[level] music: " + music.clip.name + (music.isPlaying ? "" : " (stopped)") + ", volume " + Number(music.volume));
+		foreach (GameObject go in Host.AllObjects())
+			if (go.activeInHierarchy && go.GetComponent<SupportBot>() is SupportBot ally)
+				lines.Add("[level] ally " + ally.name + " at " + Position(ally.transform.position) + (ally.turretMode ? ", holding its ground in turret mode" : ", following the player"));
 		foreach (GameObject go in Host.AllObjects())
 			if (go.activeInHierarchy && go.GetComponent<Camera>() != null && go.name != "PlayerCameraRigth")
 				lines.Add("[level] camera: " + ScreenReport.PathOf(go) + " at " + Position(go.transform.position));

@@ -58,6 +58,7 @@ public static class LevelScene
 		BuildTriggers();
 		BuildDoorsAndPortal();
 		LevelStory.Build();
+		LevelEastWing.Build(spec);
 		LevelProps.Build(spec);
 		PlayerScene.BuildItems(sectors[0].transform);
 	}
