@@ -159,11 +159,14 @@ public static class LevelEastWing
 		return go;
 	}
 
-	/// <summary>A bot standing in the wing: a root of the scene, inactive until WingEntry wakes it.</summary>
+	/// <summary>A bot standing in the wing: a root of the scene, inactive until WingEntry wakes it, placed
+	/// in the editor (it is not respawned).</summary>
 	static GameObject Bot(string kind, Vector3 position, float yaw)
 	{
 		GameObject go = Instance(kind, null, position, yaw);
 		go.SetActive(false);
+		if (go.GetComponent<MainDamageReciever>() is MainDamageReciever health) health.wasBornInEditor = true;
+		if (go.GetComponent<Ubot>() is Ubot ubot) ubot.wasBornInEditor = true;
 		System.Array.Resize(ref entry.toActivate, entry.toActivate.Length + 1);
 		entry.toActivate[entry.toActivate.Length - 1] = go.transform;
 		return go;

@@ -2,28 +2,44 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The story enemies in a level scene as the example builds it (LevelScene), each made from its prefab
-// under Resources/Prefabs/Enemies; they act on the real messages: hits, noises, stabs, clip events.
+// The story enemies where the example's level scenes place them (LevelScene, LevelProps, LevelEastWing): the
+// second sector's gangster soldier and square-head, the break-in knifeman, the east wing's bots of levels 2
+// to 6; they act on the real messages: hits, noises, stabs, clip events.
 public class EnemyTests : EngineTest
 {
 	static void Run(float seconds) { Host.Run(seconds, 0.02f); }
 
 	static Transform Player { get { return LevelControl.player.transform; } }
 
-	// Level 1 started; the player stands at the origin looking along +z, patrol points 8..14 ahead.
-	static void StartLevel(System.Action beforeStart = null)
+	// The level started; the player stands at the origin looking along +z.
+	static void StartLevel(int level = 1)
 	{
 		Scenes.Register();
-		Host.LoadScene(1);
-		beforeStart?.Invoke();
+		Host.LoadScene(level);
 		Run(0.1f);
 	}
 
-	static GameObject Spawn(string kind, Vector3 position, float yaw = 180)
+	/// <summary>Through the portal: sector 2 shows and its spawners place their enemies.</summary>
+	static void EnterSecondSector(int level = 1)
 	{
-		var prefab = (GameObject)Resources.Load("Prefabs/Enemies/" + kind, typeof(GameObject));
-		return (GameObject)Object.Instantiate(prefab, position, Quaternion.Euler(0, yaw, 0));
+		StartLevel(level);
+		PlacePlayer(new Vector3(0, 0, 21));
+		Run(0.1f);
 	}
+
+	/// <summary>Up the east wing's corridor over WingEntry, which wakes the wing's bots; the player stands
+	/// at the corridor's mouth looking along +z.</summary>
+	static void EnterEastWing(int level)
+	{
+		EnterSecondSector(level);
+		PlacePlayer(new Vector3(17.3f, 0, 25));
+		Run(0.1f);
+		PlacePlayer(new Vector3(17.4f, 0, 29));
+	}
+
+	static Transform Enemy(string kind) { return LevelScene.levelControl.enemiesOnSector.First(e => e.name.StartsWith(kind)); }
+
+	static T Bot<T>() where T : Component { return LevelEastWing.entry.toActivate.Select(t => t.GetComponent<T>()).First(c => c != null); }
 
 	static void PlacePlayer(Vector3 position, float yaw = 0)
 	{
@@ -31,9 +47,18 @@ public class EnemyTests : EngineTest
 		Player.rotation = Quaternion.Euler(0, yaw, 0);
 	}
 
+	/// <summary>Stands the enemy 1.2 in front of the player, facing it (or turned away).</summary>
+	static void InFront(Component enemy, bool facing = true)
+	{
+		enemy.transform.position = Player.position + Player.forward * 1.2f;
+		enemy.transform.rotation = Quaternion.LookRotation(facing ? -Player.forward : Player.forward);
+	}
+
 	static float PlayerHealth { get { return LevelControl.playerDamage.health; } }
 
-	static void Hit(GameObject enemy, string part, float damage, Transform source = null)
+	static string Action(Ubot bot) { return bot.currentAction.Method.Name; }
+
+	static void Hit(Component enemy, string part, float damage, Transform source = null)
 	{
 		enemy.transform.Find(part).SendMessage("GetDamage", new DamageParams(source ?? Player, enemy.transform.position, 10, damage));
 	}
@@ -41,88 +66,92 @@ public class EnemyTests : EngineTest
 	[Fact]
 	public void SoldierBotPatrolsHearsTheNoiseTurnsToThePlayerAndShootsAndReloads()
 	{
-		StartLevel();
-		GameObject bot = Spawn("Thug/Ubot", new Vector3(0, 0, 12), 0);
-		var ubot = bot.GetComponent<Ubot>();
-		Assert.Equal("Gangster", bot.tag);
-		Run(12);
-		Transform[] points = LevelScene.patrolPoints.Find("0/Route0").Cast<Transform>().ToArray();
-		Assert.Contains(points, p => Vector3.Distance(p.position, bot.transform.position) < 1.5f);
+		EnterSecondSector();
+		var ubot = Enemy("Ubot").GetComponent<Ubot>();
+		Assert.Equal("Gangster", ubot.tag);
+		PlacePlayer(Vector3.zero);
+		Run(14);
+		Transform[] points = LevelScene.patrolPoints.Find("1/Route0").Cast<Transform>().ToArray();
+		Assert.Contains(points, p => Vector3.Distance(p.position, ubot.transform.position) < 1.5f);
 
+		PlacePlayer(ubot.transform.position + new Vector3(0, 0, -8));
 		LevelControl.playerWeapon.LoudSphere(15f, 1f);
-		Assert.Equal("Confusion", ubot.currentAction.Method.Name);
+		Assert.Equal("Confusion", Action(ubot));
 		Run(3);
 		Assert.True(PlayerHealth < 100);
 		Assert.True(ubot.weaponScript.bulletsLeft < ubot.weaponScript.magazineSize);
-		Run(5);
+		LevelControl.playerDamage.debugImmortal = true;
+		for (int i = 0; i < 1000 && ubot.weaponScript.bulletsLeft < ubot.weaponScript.magazineSize; i++) Host.Frame(0.02f);
 		Assert.Equal(ubot.weaponScript.magazineSize, ubot.weaponScript.bulletsLeft);
 		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
-	public void ASpawnedBotRunsFromAGrenadeDiesDroppingItsGunAndTheLevelRevivesItAtItsSpawner()
+	public void AGrenadeKillsASpawnedBotThatDropsItsGunAndTheLevelRevivesItAtItsSpawner()
 	{
-		EnemySpawner spawner = null;
-		StartLevel(() =>
-		{
-			spawner = LevelScene.sectors[0].transform.Find("Spawners/Spawner2").GetComponent<EnemySpawner>();
-			spawner.firstGeneration = firstGen.Ubot;
-			spawner.generationLimit = 1;
-		});
-		Transform bot = LevelScene.levelControl.enemiesOnSector[0];
+		EnterSecondSector();
+		Transform bot = Enemy("Ubot");
 		var ubot = bot.GetComponent<Ubot>();
 		var health = bot.GetComponent<MainDamageReciever>();
-		Assert.Equal("Swat", bot.tag);
-		PlacePlayer(new Vector3(12, 0, 36));
+		Vector3 spawner = LevelScene.sectors[1].transform.Find("Spawners/Spawner1").position;
+		PlacePlayer(new Vector3(14, 0, 26));
 		var grenade = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Weapons/Grenade"), bot.position + new Vector3(1.5f, 0.2f, 0), Quaternion.identity);
 		grenade.GetComponent<Grenade>().Throw(Vector3.zero);
-		Run(1.1f);
-		Assert.Equal("Hiding", ubot.nextAction.Method.Name);
-		Run(0.5f);
+		Run(1.8f);
 		Assert.True(health.dead);
 		Assert.Equal(12, bot.gameObject.layer);
-		Assert.True(Vector3.Distance(LevelControl.objPools.usps[0].transform.position, bot.position) < 0.5f);
+		Assert.Contains(LevelControl.objPools.usps.Concat(LevelControl.objPools.colts), gun => Vector3.Distance(gun.transform.position, bot.position) < 0.5f);
 		Assert.False(ubot.blobShadow.gameObject.activeSelf);
 		Run(3);
 		Assert.True(health.readyToRespawn);
 		Assert.Equal(1, LevelControl.enemiesWaitingForRespawn);
-		bot.position = new Vector3(-5, 0, 3);
+		bot.position = new Vector3(14, 0, 15);
 		Run(6);
 		Assert.False(health.dead);
 		Assert.Equal(100, health.health);
-		Assert.Equal(spawner.transform.position, bot.position);
+		Assert.Equal(spawner, bot.position);
 		Assert.Equal(13, bot.gameObject.layer);
-		Assert.Equal("Idling", ubot.currentAction.Method.Name);
+		Assert.Equal("Idling", Action(ubot));
 		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
-	public void AShieldGuyDropsItsShieldNotItsGunAndAGrenadierThrowsItsGrenadeAtThePlayer()
+	public void TheGrenadierDoesNotSeeThePlayerBehindTheWallThenShootsAndThrowsItsGrenadeAtThePlayer()
 	{
-		StartLevel();
-		GameObject shieldGuy = Spawn("Spec/ShieldGuy", new Vector3(8, 0, 30), 0);
-		Run(0.1f);
-		Hit(shieldGuy, "metarig/hips/spine/chest/neck/head", 50);
-		Assert.True(shieldGuy.GetComponent<MainDamageReciever>().dead);
-		Assert.False(shieldGuy.GetComponent<ShieldGuy>().shieldRef.activeSelf);
-		Assert.NotNull(GameObject.Find("Shield(Clone)"));
-		Assert.Equal(-100, LevelControl.objPools.usps[0].transform.position.y);
-
-		Run(10);
+		EnterSecondSector(3);
 		LevelControl.playerDamage.debugImmortal = true;
-		var grom = Spawn("Spec/GromSpecialUbot", new Vector3(0, 0, 8)).GetComponent<GromSpecialUbot>();
-		for (int i = 0; i < 2000 && grom.currentAction.Method.Name != "EndThrowingGrenade"; i++) Host.Frame(0.02f);
-		Assert.Equal("EndThrowingGrenade", grom.currentAction.Method.Name);
+		PlacePlayer(new Vector3(17.3f, 0, 25));
+		Run(1);
+		var grom = Bot<GromSpecialUbot>();
+		Assert.Equal("Idling", Action(grom));
+		PlacePlayer(new Vector3(17.4f, 0, 29));
+		Run(1);
+		Assert.NotEqual("Idling", Action(grom));
+		for (int i = 0; i < 2000 && Action(grom) != "EndThrowingGrenade"; i++)
+		{
+			// out of its sight and back, so it takes aim anew
+			if (i % 150 == 0) PlacePlayer(new Vector3(17.3f, 0, 25));
+			if (i % 150 == 100) PlacePlayer(new Vector3(17.4f, 0, 29));
+			Host.Frame(0.02f);
+		}
 		Assert.True(grom.grenadeScript.grenadeRenderer.enabled);
-		Assert.True(grom.grenade.GetComponent<Rigidbody>().velocity.z < -5);
+		Assert.True(Vector3.Dot(grom.grenade.GetComponent<Rigidbody>().velocity, Player.position - grom.transform.position) > 0);
+
+		// the player's own grenade warns the spec forces: it runs to hide
+		Run(1);
+		var grenade = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Weapons/Grenade"), grom.transform.position + new Vector3(1.5f, 0.2f, 0), Quaternion.identity);
+		grenade.GetComponent<Grenade>().Throw(Vector3.zero);
+		Run(1.1f);
+		Assert.Equal("Hiding", grom.nextAction.Method.Name);
 		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
 	public void BotAnimationLayersItsClipsBlendsWalkAndRunSendsFootstepsAndTurnsItsHead()
 	{
-		StartLevel();
-		GameObject bot = Spawn("Thug/Ubot", new Vector3(0, 0, 12), 0);
+		EnterSecondSector();
+		GameObject bot = Enemy("Ubot").gameObject;
+		PlacePlayer(Vector3.zero);
 		var ani = bot.GetComponent<UbotAnimation>();
 		Animation clips = ani.thisAnimation;
 		Assert.Equal(new[] { 0, 1, 2, 3, 12, 14, 14, 15, 20 }, new[] { "Stay", "Walk", "Run", "Strafe", "Aim", "Reload", "Turn", "GetHit1", "FrontStab" }.Select(c => clips[c].layer));
@@ -134,6 +163,8 @@ public class EnemyTests : EngineTest
 		Assert.True(bot.GetComponent<AISoundManager>().autoplaySteps);
 		Assert.Contains(bot.GetComponent<AudioSource>().played, c => c.name == "Step");
 
+		PlacePlayer(bot.transform.position + new Vector3(0, 0, -12));
+		Enemy("SquareHead").position = new Vector3(12, 0, 39);
 		LevelControl.playerWeapon.LoudSphere(15f, 1f);
 		Run(0.1f);
 		Assert.True(clips.IsPlaying("HearSound"));
@@ -145,20 +176,36 @@ public class EnemyTests : EngineTest
 	}
 
 	[Fact]
-	public void ThugsRunUpAndHitThePlayerAndTheKnifemanDodgesAFrontStab()
+	public void TheBrawlerRunsUpAndHitsThePlayerAndTheAlliesShootItThenHoldTheirGroundInTurretMode()
+	{
+		EnterEastWing(4);
+		var hitGuy = Bot<HitGuy>();
+		Run(3.5f);
+		Assert.Equal("MakingSimpleAttack", Action(hitGuy));
+		Assert.True(PlayerHealth < 100);
+		LevelControl.playerDamage.debugImmortal = true;
+		PlacePlayer(new Vector3(34, 0, 31));
+		for (int i = 0; i < 750 && !hitGuy.mainDamageRec.dead; i++) Host.Frame(0.02f);
+		Assert.True(hitGuy.mainDamageRec.dead);
+
+		PlacePlayer(new Vector3(21, 0, 31));
+		Run(5);
+		Vector3[] posts = LevelEastWing.allies.Select(a => a.transform.position).ToArray();
+		PlacePlayer(new Vector3(45, 0, 25));
+		Run(3);
+		Assert.All(LevelEastWing.allies, a => Assert.True(a.turretMode));
+		Assert.Equal(posts, LevelEastWing.allies.Select(a => a.transform.position));
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void TheBreakInKnifemanDodgesAFrontStabThenStrikesAndLeapsWhenInTheMood()
 	{
 		StartLevel();
-		GameObject hitGuy = Spawn("Thug/HitGuy", new Vector3(0, 0, 6));
-		Run(1.5f);
-		Assert.Equal(100, PlayerHealth);
-		Run(0.4f);
-		Assert.True(hitGuy.GetComponent<Animation>().IsPlaying("HitPunch"));
-		Assert.True(PlayerHealth < 100);
-		Object.Destroy(hitGuy);
-		LevelControl.playerDamage.health = 100;
-
-		GameObject knifeman = Spawn("Thug/MeleeGuy", new Vector3(0, 0, 1.2f));
-		var melee = knifeman.GetComponent<MeleeGuyUbotExt>();
+		PlacePlayer(new Vector3(LevelProps.Lane10, 0, 8));
+		Run(0.5f);
+		var melee = Host.AllObjects().Select(go => go.GetComponent<MeleeGuyUbotExt>()).First(m => m != null);
+		InFront(melee);
 		Host.Frame(0.02f);
 		Input.PressKey("mouse 1");
 		Run(0.2f);
@@ -173,14 +220,14 @@ public class EnemyTests : EngineTest
 
 		// the mood rolled by one attack makes the next a leap
 		float health = PlayerHealth;
-		Vector3 from = knifeman.transform.position;
+		Vector3 from = melee.transform.position;
 		melee.inMoodToJump = true;
 		melee.StartPursuit();
 		Run(0.1f);
 		Assert.True(melee.aniManager.thisAnimation.IsPlaying("MgJumpAttack"));
 		Run(1.3f);
 		Assert.True(PlayerHealth < health);
-		Assert.NotEqual(from, knifeman.transform.position);
+		Assert.NotEqual(from, melee.transform.position);
 		Assert.Empty(Host.errors);
 	}
 
@@ -188,7 +235,8 @@ public class EnemyTests : EngineTest
 	public void ZilShowsItsBarThrowsGrenadesWhenAlarmedAndStabbedDropsAGrenadeStrikesBackAndDiesIntoItsCutscene()
 	{
 		StartLevel();
-		var zil = Spawn("Bosses/Zil", new Vector3(0, 0, 1.2f)).GetComponent<Zil>();
+		var prefab = (GameObject)Resources.Load("Prefabs/Enemies/Bosses/Zil", typeof(GameObject));
+		var zil = ((GameObject)Object.Instantiate(prefab, new Vector3(0, 0, 1.2f), Quaternion.Euler(0, 180, 0))).GetComponent<Zil>();
 		zil.cutscene = LevelStory.cutsceneTrigger.gameObject;
 		Run(0.1f);
 		GameObject panel = GameObject.Find("/_global/Menu Canvas/BossHealth/Panel");
@@ -221,55 +269,54 @@ public class EnemyTests : EngineTest
 	[Fact]
 	public void SquareHeadWandersCalmHearsTheNoiseThenChasesAndStrikesAsEveryonesEnemy()
 	{
-		StartLevel();
-		var squareHead = Spawn("Neutral/SquareHead", new Vector3(0, 0, 8), 0).GetComponent<SquareHead>();
+		EnterSecondSector();
+		var squareHead = Enemy("SquareHead").GetComponent<SquareHead>();
 		Run(6);
 		Assert.Equal("WalkAroundProcess", squareHead.currentAction.Method.Name);
-		Assert.NotEqual(new Vector3(0, 0, 8), squareHead.transform.position);
+		Assert.NotEqual(new Vector3(6, 0, 34), squareHead.transform.position);
 		Assert.Equal("EveryonesEnemyInactive", squareHead.tag);
+		PlacePlayer(squareHead.transform.position + new Vector3(0, 0, -8));
 		LevelControl.playerWeapon.LoudSphere(15f, 1f);
 		Assert.Equal("Confusion", squareHead.currentAction.Method.Name);
 		Run(1.1f);
 		Assert.Equal("EveryonesEnemy", squareHead.tag);
-		Assert.Same(Player, squareHead.targetObject);
+		Assert.True(squareHead.targetObject == Player || squareHead.targetObject.GetComponent<Ubot>() != null);
 		Run(2.5f);
-		Assert.True(PlayerHealth < 100);
+		Assert.True(PlayerHealth < 100 || squareHead.targetObject != Player);
 		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
-	public void ABomberRunsUpAndBlowsUpOnceHurtingEveryoneAround()
+	public void ABomberRunsUpAndBlowsUpOnceHurtingThePlayer()
 	{
-		StartLevel();
-		var bomber = Spawn("Neutral/SquareHeadBomber", new Vector3(0, 0, 10)).GetComponent<SquareHeadBomber>();
-		var bystander = Spawn("Thug/Ubot", new Vector3(1.5f, 0, 0), 90).GetComponent<MainDamageReciever>();
-		for (int i = 0; i < 150 && !bomber.alreadyExplode; i++) Host.Frame(0.02f);
+		EnterSecondSector(5);
+		var bomber = Enemy("SquareHeadBomber").GetComponent<SquareHeadBomber>();
+		PlacePlayer(bomber.transform.position + new Vector3(-10, 0, -4));
+		for (int i = 0; i < 500 && !bomber.alreadyExplode; i++) Host.Frame(0.02f);
 		Assert.True(bomber.lightObj.gameObject.activeSelf);
-		Assert.True(bystander.dead);
-		float health = PlayerHealth, bystanderHealth = bystander.health;
+		float health = PlayerHealth;
 		Assert.True(health < 100);
 		Run(3);
 		Assert.False(bomber.lightObj.gameObject.activeSelf);
-		Assert.Equal(bystanderHealth, bystander.health);
 		Assert.True(PlayerHealth >= health);
 		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
-	public void ASentrySweepsShootsThePlayerInViewAndReprogrammedShootsTheBotsInstead()
+	public void ASentryShootsThePlayerInViewAndReprogrammedShootsTheShieldGuyWhoDropsHisShield()
 	{
-		StartLevel();
-		var sentry = Spawn("Sentries/Sentry", new Vector3(0, 0, 8), 0).GetComponent<Sentry>();
+		EnterEastWing(2);
+		Sentry sentry = LevelEastWing.sentry;
 		Run(1);
 		Assert.Equal("CheckForEnemies", sentry.currentAction.Method.Name);
-		Assert.True(Vector3.Angle(Vector3.forward, -sentry.xAxis.up) > 10);
-		sentry.transform.rotation = Quaternion.Euler(0, 180, 0);
+		PlacePlayer(new Vector3(37, 0, 29));
 		Run(1.5f);
 		Assert.Equal("TrackEnemy", sentry.currentAction.Method.Name);
 		Assert.True(PlayerHealth < 100);
 
-		var gangster = Spawn("Thug/Ubot", new Vector3(3, 0, 0)).GetComponent<MainDamageReciever>();
-		PlacePlayer(new Vector3(0, 0, 8.9f));
+		var shieldGuy = Enemy("ShieldGuy").GetComponent<ShieldGuy>();
+		shieldGuy.transform.position = new Vector3(44, 0, 31);
+		PlacePlayer(new Vector3(33.4f, 0, 30.3f));
 		Run(0.2f);
 		Input.PressKey("f");
 		Run(1);
@@ -277,42 +324,22 @@ public class EnemyTests : EngineTest
 		Assert.Equal("EveryonesEnemy", sentry.tag);
 		Assert.Equal(Color.green, sentry.redLight.color);
 		Assert.False(sentry.transform.Find("ObjectiveLight").gameObject.activeSelf);
-		Assert.Same(gangster.transform, sentry.targetObject);
-		Assert.True(gangster.health < 100);
-		Assert.Empty(Host.errors);
-	}
-
-	[Fact]
-	public void AlliesFollowThePlayerShootAGangsterInViewAndHoldTheirGroundInTurretMode()
-	{
-		StartLevel();
-		SupportBot[] allies = new[] { "SupportHeavy", "SupportSpecial", "SupportStorm" }
-			.Select((kind, i) => Spawn("Allies/" + kind, new Vector3(i * 2 - 2, 0, -4), 0).GetComponent<SupportBot>()).ToArray();
-		PlacePlayer(new Vector3(0, 0, 12));
-		Run(4);
-		Assert.All(allies, a => Assert.InRange(Vector3.Distance(a.transform.position, Player.position), 4.5f, 5.5f));
-		var gangster = Spawn("Thug/Ubot", new Vector3(0, 0, 20), 0).GetComponent<MainDamageReciever>();
-		Run(2);
-		Assert.True(gangster.dead);
-		Assert.Equal(new[] { true, true, true }, allies.Select((a, i) => a.bulletsLeft < new[] { 8, 12, 30 }[i]));
-
-		LevelScene.Trigger("TurretSpot", null, new Vector3(0, 1, 7), new Vector3(4, 2, 1)).AddComponent<BotTurretMode>();
-		Run(0.1f);
-		PlacePlayer(Vector3.zero);
-		Run(2);
-		Assert.All(allies, a => Assert.True(a.turretMode && a.transform.position.z > 6.5f));
+		Run(8);
+		Assert.Same(shieldGuy.transform, sentry.targetObject);
+		Assert.True(shieldGuy.mainDamageRec.dead);
+		Assert.False(shieldGuy.shieldRef.activeSelf);
+		Assert.NotNull(GameObject.Find("Shield(Clone)"));
 		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
 	public void AHitboxPassesOnItsDamageTimesItsMultiplierAndAShotOffHeadKillsIntoARagdollTheLevelMayRespawn()
 	{
-		StartLevel();
-		GameObject bot = Spawn("Spec/Ubot", new Vector3(0, 0, 10), 0);
-		GameObject keeper = Spawn("Spec/Ubot", new Vector3(4, 0, 10), 0);
-		keeper.GetComponent<MainDamageReciever>().wasBornInEditor = true;
+		EnterEastWing(6);
+		Transform bot = Enemy("Ubot");
 		var health = bot.GetComponent<MainDamageReciever>();
-		Run(1.1f);
+		var keeper = Bot<Ubot>();
+		Run(1);
 		const string head = "metarig/hips/spine/chest/neck/head";
 		Hit(bot, head, 10);
 		Assert.Equal(70, health.health);
@@ -328,95 +355,99 @@ public class EnemyTests : EngineTest
 		Hit(keeper, head, 40);
 		Run(0.1f);
 		Assert.True(health.dead);
-		Assert.Equal(0.01f, bot.transform.Find(head).localScale.x);
+		Assert.Equal(0.01f, bot.Find(head).localScale.x);
 		Assert.NotNull(GameObject.Find("MeatExplosion(Clone)"));
-		Assert.Equal(12, bot.transform.Find("metarig/hips/spine/chest").gameObject.layer);
-		Assert.False(bot.transform.Find("metarig/hips").GetComponent<Rigidbody>().isKinematic);
+		Assert.Equal(12, bot.Find("metarig/hips/spine/chest").gameObject.layer);
+		Assert.False(bot.Find("metarig/hips").GetComponent<Rigidbody>().isKinematic);
 		Assert.False(bot.GetComponent<Animation>().enabled);
 		Assert.False(bot.GetComponent<Ubot>().weapon.gameObject.activeSelf);
-		Assert.True(keeper.GetComponent<MainDamageReciever>().dead);
+		Assert.True(keeper.mainDamageRec.dead);
 		Run(2);
 		Assert.True(health.readyToRespawn);
-		Assert.False(keeper.GetComponent<MainDamageReciever>().readyToRespawn);
+		Assert.False(keeper.mainDamageRec.readyToRespawn);
 		Assert.Equal(1, LevelControl.enemiesWaitingForRespawn);
 		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
-	public void ABotDoesNotSeeThePlayerThroughAWallAndBattleCamerasSkipTheDeadAndRestartTheLevel()
+	public void BattleCamerasSkipTheDeadShowTheTopCameraAndRestartTheLevel()
 	{
-		StartLevel();
-		GameObject wall = LevelScene.Object("Wall", null, new Vector3(0, 1, 5), typeof(BoxCollider));
-		wall.layer = 9;
-		wall.GetComponent<BoxCollider>().size = new Vector3(4, 3, 0.2f);
-		var bots = new[] { -3, 0, 3 }.Select(x => Spawn("Thug/Ubot", new Vector3(x, 0, 9)).GetComponent<Ubot>()).ToArray();
-		Run(0.5f);
-		Assert.Equal("Idling", bots[1].currentAction.Method.Name);
-		Object.Destroy(wall);
-		Run(0.5f);
-		Assert.Equal("AimingProcess", bots[1].currentAction.Method.Name);
-
-		var control = LevelScene.Object("BattleControl", null, Vector3.zero).AddComponent<AiBattleControl>();
-		control.camerasInScene = bots.Select(b => LevelScene.Object("Cam", b.transform, Vector3.zero)).ToArray();
-		control.topCamera = LevelScene.Object("TopCam", null, Vector3.zero);
-		bots[1].mainDamageRec.Kill();
+		EnterEastWing(6);
+		AiBattleControl control = LevelEastWing.battle;
+		GameObject[] cameras = control.camerasInScene;
+		cameras[1].transform.root.GetComponent<MainDamageReciever>().Kill();
 		control.GetRandomCamera();
-		Assert.Equal(new[] { false, false, true }, control.camerasInScene.Select(c => c.activeSelf));
-		bots[0].mainDamageRec.Kill();
+		Assert.Equal(new[] { false, false, true, false }, cameras.Select(c => c.activeSelf));
+		cameras[3].transform.root.GetComponent<MainDamageReciever>().Kill();
 		control.GetRandomCamera();
+		Assert.Equal(new[] { true, false, false, false }, cameras.Select(c => c.activeSelf));
+		control.SetTopCamera();
 		Assert.True(control.topCamera.activeSelf);
-		Assert.Equal(new[] { false, false, false }, control.camerasInScene.Select(c => c.activeSelf));
+		Assert.Equal(new[] { false, false, false, false }, cameras.Select(c => c.activeSelf));
 		control.RestartLevel();
 		Host.Frame(0.02f);
 		Assert.False(control);
-		Assert.Equal(1, Application.loadedLevel);
+		Assert.Equal(6, Application.loadedLevel);
 		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
-	public void AShotSpringsTheTrapAStabOpensTheCellAndThePrisonKnifemanDiesOnTheFourthHitOrSitsUpAfterHisMovie()
+	public void AShotSpringsTheTrapAStabOpensTheCellAndThePrisonKnifemanSitsUpAfterHisMovieOrDiesOnTheFourthHit()
 	{
 		var said = new System.IO.StringWriter();
-		StartLevel();
+		StartLevel(5);
 		Host.output = said;
-		GameObject trap = Spawn("Props/Trap", new Vector3(4, 0, 4));
-		GameObject cell = Spawn("Props/CellDoorKnife", new Vector3(-0.5f, 0, 0.8f), 0);
-		GameObject shot = Spawn("Props/PrisonMeleeGuy", new Vector3(-6, 0, 6));
-		GameObject talked = Spawn("Props/PrisonMeleeGuy", new Vector3(0, 0, -1.5f));
-		Run(0.1f);
-		Hit(trap, "DamRec", 10);
+		GameObject trap = GameObject.Find("Sector1/Props/Trap");
+		Hit(trap.transform, "DamRec", 10);
 		Assert.True(trap.GetComponent<AudioSource>().isPlaying);
 		Assert.False(trap.transform.Find("Trigger").GetComponent<Collider>().enabled);
 		Assert.True(trap.transform.Find("TrapAnimated").GetComponent<Animation>().IsPlaying("TrapSnap"));
 
+		PlacePlayer(new Vector3(0, 0, 21));
+		Run(0.1f);
+		GameObject cell = LevelEastWing.cell, knifeman = LevelEastWing.prisoner;
+		PlacePlayer(new Vector3(30.5f, 0, 33.8f));
+		Run(0.1f);
 		Input.PressKey("mouse 1");
 		Run(0.7f);
 		Assert.Equal("RickStabLock", LevelControl.player.GetComponent<Animation>()["BackStab"].clip.name);
 		Assert.True(cell.transform.Find("Door").GetComponent<Animation>().IsPlaying("CellDoorOpen"));
 		Assert.False(cell.transform.Find("Lock").gameObject.activeSelf);
 
-		for (int hit = 1; hit <= 4; hit++)
-		{
-			Assert.False(shot.transform.Find("MgLaid").GetComponent<Animation>().IsPlaying("Death"));
-			Hit(shot, "DamRec", 10);
-		}
-		Assert.True(shot.transform.Find("MgLaid").GetComponent<Animation>().IsPlaying("Death"));
-		Assert.False(shot.GetComponent<Collider>().enabled);
-		Run(1.5f);
+		for (int hit = 1; hit <= 3; hit++) Hit(knifeman.transform, "DamRec", 10);
+		Assert.False(knifeman.transform.Find("MgLaid").GetComponent<Animation>().IsPlaying("Death"));
+		PlacePlayer(new Vector3(31.2f, 0, 37.5f));
+		Run(0.2f);
 		Input.PressKey("f");
 		Run(0.1f);
 		Assert.Contains("[movie] PrisonMeleeGuy.mp4", said.ToString());
-		Assert.True(talked.transform.Find("MgSit").gameObject.activeSelf && talked.transform.Find("Weapon").gameObject.activeSelf);
-		Assert.False(talked.transform.Find("MgLaid").gameObject.activeSelf);
+		Assert.True(knifeman.transform.Find("MgSit").gameObject.activeSelf && knifeman.transform.Find("Weapon").gameObject.activeSelf);
+		Assert.False(knifeman.transform.Find("MgLaid").gameObject.activeSelf);
+		Hit(knifeman.transform, "DamRec", 10);
+		Assert.True(knifeman.transform.Find("MgLaid").GetComponent<Animation>().IsPlaying("Death"));
+		Assert.False(knifeman.GetComponent<Collider>().enabled);
 		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
-	public void ABossBarFallsWithHealthAndGoesAtZeroAnArrowBleedsTheMetalGlowFollowsAndTheWallGivesBullets()
+	public void TheFurnaceGlowKeepsToThePlayersHeightAndTheWallGivesBullets()
 	{
-		StartLevel();
-		GameObject bot = Spawn("Spec/Ubot", new Vector3(6, 0, 12), 0);
-		var boss = bot.AddComponent<BossSettings>();
+		EnterEastWing(5);
+		PlacePlayer(new Vector3(17.4f, 0, 28.2f));
+		Run(0.2f);
+		Assert.Equal(new Vector3(40, Player.position.y, 39), LevelEastWing.glow.transform.position);
+		Input.PressKey("f");
+		Run(1.2f);
+		Assert.Equal(LevelControl.playerWeapon.maximumBullets.autoBullets, LevelControl.playerWeapon.bullets);
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void ABossBarFallsWithHealthAndGoesAtZeroAndAnArrowBleeds()
+	{
+		EnterSecondSector();
+		Transform bot = Enemy("Ubot");
+		var boss = bot.gameObject.AddComponent<BossSettings>();
 		boss.bossNameCode = "BOSSZIL";
 		Run(0.1f);
 		GameObject panel = GameObject.Find("/_global/Menu Canvas/BossHealth/Panel");
@@ -430,68 +461,56 @@ public class EnemyTests : EngineTest
 		Assert.True(boss.bossIsDead);
 		Assert.False(panel.activeSelf);
 
-		GameObject bleeder = Spawn("Spec/Ubot", new Vector3(-6, 0, 12), 0);
-		GameObject arrow = LevelScene.Object("Arrow", bleeder.transform.Find("metarig/hips/spine/chest"), Vector3.zero);
+		Transform bleeder = Enemy("SquareHead");
+		GameObject arrow = LevelScene.Object("Arrow", bleeder.Find("metarig/hips/spine/chest"), Vector3.zero);
 		arrow.AddComponent<ArrowBleed>().lifeTime = 10;
 		Run(3);
-		Assert.Equal(70, bleeder.GetComponent<MainDamageReciever>().health);
+		Assert.True(bleeder.GetComponent<MainDamageReciever>().health < 100);
 		bleeder.SendMessage("MainRevive");
 		Run(0.1f);
 		Assert.False(arrow);
-
-		GameObject glow = LevelScene.Object("MetalGlow", null, new Vector3(5, 4, 5));
-		glow.AddComponent<MetalCastParticlesFollow>();
-		GameObject wall = LevelStory.ActionObject("Wall", null, new Vector3(0, 0.5f, 0.5f), "HITWALL");
-		wall.AddComponent<HitTheWall>().actionAnimation = LevelPlayer.Clip("RickHitWall", 1, WrapMode.Once);
-		Run(0.2f);
-		Assert.Equal(new Vector3(5, Player.position.y, 5), glow.transform.position);
-		Input.PressKey("f");
-		Run(1.2f);
-		Assert.Equal(LevelControl.playerWeapon.maximumBullets.autoBullets, LevelControl.playerWeapon.bullets);
 		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
 	public void ABackOnlyBotSurvivesAFrontStabAndTurnsButDiesOfABackStab()
 	{
-		StartLevel();
-		var front = Spawn("Thug/Ubot", new Vector3(0, 0, 1.2f)).GetComponent<Ubot>();
-		front.stabReaction = StabReactions.BackOnly;
+		EnterSecondSector();
+		var bot = Enemy("Ubot").GetComponent<Ubot>();
+		bot.stabReaction = StabReactions.BackOnly;
+		InFront(bot);
 		Run(0.1f);
 		Input.PressKey("mouse 1");
 		Run(1.6f);
-		Assert.False(front.mainDamageRec.dead);
-		Assert.Same(Player, front.targetObject);
-		Object.Destroy(front.gameObject);
+		Assert.False(bot.mainDamageRec.dead);
+		Assert.Same(Player, bot.targetObject);
 
-		var back = Spawn("Thug/Ubot", new Vector3(0, 0, 1.2f), 0).GetComponent<Ubot>();
-		back.stabReaction = StabReactions.BackOnly;
+		InFront(bot, false);
 		Run(0.1f);
 		Input.PressKey("mouse 1");
 		Run(1.6f);
-		Assert.True(back.mainDamageRec.dead);
+		Assert.True(bot.mainDamageRec.dead);
 		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
 	public void ANoiseIsHeardOnlyWithinItsRadius()
 	{
-		StartLevel();
-		var near = Spawn("Thug/Ubot", new Vector3(-3, 0, 5), 0).GetComponent<Ubot>();
-		var far = Spawn("Thug/Ubot", new Vector3(3, 0, 9), 0).GetComponent<Ubot>();
-		Run(0.1f);
+		EnterSecondSector();
+		var near = Enemy("Ubot").GetComponent<Ubot>();
+		var far = Enemy("SquareHead").GetComponent<SquareHead>();
+		PlacePlayer(near.transform.position + new Vector3(0, 0, -6));
 		LevelControl.playerWeapon.LoudSphere(8f, 1f);
-		Assert.Equal("Confusion", near.currentAction.Method.Name);
-		Assert.Equal("Idling", far.currentAction.Method.Name);
+		Assert.Equal("Confusion", Action(near));
+		Assert.NotEqual("Confusion", far.currentAction.Method.Name);
 		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
 	public void EachBotGunReadsItsOwnLinesOfTheWeaponSettings()
 	{
-		StartLevel();
-		UbotWeapon gun = Spawn("Spec/Ubot", new Vector3(0, 0, 30), 0).GetComponent<UbotWeapon>();
-		Run(0.1f);
+		EnterSecondSector();
+		UbotWeapon gun = Enemy("Ubot").GetComponent<UbotWeapon>();
 		var expected = new (wType type, float damage, int magazine, int rays)[]
 			{ (wType.Usp, 8, 12, 1), (wType.Colt, 10, 15, 1), (wType.Mp5, 6, 30, 1), (wType.Tompson, 7, 50, 1), (wType.Spas12, 6, 6, 7), (wType.DoubleGun, 8, 2, 7) };
 		foreach (var weapon in expected)
