@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The arena bots in the arena scene (before its first wave), the ambushes and the bosses in a story level
+// The arena bots as the arena's waves bring them in, the ambushes and the bosses in a story level
 // scene with the example's builders (AmbushParts), each bot made from its prefab under
 // Resources/Prefabs/Enemies; hits, stabs and the player's keys reach them as in play.
 public class ArenaBotTests : EngineTest
@@ -45,30 +45,49 @@ public class ArenaBotTests : EngineTest
 
 	static void Heal() { LevelControl.playerDamage.health = 100; }
 
+	static Transform[] OnSector { get { return LevelScene.levelControl.enemiesOnSector; } }
+
+	/// <summary>The arena as the program loads it, from the wave given (its wave generator's
+	/// startFromWave): after the countdown the wave places a knifeman at each spawner; each one that
+	/// dies brings in the next bot of the wave's list (Settings/ArenaWaves) at a spawner.</summary>
+	static ArenaMelee[] StartWave(int wave)
+	{
+		Scenes.Register();
+		Host.LoadScene(Scenes.Arena);
+		ArenaScene.waves.startFromWave = wave;
+		Run(20.2f);
+		return OnSector.Select(e => e.GetComponent<ArenaMelee>()).ToArray();
+	}
+
+	/// <summary>The first living bot of that kind the wave has brought in, stood z ahead of the player,
+	/// facing him.</summary>
+	static T Next<T>(float z) where T : ArenaBot
+	{
+		T bot = null;
+		for (int i = 0; i < 400 && bot == null; i++)
+		{
+			Host.Frame(0.02f);
+			bot = OnSector.Select(e => e.GetComponent<T>()).FirstOrDefault(b => b != null && b.GetType() == typeof(T) && !b.mainDamageRec.dead);
+		}
+		bot.transform.position = new Vector3(0, 0, z);
+		bot.transform.rotation = Quaternion.Euler(0, 180, 0);
+		return bot;
+	}
+
+	/// <summary>Wave n's first bot from its list, the two knifemen killed.</summary>
+	static T WaveBot<T>(int wave, float z) where T : ArenaBot
+	{
+		foreach (ArenaMelee knifeman in StartWave(wave)) knifeman.mainDamageRec.Kill();
+		return Next<T>(z);
+	}
+
 	[Fact]
 	public void MeleeBotsChaseAndStrikeReactToHitsAndStabsAndPayWhenKilled()
 	{
-		Load(Scenes.Arena);
-		var slave = Bot<ArenaBot>("Arena/Slave", new Vector3(0, 0, 8));
-		Run(2.5f);
-		Assert.True(slave.transform.position.z < 2);
-		Run(1);
-		Assert.Equal("MakingSimpleAttack", Action(slave));
-		Assert.True(PlayerHealth < 100);
-		Shoot(slave, 10);
-		Assert.Equal("GettingHit", Action(slave));
-		Assert.Equal(50, slave.mainDamageRec.health);
-		Run(0.6f);
-		Assert.NotEqual("GettingHit", Action(slave));
-		Player.rotation = Quaternion.LookRotation(slave.transform.position - Player.position);
-		Stab();
-		Run(1.5f);
-		Assert.True(slave.mainDamageRec.dead);
-		Assert.Equal(160, Exp.cache);
-		Assert.Equal(10, Exp.currentExp);
-
-		Heal();
-		var knifeman = Bot<ArenaMelee>("Arena/MeleeGuy", new Vector3(0, 0, 8));
+		ArenaMelee[] knifemen = StartWave(0);
+		knifemen[0].mainDamageRec.Kill();
+		ArenaMelee knifeman = knifemen[1];
+		knifeman.transform.position = new Vector3(0, 0, 8);
 		Run(1.5f);
 		Assert.Equal("AttackingInAir", Action(knifeman));
 		Run(1.2f);
@@ -81,15 +100,36 @@ public class ArenaBotTests : EngineTest
 		Run(1.5f);
 		Assert.False(knifeman.mainDamageRec.dead);
 		Assert.Equal("Following", Action(knifeman));
+
+		Heal();
+		knifeman.mainDamageRec.Kill();
+		var slave = Next<Slave>(8);
+		Run(2.5f);
+		Assert.True(slave.transform.position.z < 2);
+		Run(1);
+		Assert.Equal("MakingSimpleAttack", Action(slave));
+		Assert.True(PlayerHealth < 100);
+		Shoot(slave, 10);
+		Assert.Equal("GettingHit", Action(slave));
+		Assert.Equal(50, slave.mainDamageRec.health);
+		Run(0.6f);
+		Assert.NotEqual("GettingHit", Action(slave));
+		float cash = Exp.cache;
+		Player.rotation = Quaternion.LookRotation(slave.transform.position - Player.position);
+		Stab();
+		Run(1.5f);
+		Assert.True(slave.mainDamageRec.dead);
+		// 15 for each knifeman and 10 for the slave: past the 35 of the first level
+		Assert.Equal(cash + 10, Exp.cache);
+		Assert.Equal(1, Exp.currentLvl);
 		Assert.Empty(Host.errors);
 	}
 
 	[Fact]
 	public void TheLumberjackRagesAfterLosingAQuarterOfItsHealthAndCalmsDownAfterTwentySeconds()
 	{
-		Load(Scenes.Arena);
+		var lumberjack = WaveBot<ArenaLumberjack>(3, 7);
 		LevelControl.playerDamage.debugImmortal = true;
-		var lumberjack = Bot<ArenaLumberjack>("Arena/Lumberjack", new Vector3(0, 0, 7));
 		Run(0.5f);
 		Assert.Equal(1.5f, lumberjack.navAgent.speed);
 		Shoot(lumberjack, 45);
@@ -118,33 +158,26 @@ public class ArenaBotTests : EngineTest
 	[Fact]
 	public void GunmenAimAndShootTheShotgunnerReloadsAndTheGrenadiersThrow()
 	{
-		Load(Scenes.Arena);
-		var pistol = Bot<ArenaPistolGuy>("Arena/PistolGuy", new Vector3(0, 0, 8));
+		var pistol = WaveBot<ArenaPistolGuy>(2, 8);
 		Run(1.7f);
 		Assert.True(Playing(pistol, "Aim"));
 		Assert.True(PlayerHealth < 100);
-		Object.Destroy(pistol.gameObject);
-		Heal();
 
-		var shotgun = Bot<ArenaShotgunGuy>("Arena/ShotgunGuy", new Vector3(0, 0, 7));
+		var shotgun = WaveBot<ArenaShotgunGuy>(4, 7);
 		Run(1.2f);
 		Assert.True(PlayerHealth < 90);
 		Assert.Equal(1, shotgun.bulletsLeft);
 		Run(3.2f);
 		Assert.Equal("Reloading", Action(shotgun));
 		Assert.Equal(2, shotgun.bulletsLeft);
-		Object.Destroy(shotgun.gameObject);
-		Heal();
 
-		var tommy = Bot<ArenaTommy>("Arena/Tommy", new Vector3(0, 0, 8));
+		WaveBot<ArenaTommy>(5, 8);
 		Run(1.2f);
 		Assert.NotNull(GameObject.Find("ZilGrenade(Clone)"));
 		Run(1.2f);
 		Assert.True(PlayerHealth < 100);
-		Object.Destroy(tommy.gameObject);
-		Heal();
 
-		var zil = Bot<ArenaZil>("Arena/Zil", new Vector3(0, 0, 8));
+		var zil = WaveBot<ArenaZil>(6, 8);
 		Run(1.2f);
 		Assert.True(Playing(zil, "ZilThrow"));
 		Assert.Equal(140, zil.mainDamageRec.health);
@@ -161,11 +194,32 @@ public class ArenaBotTests : EngineTest
 	}
 
 	[Fact]
-	public void ABotChasesASwatAllyInSightInsteadOfThePlayer()
+	public void ABoughtSwatAllyHoldsItsGroundAtTheTurretPostAndABotChasesItInsteadOfThePlayer()
 	{
+		PlayerPrefs.SetInt("ExpLvlW4", 2);
 		Load(Scenes.Arena);
-		var ally = Spawn("Allies/SupportStorm", new Vector3(6, 0, 8), 0);
-		var slave = Bot<ArenaBot>("Arena/Slave", new Vector3(6, 0, 14));
+		Input.HoldKey("m");
+		Run(0.2f);
+		Input.ReleaseKey("m");
+		Input.PressKey("f");
+		Host.Frame(0.02f);
+		Commands.Click("_global/Menu Canvas/ArenaTerminal(Clone)/SupportTab");
+		Commands.Click("_global/Menu Canvas/ArenaTerminal(Clone)/SupportStore/Storm");
+		Commands.Click("_global/Menu Canvas/ArenaTerminal(Clone)/Close");
+		var ally = GameObject.Find("SupportStorm(Clone)").GetComponent<SupportBot>();
+		Assert.Equal(ArenaScene.supportSpawn.position, ally.transform.position);
+		Player.position = new Vector3(-14, 0, 4);
+		Run(4);
+		Assert.True(ally.turretMode);
+		Vector3 post = ally.transform.position;
+		Player.position = new Vector3(6, 0, 0);
+		Run(2);
+		Assert.Equal(post, ally.transform.position);
+
+		Run(15);
+		foreach (Transform knifeman in OnSector) knifeman.GetComponent<MainDamageReciever>().Kill();
+		var slave = Next<Slave>(14);
+		slave.transform.position = post + new Vector3(0, 0, 6);
 		Run(1);
 		Assert.Same(ally.transform, slave.targetObject);
 		Assert.Empty(Host.errors);
