@@ -84,7 +84,7 @@ public static class LevelHud
 			if (go.activeInHierarchy && go.GetComponent<SupportBot>() is SupportBot ally)
 				lines.Add("[level] ally " + ally.name + " at " + Position(ally.transform.position) + (ally.turretMode ? ", holding its ground in turret mode" : ", following the player"));
 		foreach (GameObject go in Host.AllObjects())
-			if (go.activeInHierarchy && go.GetComponent<Camera>() != null && go.name != "PlayerCameraRigth")
+			if (go.activeInHierarchy && go.GetComponent<Camera>() != null && go.GetComponent<Camera>().enabled && go.name != "PlayerCameraRigth")
 				lines.Add("[level] camera: " + ScreenReport.PathOf(go) + " at " + Position(go.transform.position));
 		return lines;
 	}

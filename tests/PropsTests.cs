@@ -266,10 +266,13 @@ public class PropsTests : PropsTest
 		Assert.NotNull(GameObject.Find("DoorSmoke(Clone)"));
 		Assert.False(breakIn.gameObject.activeSelf);
 		Assert.Single(EnemiesNear(breakIn.spawners[0].position, 1));
+		LevelControl.playerWeapon.LoudSphere(15f, 1f); // a shot: the knifeman is confused first
 		Assert.False(breakIn.ambushGen.ambushStarted);
 		Run(2.1f);
 		Assert.True(breakIn.ambushGen.ambushStarted);
 		Assert.Single(LevelScene.levelControl.enemiesOnSector);
+		Run(2.5f);
+		Assert.True(LevelControl.playerDamage.health < 100); // then it closes in and strikes
 		Assert.Empty(Host.errors);
 	}
 
@@ -309,6 +312,35 @@ public class PropsTests : PropsTest
 		Run(1);
 		Assert.Null(glass.headTarget);
 		Assert.True(Playing(glass.ani, "GlassLoop"));
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void TheSecondConsoleShowsItsBatteryWhichRevealedOnTheWayPowersItToOpenItsGateAndTheGateSwitchOpensItsGate()
+	{
+		StartLevel();
+		Place(L.Lane12, 3.4f);
+		Use(1.2f);
+		Assert.Contains("NOTESOCKET", Inbox());
+		Assert.True(L.gateBattery.gameObject.activeSelf && L.gateSocket.gameObject.activeSelf);
+		Place(L.Lane12, 6.4f);
+		Use(1.2f);
+		GameObject weapon = LevelControl.playerWeapon.weapons[LevelControl.playerWeapon.currentWeapon].gameObject;
+		Assert.False(weapon.activeSelf);
+		Walk("w", 2); // through the reveal
+		Assert.True(weapon.activeSelf && L.gateBattery.pickedUp);
+		Place(L.Lane12, 12.4f);
+		Use(1.2f);
+		Assert.True(L.batteryConsole.isActive);
+		Assert.DoesNotContain("NOTESOCKET", Inbox());
+		Place(L.Lane12, 3.4f);
+		Use(1.2f);
+		Assert.True(Playing(L.batteryGate.GetComponent<Animation>(), "BigDoorOpen"));
+
+		Place(L.Lane13, 2.4f);
+		Use(1.2f);
+		Assert.True(Playing(L.unlockGate.GetComponent<Animation>(), "BigDoorOpen"));
+		Assert.Contains("NOTEUNLOCKED", Inbox());
 		Assert.Empty(Host.errors);
 	}
 
@@ -372,6 +404,20 @@ public class PropsTests : PropsTest
 		Use(1);
 		Assert.DoesNotContain("NOTESOCKET", Inbox());
 		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void OneShotSpringsTheTrapEmpty()
+	{
+		StartLevel();
+		Place(L.Lane8 - 0.5f, L.trap.transform.position.z - 3); // the aimed camera stands off to the right
+		Commands.Run("mouse 0 -12"); // looking down at it
+		Input.PressKey("q"); // the side-arm, whose shots pass the trigger volumes
+		Run(2);
+		Walk("mouse 0", 0.6f);
+		Assert.False(L.trap.GetComponent<Collider>().enabled);
+		Assert.True(L.trap.transform.parent.Find("TrapAnimated").GetComponent<Animation>().IsPlaying("TrapSnap"));
+		Assert.Equal(100, LevelControl.playerDamage.health);
 	}
 
 	[Fact]
