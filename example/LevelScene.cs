@@ -64,6 +64,7 @@ public static class LevelScene
 		LevelStory.Build();
 		LevelEastWing.Build(spec);
 		LevelProps.Build(spec);
+		AmbushParts.Build(spec);
 		PlayerScene.BuildItems(sectors[0].transform);
 		BuildBounds();
 	}
