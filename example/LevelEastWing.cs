@@ -6,20 +6,20 @@ using UnityEngine;
 // From the portal the player walks along z = 22.5 with "d" through the doorway to x = 17.3, then with "w"
 // up the corridor over "WingEntry" (z = 25: an Activator that wakes the wing's bots, roots of the scene
 // standing inactive until then, since their hit boxes find their health at the root) into the wing.
-// The wing's spawners (Sector2/Spawners "East1"...: generateOnly and dontSetToRespawn, so each makes its
-// kind once when sector 2 shows and no other enemy respawns there) face the entrance; the patrol route
-// "PatrolPoints/1/EastRoute" lies at the wing's far corner, so only the wing's bots take it.
+// The wing's bots are placed in the editor (not respawned, not in the sector's enemy list, which the
+// level's respawn and the west wing's ambushes handle); the patrol route "PatrolPoints/1/EastRoute" lies
+// at the wing's far corner, so only the wing's bots take it.
 //   level 2  a Sentry (x 34, z 31) facing away from the entrance, "Reprogram" at its back, and a shield
-//            guy (spawner, Spec/ShieldGuy) at x 48, z 35
+//            guy (Spec/ShieldGuy) at x 48, z 35
 //   level 3  a grenadier (Spec/GromSpecialUbot) at x 26, z 36, facing the corridor's mouth
 //   level 4  the allies SupportHeavy and SupportSpecial (x 40 and 42, z 38), a brawler (Thug/HitGuy) at
-//            x 24, z 22, a gangster soldier (spawner, Thug/Ubot) at x 50, z 36, and "TurretPost" (a
+//            x 24, z 22, a gangster soldier (Thug/Ubot) at x 50, z 36, and "TurretPost" (a
 //            BotTurretMode trigger, x 26..30, z 29..33)
 //   level 5  "HitWall" (HitTheWall: f gives 200 bullets) at the corridor's mouth (x 17.3, z 28.8), the
 //            furnace's "MetalCastGlow" (MetalCastParticlesFollow, x 40, z 39, 4 up), the cell
 //            (Props/CellDoorKnife: its lock, stabbed, opens the door) at x 30, z 34.5 with the knifeman
-//            lying behind it (Props/PrisonMeleeGuy, z 37.5), and a bomber (spawner,
-//            Neutral/SquareHeadBomber) at x 54, z 38
+//            lying behind it (Props/PrisonMeleeGuy, z 37.5), and a bomber (Neutral/SquareHeadBomber)
+//            at x 54, z 38
 //   level 6  "BattleControl" (AiBattleControl): two gangster soldiers (x 44, z 30 and 34) facing two spec
 //            soldiers (x 52), each with its "BotCamera", the "TopCamera" above the wing, and the panel
 //            "BattleCameras" (Next: GetRandomCamera, Top: SetTopCamera, Restart: RestartLevel)
@@ -27,11 +27,8 @@ public static class LevelEastWing
 {
 	public static Transform wing;
 	public static Activator entry;
-	public static EnemySpawner[] spawners;
 	public static Sentry sentry;
 	public static SupportBot[] allies;
-	public static BotTurretMode turretPost;
-	public static HitTheWall hitWall;
 	public static MetalCastParticlesFollow glow;
 	public static GameObject cell, prisoner;
 	public static AiBattleControl battle;
@@ -54,7 +51,7 @@ public static class LevelEastWing
 		{
 			case 2:
 				sentry = Bot("Sentries/Sentry", new Vector3(34, 0, 31), 90).GetComponent<Sentry>();
-				Spawners(gType.Spec, (firstGen.ShieldGuy, new Vector3(48, 0, 35)));
+				Bot("Spec/ShieldGuy", new Vector3(48, 0, 35), -90);
 				break;
 			case 3:
 				Bot("Spec/GromSpecialUbot", new Vector3(26, 0, 36), -135);
@@ -66,17 +63,16 @@ public static class LevelEastWing
 					Bot("Allies/SupportSpecial", new Vector3(42, 0, 38), -90).GetComponent<SupportBot>(),
 				};
 				Bot("Thug/HitGuy", new Vector3(24, 0, 22), 0);
-				turretPost = LevelScene.Trigger("TurretPost", wing, new Vector3(28, 1, 31), new Vector3(4, 2, 4)).AddComponent<BotTurretMode>();
-				Spawners(gType.Thug, (firstGen.Ubot, new Vector3(50, 0, 36)));
+				LevelScene.Trigger("TurretPost", wing, new Vector3(28, 1, 31), new Vector3(4, 2, 4)).AddComponent<BotTurretMode>();
+				Bot("Thug/Ubot", new Vector3(50, 0, 36), -90);
 				break;
 			case 5:
 				cell = Instance("Props/CellDoorKnife", wing, new Vector3(30, 0, 34.5f), 0);
 				prisoner = Instance("Props/PrisonMeleeGuy", wing, new Vector3(30, 0, 37.5f), 90);
 				GameObject wall = LevelStory.ActionObject("HitWall", wing, new Vector3(17.3f, 0.5f, 28.8f), "HITWALL");
-				hitWall = wall.AddComponent<HitTheWall>();
-				hitWall.actionAnimation = LevelPlayer.Clip("RickHitWall", 1, WrapMode.Once);
+				wall.AddComponent<HitTheWall>().actionAnimation = LevelPlayer.Clip("RickHitWall", 1, WrapMode.Once);
 				glow = LevelScene.Object("MetalCastGlow", wing, new Vector3(40, 4, 39)).AddComponent<MetalCastParticlesFollow>();
-				Spawners(gType.Neutral, (firstGen.SquareHeadBomber, new Vector3(54, 0, 38)));
+				Bot("Neutral/SquareHeadBomber", new Vector3(54, 0, 38), -90);
 				break;
 			case 6:
 				BuildBattle();
@@ -110,12 +106,13 @@ public static class LevelEastWing
 		Ui.Button("Restart", panel, "Restart the battle", battle.RestartLevel);
 	}
 
-	/// <summary>What "show" adds for the wing: the sentry, the cell and its knifeman, the furnace glow.</summary>
+	/// <summary>What "show" adds for the wing: the sentry, the wing's bots, the grenadier's throw, the
+	/// bomber's blast, a dropped shield, the cell and its knifeman, the furnace glow.</summary>
 	public static System.Collections.Generic.IEnumerable<string> Lines()
 	{
 		var lines = new System.Collections.Generic.List<string>();
 		if (sentry != null && sentry.gameObject.activeInHierarchy)
-			lines.Add("[east] sentry " + (sentry.reprogrammed ? "reprogrammed" : "hostile") + ", light " + (sentry.redLight.color == Color.green ? "green" : "red")
+			lines.Add("[east] sentry " + (sentry.reprogrammed ? "reprogrammed" : "hostile") + ", light " + (sentry.redLight.color.Equals(Color.green) ? "green" : "red")
 				+ ", health " + sentry.health + (sentry.targetObject != null ? ", tracking " + sentry.targetObject.name : ""));
 		var bots = new System.Collections.Generic.List<string>();
 		if (entry != null)
@@ -123,12 +120,13 @@ public static class LevelEastWing
 				if (bot != null && bot.gameObject.activeSelf && bot.GetComponent<MainDamageReciever>() is MainDamageReciever health && bot.GetComponent<SupportBot>() == null)
 					bots.Add(bot.name + (health.dead ? " (dead)" : "") + " at " + Number(bot.position.x) + "," + Number(bot.position.z));
 		if (bots.Count > 0) lines.Add("[east] bots: " + string.Join(", ", bots));
-		foreach (GameObject go in Host.AllObjects())
-			if (wing != null && go.GetComponent<GromSpecialUbot>() is GromSpecialUbot grom && grom.lastGrenadeTime > 0)
+		foreach (GameObject go in wing != null ? Host.AllObjects() : new System.Collections.Generic.List<GameObject>())
+		{
+			if (go.GetComponent<GromSpecialUbot>() is GromSpecialUbot grom && grom.lastGrenadeTime > 0)
 				lines.Add("[east] the grenadier threw a grenade " + Number(Time.time - grom.lastGrenadeTime) + " s ago");
-		foreach (GameObject go in Host.AllObjects())
-			if (wing != null && go.GetComponent<SquareHeadBomber>() is SquareHeadBomber bomber && bomber.alreadyExplode)
+			if (go.GetComponent<SquareHeadBomber>() is SquareHeadBomber bomber && bomber.alreadyExplode)
 				lines.Add("[east] the bomber blew up" + (bomber.lightObj.gameObject.activeSelf ? ": its flash is on" : ""));
+		}
 		if (wing != null && GameObject.Find("Shield(Clone)") is GameObject shield)
 			lines.Add("[east] a dropped shield lies at " + Number(shield.transform.position.x) + "," + Number(shield.transform.position.z));
 		if (cell != null && cell.activeInHierarchy)
@@ -170,26 +168,5 @@ public static class LevelEastWing
 		System.Array.Resize(ref entry.toActivate, entry.toActivate.Length + 1);
 		entry.toActivate[entry.toActivate.Length - 1] = go.transform;
 		return go;
-	}
-
-	/// <summary>The wing's spawners "East1", "East2" in Sector2/Spawners: one enemy each, made once.</summary>
-	static void Spawners(gType type, params (firstGen kind, Vector3 at)[] kinds)
-	{
-		Transform holder = LevelScene.sectors[1].transform.Find("Spawners");
-		spawners = new EnemySpawner[kinds.Length];
-		for (int i = 0; i < kinds.Length; i++)
-			spawners[i] = Spawner(holder, "East" + (i + 1), type, kinds[i].kind, kinds[i].at);
-	}
-
-	static EnemySpawner Spawner(Transform holder, string name, gType type, firstGen kind, Vector3 at)
-	{
-		EnemySpawner spawner = LevelScene.EnemySpawner(holder, name, Vector3.zero, type);
-		spawner.transform.position = at;
-		spawner.transform.rotation = Quaternion.Euler(0, -90, 0);
-		spawner.firstGeneration = kind;
-		spawner.generationLimit = 1;
-		spawner.generateOnly = true;
-		spawner.dontSetToRespawn = true;
-		return spawner;
 	}
 }

@@ -289,8 +289,8 @@ public class EnemyTests : EngineTest
 	[Fact]
 	public void ABomberRunsUpAndBlowsUpOnceHurtingThePlayer()
 	{
-		EnterSecondSector(5);
-		var bomber = Enemy("SquareHeadBomber").GetComponent<SquareHeadBomber>();
+		EnterEastWing(5);
+		var bomber = Bot<SquareHeadBomber>();
 		PlacePlayer(bomber.transform.position + new Vector3(-10, 0, -4));
 		for (int i = 0; i < 500 && !bomber.alreadyExplode; i++) Host.Frame(0.02f);
 		Assert.True(bomber.lightObj.gameObject.activeSelf);
@@ -314,7 +314,7 @@ public class EnemyTests : EngineTest
 		Assert.Equal("TrackEnemy", sentry.currentAction.Method.Name);
 		Assert.True(PlayerHealth < 100);
 
-		var shieldGuy = Enemy("ShieldGuy").GetComponent<ShieldGuy>();
+		var shieldGuy = Bot<ShieldGuy>();
 		shieldGuy.transform.position = new Vector3(44, 0, 31);
 		PlacePlayer(new Vector3(33.4f, 0, 30.3f));
 		Run(0.2f);
@@ -417,7 +417,7 @@ public class EnemyTests : EngineTest
 		for (int hit = 1; hit <= 3; hit++) Hit(knifeman.transform, "DamRec", 10);
 		Assert.False(knifeman.transform.Find("MgLaid").GetComponent<Animation>().IsPlaying("Death"));
 		PlacePlayer(new Vector3(31.2f, 0, 37.5f));
-		Run(0.2f);
+		Run(1);
 		Input.PressKey("f");
 		Run(0.1f);
 		Assert.Contains("[movie] PrisonMeleeGuy.mp4", said.ToString());
