@@ -106,28 +106,30 @@ public static class LevelEastWing
 		Ui.Button("Restart", panel, "Restart the battle", battle.RestartLevel);
 	}
 
-	/// <summary>What "show" adds for the wing: the sentry, the wing's bots, the grenadier's throw, the
-	/// bomber's blast, a dropped shield, the cell and its knifeman, the furnace glow.</summary>
+	/// <summary>What "show" adds for the wing once the player has entered it: the sentry, the wing's
+	/// bots, the grenadier's throw, the bomber's blast, a dropped shield, the cell and its knifeman,
+	/// the furnace glow.</summary>
 	public static System.Collections.Generic.IEnumerable<string> Lines()
 	{
 		var lines = new System.Collections.Generic.List<string>();
+		// told once the player has come in (WingEntry has fired and put itself away)
+		if (entry == null || entry.gameObject.activeSelf) return lines;
 		if (sentry != null && sentry.gameObject.activeInHierarchy)
 			lines.Add("[east] sentry " + (sentry.reprogrammed ? "reprogrammed" : "hostile") + ", light " + (sentry.redLight.color.Equals(Color.green) ? "green" : "red")
 				+ ", health " + sentry.health + (sentry.targetObject != null ? ", tracking " + sentry.targetObject.name : ""));
 		var bots = new System.Collections.Generic.List<string>();
-		if (entry != null)
-			foreach (Transform bot in entry.toActivate)
-				if (bot != null && bot.gameObject.activeSelf && bot.GetComponent<MainDamageReciever>() is MainDamageReciever health && bot.GetComponent<SupportBot>() == null)
-					bots.Add(bot.name + (health.dead ? " (dead)" : "") + " at " + Number(bot.position.x) + "," + Number(bot.position.z));
+		foreach (Transform bot in entry.toActivate)
+			if (bot != null && bot.gameObject.activeSelf && bot.GetComponent<MainDamageReciever>() is MainDamageReciever health && bot.GetComponent<SupportBot>() == null)
+				bots.Add(bot.name + (health.dead ? " (dead)" : "") + " at " + Number(bot.position.x) + "," + Number(bot.position.z));
 		if (bots.Count > 0) lines.Add("[east] bots: " + string.Join(", ", bots));
-		foreach (GameObject go in wing != null ? Host.AllObjects() : new System.Collections.Generic.List<GameObject>())
+		foreach (GameObject go in Host.AllObjects())
 		{
 			if (go.GetComponent<GromSpecialUbot>() is GromSpecialUbot grom && grom.lastGrenadeTime > 0)
 				lines.Add("[east] the grenadier threw a grenade " + Number(Time.time - grom.lastGrenadeTime) + " s ago");
 			if (go.GetComponent<SquareHeadBomber>() is SquareHeadBomber bomber && bomber.alreadyExplode)
 				lines.Add("[east] the bomber blew up" + (bomber.lightObj.gameObject.activeSelf ? ": its flash is on" : ""));
 		}
-		if (wing != null && GameObject.Find("Shield(Clone)") is GameObject shield)
+		if (GameObject.Find("Shield(Clone)") is GameObject shield)
 			lines.Add("[east] a dropped shield lies at " + Number(shield.transform.position.x) + "," + Number(shield.transform.position.z));
 		if (cell != null && cell.activeInHierarchy)
 			lines.Add("[east] cell " + (cell.transform.Find("Door").GetComponent<Animation>().IsPlaying("CellDoorOpen") ? "open" : "locked")
