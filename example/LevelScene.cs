@@ -62,6 +62,7 @@ public static class LevelScene
 		BuildDoorsAndPortal();
 		BuildExit(spec);
 		LevelStory.Build();
+		LevelEastWing.Build(spec);
 		LevelProps.Build(spec);
 		AmbushParts.Build(spec);
 		PlayerScene.BuildItems(sectors[0].transform);
