@@ -7,26 +7,9 @@ using Xunit;
 // Resources/Prefabs/Enemies; hits, stabs and the player's keys reach them as in play.
 public class ArenaBotTests : EngineTest
 {
-	static void Run(float seconds) { Host.Run(seconds, 0.02f); }
-
 	static Transform Player { get { return LevelControl.player.transform; } }
 
 	static float PlayerHealth { get { return LevelControl.playerDamage.health; } }
-
-	static void Load(int scene)
-	{
-		Scenes.Register();
-		Host.LoadScene(scene);
-		Run(0.1f);
-	}
-
-	static GameObject Spawn(string kind, Vector3 position, float yaw = 180)
-	{
-		var prefab = (GameObject)Resources.Load("Prefabs/Enemies/" + kind, typeof(GameObject));
-		return (GameObject)Object.Instantiate(prefab, position, Quaternion.Euler(0, yaw, 0));
-	}
-
-	static T Bot<T>(string kind, Vector3 position, float yaw = 180) where T : Component { return Spawn(kind, position, yaw).GetComponent<T>(); }
 
 	static void Shoot(Component target, float damage, string part = "metarig/Hips/Chest")
 	{
@@ -197,7 +180,7 @@ public class ArenaBotTests : EngineTest
 	public void ABoughtSwatAllyHoldsItsGroundAtTheTurretPostAndABotChasesItInsteadOfThePlayer()
 	{
 		PlayerPrefs.SetInt("ExpLvlW4", 2);
-		Load(Scenes.Arena);
+		StartLevel(scene: Scenes.Arena);
 		Input.HoldKey("m");
 		Run(0.2f);
 		Input.ReleaseKey("m");
@@ -231,7 +214,7 @@ public class ArenaBotTests : EngineTest
 	/// trigger line (z = 24) at x: a part's trigger, or the wake-up of the boss on that x.</summary>
 	static void Enter(int level, float x, float z = 24, System.Action settings = null)
 	{
-		Load(level);
+		StartLevel(scene: level);
 		settings?.Invoke();
 		Player.position = new Vector3(0, 0, 21);
 		Run(0.1f);

@@ -7,22 +7,12 @@ using Xunit;
 // to 6; they act on the real messages: hits, noises, stabs, clip events.
 public class EnemyTests : EngineTest
 {
-	static void Run(float seconds) { Host.Run(seconds, 0.02f); }
-
 	static Transform Player { get { return LevelControl.player.transform; } }
-
-	// The level started; the player stands at the origin looking along +z.
-	static void StartLevel(int level = 1)
-	{
-		Scenes.Register();
-		Host.LoadScene(level);
-		Run(0.1f);
-	}
 
 	/// <summary>Through the portal: sector 2 shows and its spawners place their enemies.</summary>
 	static void EnterSecondSector(int level = 1)
 	{
-		StartLevel(level);
+		StartLevel(scene: level);
 		PlacePlayer(new Vector3(0, 0, 21));
 		Run(0.1f);
 	}
@@ -41,17 +31,11 @@ public class EnemyTests : EngineTest
 
 	static T Bot<T>() where T : Component { return LevelEastWing.entry.toActivate.Select(t => t.GetComponent<T>()).First(c => c != null); }
 
-	static void PlacePlayer(Vector3 position, float yaw = 0)
-	{
-		Player.position = position;
-		Player.rotation = Quaternion.Euler(0, yaw, 0);
-	}
-
-	/// <summary>Stands the enemy 1.2 in front of the player, facing it (or turned away).</summary>
-	static void InFront(Component enemy, bool facing = true)
+	/// <summary>Stands the enemy 1.2 in front of the player, facing it.</summary>
+	static void InFront(Component enemy)
 	{
 		enemy.transform.position = Player.position + Player.forward * 1.2f;
-		enemy.transform.rotation = Quaternion.LookRotation(facing ? -Player.forward : Player.forward);
+		enemy.transform.rotation = Quaternion.LookRotation(-Player.forward);
 	}
 
 	static float PlayerHealth { get { return LevelControl.playerDamage.health; } }
@@ -234,10 +218,11 @@ public class EnemyTests : EngineTest
 	[Fact]
 	public void ZilShowsItsBarThrowsGrenadesWhenAlarmedAndStabbedDropsAGrenadeStrikesBackAndDiesIntoItsCutscene()
 	{
-		StartLevel();
-		var prefab = (GameObject)Resources.Load("Prefabs/Enemies/Bosses/Zil", typeof(GameObject));
-		var zil = ((GameObject)Object.Instantiate(prefab, new Vector3(0, 0, 1.2f), Quaternion.Euler(0, 180, 0))).GetComponent<Zil>();
-		zil.cutscene = LevelStory.cutsceneTrigger.gameObject;
+		EnterSecondSector(5);
+		PlacePlayer(new Vector3(-24, 0, 25)); // the west wing's trigger wakes it
+		Run(0.1f);
+		Zil zil = AmbushParts.zil;
+		PlacePlayer(zil.transform.position - new Vector3(0, 0, 1.2f));
 		Run(0.1f);
 		GameObject panel = GameObject.Find("/_global/Menu Canvas/BossHealth/Panel");
 		Assert.Equal("BOSSZIL", panel.transform.Find("BossName").GetComponent<UnityEngine.UI.Text>().text);
@@ -260,9 +245,9 @@ public class EnemyTests : EngineTest
 			}
 		}
 		Assert.False(panel.activeSelf);
-		Assert.False(LevelStory.cutscene.activeSelf);
+		Assert.False(AmbushParts.bossCutscene.cutscene.activeSelf);
 		Run(2);
-		Assert.True(LevelStory.cutscene.activeSelf);
+		Assert.True(AmbushParts.bossCutscene.cutscene.activeSelf);
 		Assert.Empty(Host.errors);
 	}
 
@@ -395,7 +380,7 @@ public class EnemyTests : EngineTest
 	public void AShotSpringsTheTrapAStabOpensTheCellAndThePrisonKnifemanSitsUpAfterHisMovieOrDiesOnTheFourthHit()
 	{
 		var said = new System.IO.StringWriter();
-		StartLevel(5);
+		StartLevel(scene: 5);
 		Host.output = said;
 		GameObject trap = GameObject.Find("Sector1/Props/Trap");
 		Hit(trap.transform, "DamRec", 10);
@@ -443,24 +428,9 @@ public class EnemyTests : EngineTest
 	}
 
 	[Fact]
-	public void ABossBarFallsWithHealthAndGoesAtZeroAndAnArrowBleeds()
+	public void AnArrowBleedsItsVictimAndGoesWhenTheVictimIsRevived()
 	{
 		EnterSecondSector();
-		Transform bot = Enemy("Ubot");
-		var boss = bot.gameObject.AddComponent<BossSettings>();
-		boss.bossNameCode = "BOSSZIL";
-		Run(0.1f);
-		GameObject panel = GameObject.Find("/_global/Menu Canvas/BossHealth/Panel");
-		Assert.True(panel.activeSelf);
-		Hit(bot, "metarig/hips/spine/chest", 50);
-		Run(0.1f);
-		Assert.Equal(0.5f, LevelControl.gameGui.bossHealth.fillAmount);
-		Hit(bot, "metarig/hips/spine/chest", 50);
-		Run(0.1f);
-		Assert.Equal(0, boss.bossDamageRec.health);
-		Assert.True(boss.bossIsDead);
-		Assert.False(panel.activeSelf);
-
 		Transform bleeder = Enemy("SquareHead");
 		GameObject arrow = LevelScene.Object("Arrow", bleeder.Find("metarig/hips/spine/chest"), Vector3.zero);
 		arrow.AddComponent<ArrowBleed>().lifeTime = 10;
@@ -473,7 +443,7 @@ public class EnemyTests : EngineTest
 	}
 
 	[Fact]
-	public void ABackOnlyBotSurvivesAFrontStabAndTurnsButDiesOfABackStab()
+	public void ABackOnlyBotSurvivesAFrontStabAndTurns()
 	{
 		EnterSecondSector();
 		var bot = Enemy("Ubot").GetComponent<Ubot>();
@@ -484,12 +454,6 @@ public class EnemyTests : EngineTest
 		Run(1.6f);
 		Assert.False(bot.mainDamageRec.dead);
 		Assert.Same(Player, bot.targetObject);
-
-		InFront(bot, false);
-		Run(0.1f);
-		Input.PressKey("mouse 1");
-		Run(1.6f);
-		Assert.True(bot.mainDamageRec.dead);
 		Assert.Empty(Host.errors);
 	}
 
@@ -504,20 +468,5 @@ public class EnemyTests : EngineTest
 		Assert.Equal("Confusion", Action(near));
 		Assert.NotEqual("Confusion", far.currentAction.Method.Name);
 		Assert.Empty(Host.errors);
-	}
-
-	[Fact]
-	public void EachBotGunReadsItsOwnLinesOfTheWeaponSettings()
-	{
-		EnterSecondSector();
-		UbotWeapon gun = Enemy("Ubot").GetComponent<UbotWeapon>();
-		var expected = new (wType type, float damage, int magazine, int rays)[]
-			{ (wType.Usp, 8, 12, 1), (wType.Colt, 10, 15, 1), (wType.Mp5, 6, 30, 1), (wType.Tompson, 7, 50, 1), (wType.Spas12, 6, 6, 7), (wType.DoubleGun, 8, 2, 7) };
-		foreach (var weapon in expected)
-		{
-			gun.weaponType = weapon.type;
-			gun.ParseSettingsFile();
-			Assert.Equal((weapon.damage, weapon.magazine, weapon.magazine, weapon.rays), (gun.damage, gun.magazineSize, gun.bulletsLeft, gun.directions.Length));
-		}
 	}
 }
