@@ -184,20 +184,7 @@ public static class AmbushParts
 	/// (triggerMode off), not by a walk.</summary>
 	public static CutsceneStartTrigger BuildBossCutscene(Transform parent, Vector3 at)
 	{
-		GameObject scene = LevelScene.Object("BossCutscene", parent, at);
-		var animation = scene.AddComponent<Animation>();
-		AnimationClip clip = LevelPlayer.Clip("BossDeath", 3f, WrapMode.Once);
-		clip.AddEvent(new AnimationEvent { time = 0.1f, functionName = "ScreenFadeOut", floatParameter = 0.5f });
-		clip.AddEvent(new AnimationEvent { time = 2.9f, functionName = "StopCutscene" });
-		animation.clip = clip;
-		animation.clips = new[] { clip };
-		animation.playAutomatically = false;
-		var manager = scene.AddComponent<CutsceneManager>();
-		manager.disableControls = true;
-		GameObject camera = LevelScene.Object("Camera0", scene.transform, at + new Vector3(0, 3, -4), typeof(Camera));
-		camera.SetActive(false);
-		manager.cutsceneCameras = new[] { camera.GetComponent<Camera>() };
-		scene.SetActive(false);
+		GameObject scene = LevelScene.Cutscene("BossCutscene", "BossDeath", parent, at, 0.5f, new Vector3(0, 3, -4));
 
 		GameObject go = LevelScene.Trigger("BossCutsceneTrigger", parent, at + Vector3.up, new Vector3(1, 1.8f, 1));
 		bossCutscene = go.AddComponent<CutsceneStartTrigger>();

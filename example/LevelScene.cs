@@ -246,20 +246,7 @@ public static class LevelScene
 			movie.loadLevel = levelSpec.nextLevel;
 			return go;
 		}
-		GameObject cutscene = Object("EndCutscene", sector, position + new Vector3(0, 0, 2));
-		var animation = cutscene.AddComponent<Animation>();
-		AnimationClip clip = LevelPlayer.Clip("LevelEndCutscene", 3f, WrapMode.Once);
-		clip.AddEvent(new AnimationEvent { time = 0.1f, functionName = "ScreenFadeOut", floatParameter = 1 });
-		clip.AddEvent(new AnimationEvent { time = 2.9f, functionName = "StopCutscene" });
-		animation.clip = clip;
-		animation.clips = new[] { clip };
-		animation.playAutomatically = false;
-		var manager = cutscene.AddComponent<CutsceneManager>();
-		manager.disableControls = true;
-		GameObject camera = Object("Camera", cutscene.transform, position + new Vector3(0, 3, 4), typeof(Camera));
-		camera.SetActive(false);
-		manager.cutsceneCameras = new[] { camera.GetComponent<Camera>() };
-		cutscene.SetActive(false);
+		GameObject cutscene = Cutscene("EndCutscene", "LevelEndCutscene", sector, position + new Vector3(0, 0, 2), 1, new Vector3(0, 3, 2));
 		var end = go.AddComponent<CutsceneStartTrigger>();
 		end.cutscene = cutscene;
 		end.catchEndOfCutscene = true;
@@ -323,6 +310,27 @@ public static class LevelScene
 	}
 
 	// ---- parts ----
+
+	/// <summary>A cutscene (inactive until started): a 3-second clip that fades the black screen out and
+	/// stops it, and one camera "Camera0" at the offset.</summary>
+	public static GameObject Cutscene(string name, string clipName, Transform parent, Vector3 at, float fade, Vector3 cameraOffset)
+	{
+		GameObject cutscene = Object(name, parent, at);
+		var animation = cutscene.AddComponent<Animation>();
+		AnimationClip clip = LevelPlayer.Clip(clipName, 3f, WrapMode.Once);
+		clip.AddEvent(new AnimationEvent { time = 0.1f, functionName = "ScreenFadeOut", floatParameter = fade });
+		clip.AddEvent(new AnimationEvent { time = 2.9f, functionName = "StopCutscene" });
+		animation.clip = clip;
+		animation.clips = new[] { clip };
+		animation.playAutomatically = false;
+		var manager = cutscene.AddComponent<CutsceneManager>();
+		manager.disableControls = true;
+		GameObject camera = Object("Camera0", cutscene.transform, at + cameraOffset, typeof(Camera));
+		camera.SetActive(false);
+		manager.cutsceneCameras = new[] { camera.GetComponent<Camera>() };
+		cutscene.SetActive(false);
+		return cutscene;
+	}
 
 	public static GameObject Object(string name, Transform parent, Vector3 position, params System.Type[] components)
 	{
