@@ -290,10 +290,10 @@ public static class LevelScene
 				float from = alongX ? floor.min.x : floor.min.z, to = alongX ? floor.max.x : floor.max.z;
 				foreach (Vector2 gap in open)
 				{
-					if (gap.x > from) Wall(bounds.transform, floor, alongX, edge + outward * 0.1f, from, Mathf.Min(gap.x, to));
+					if (gap.x > from) Wall(bounds.transform, floor, alongX, edge + outward, from, Mathf.Min(gap.x, to));
 					from = Mathf.Max(from, gap.y);
 				}
-				if (to > from) Wall(bounds.transform, floor, alongX, edge + outward * 0.1f, from, to);
+				if (to > from) Wall(bounds.transform, floor, alongX, edge + outward, from, to);
 			}
 		return bounds;
 	}
@@ -303,7 +303,7 @@ public static class LevelScene
 		if (to - from < 0.01f) return;
 		float middle = (from + to) / 2;
 		Vector3 center = alongX ? new Vector3(middle, floor.max.y + 2, at) : new Vector3(at, floor.max.y + 2, middle);
-		Vector3 size = alongX ? new Vector3(to - from, 4, 0.2f) : new Vector3(0.2f, 4, to - from);
+		Vector3 size = alongX ? new Vector3(to - from, 4, 2) : new Vector3(2, 4, to - from); // thick: a push into it comes back out
 		GameObject wall = Object("Bound", parent, center, typeof(BoxCollider));
 		wall.layer = 2;
 		wall.GetComponent<BoxCollider>().size = size;
