@@ -170,9 +170,7 @@ public static class AmbushParts
 	/// <summary>A gangster soldier with a boss bar: its post-boss object is the cutscene trigger.</summary>
 	public static BossSettings BuildGangster(Transform parent, Vector3 at)
 	{
-		var prefab = (GameObject)Resources.Load("Prefabs/Enemies/Thug/Ubot", typeof(GameObject));
-		var bot = (GameObject)Object.Instantiate(prefab, at, Quaternion.Euler(0, 180, 0));
-		var boss = bot.AddComponent<BossSettings>();
+		var boss = LevelScene.Enemy("Thug/Ubot", null, at, 180).AddComponent<BossSettings>();
 		boss.bossNameCode = "BOSS";
 		boss.bossImage = Ui.Sprite("BossFace");
 		boss.postbossObj = BuildBossCutscene(parent, at + new Vector3(-4, 0, 0)).gameObject;
@@ -208,9 +206,8 @@ public static class AmbushParts
 
 	static T Boss<T>(string kind, Vector3 at) where T : Component
 	{
-		var prefab = (GameObject)Resources.Load("Prefabs/Enemies/Bosses/" + kind, typeof(GameObject));
 		// a root of the scene: its hitboxes find their MainDamageReciever at the root
-		return ((GameObject)Object.Instantiate(prefab, at, Quaternion.Euler(0, 180, 0))).GetComponent<T>();
+		return LevelScene.Enemy("Bosses/" + kind, null, at, 180).GetComponent<T>();
 	}
 
 	static Transform[] Spawners(Transform parent, Vector3 at, gType type, firstGen first, firstGen second)

@@ -67,8 +67,8 @@ public static class LevelEastWing
 				Bot("Thug/Ubot", new Vector3(50, 0, 36), -90);
 				break;
 			case 5:
-				cell = Instance("Props/CellDoorKnife", wing, new Vector3(30, 0, 34.5f), 0);
-				prisoner = Instance("Props/PrisonMeleeGuy", wing, new Vector3(30, 0, 37.5f), 90);
+				cell = LevelScene.Enemy("Props/CellDoorKnife", wing, new Vector3(30, 0, 34.5f), 0);
+				prisoner = LevelScene.Enemy("Props/PrisonMeleeGuy", wing, new Vector3(30, 0, 37.5f), 90);
 				GameObject wall = LevelStory.ActionObject("HitWall", wing, new Vector3(17.3f, 0.5f, 28.8f), "HITWALL");
 				wall.AddComponent<HitTheWall>().actionAnimation = LevelPlayer.Clip("RickHitWall", 1, WrapMode.Once);
 				glow = LevelScene.Object("MetalCastGlow", wing, new Vector3(40, 4, 39)).AddComponent<MetalCastParticlesFollow>();
@@ -150,20 +150,11 @@ public static class LevelEastWing
 		go.GetComponent<BoxCollider>().size = size;
 	}
 
-	/// <summary>A prefab of Prefabs/Enemies placed in the scene, facing along the yaw given.</summary>
-	static GameObject Instance(string kind, Transform parent, Vector3 position, float yaw)
-	{
-		var prefab = (GameObject)Resources.Load("Prefabs/Enemies/" + kind, typeof(GameObject));
-		var go = (GameObject)Object.Instantiate(prefab, position, Quaternion.Euler(0, yaw, 0));
-		if (parent != null) go.transform.SetParent(parent, true);
-		return go;
-	}
-
 	/// <summary>A bot standing in the wing: a root of the scene, inactive until WingEntry wakes it, placed
 	/// in the editor (it is not respawned).</summary>
 	static GameObject Bot(string kind, Vector3 position, float yaw)
 	{
-		GameObject go = Instance(kind, null, position, yaw);
+		GameObject go = LevelScene.Enemy(kind, null, position, yaw);
 		go.SetActive(false);
 		if (go.GetComponent<MainDamageReciever>() is MainDamageReciever health) health.wasBornInEditor = true;
 		if (go.GetComponent<Ubot>() is Ubot ubot) ubot.wasBornInEditor = true;

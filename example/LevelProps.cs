@@ -576,10 +576,8 @@ public static class LevelProps
 	/// <summary>The snare trap prefab (Prefabs/Enemies/Props/Trap) laid in the lane.</summary>
 	public static TrapAction Trap(Transform parent, Vector3 position)
 	{
-		var prefab = (GameObject)Resources.Load("Prefabs/Enemies/Props/Trap", typeof(GameObject));
-		var trap = (GameObject)Object.Instantiate(prefab, position, Quaternion.identity);
+		GameObject trap = LevelScene.Enemy("Props/Trap", parent, position, 0);
 		trap.name = "Trap";
-		trap.transform.SetParent(parent, true);
 		return trap.GetComponentInChildren<TrapAction>();
 	}
 

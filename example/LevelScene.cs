@@ -311,6 +311,16 @@ public static class LevelScene
 
 	// ---- parts ----
 
+	/// <summary>A prefab of Prefabs/Enemies placed in the scene, facing along the yaw given (with no
+	/// parent, a root of the scene).</summary>
+	public static GameObject Enemy(string kind, Transform parent, Vector3 position, float yaw)
+	{
+		var prefab = (GameObject)Resources.Load("Prefabs/Enemies/" + kind, typeof(GameObject));
+		var go = (GameObject)UnityEngine.Object.Instantiate(prefab, position, Quaternion.Euler(0, yaw, 0));
+		if (parent != null) go.transform.SetParent(parent, true);
+		return go;
+	}
+
 	/// <summary>A cutscene (inactive until started): a 3-second clip that fades the black screen out and
 	/// stops it, and one camera "Camera0" at the offset.</summary>
 	public static GameObject Cutscene(string name, string clipName, Transform parent, Vector3 at, float fade, Vector3 cameraOffset)
