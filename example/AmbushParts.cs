@@ -7,7 +7,8 @@ using UnityEngine;
 //   Ambush       AmbushGenerator: the trigger (3 wide), "Spawner1/2" (gType.Ambush: Ambush/HitGuy and
 //                Ambush/MeleeGuy) 8 ahead, two cell doors ("CellDoor1/2", CellDoor, their clips
 //                CellDoorOpen/Close) 6 ahead, the camera's spot "AmbushCamera" above them and the list
-//                Settings/AmbushList (then Ambush/ShootGuy, ShieldGuy, Lumberjack)
+//                Settings/AmbushList, read from its first line once those two stand (HitGuy and MeleeGuy
+//                again, then Ambush/ShootGuy, ShieldGuy, Lumberjack: 7 in all)
 //   GasStation   GasStationAutospawn: the trigger, "Spawner1/2" (thugs that run at the player) 10 ahead, the
 //                list Settings/GasStationList, the boss bar with the time left (120 s), then level 5
 //   Sawmill      SawmillAutospawn: the trigger, "Spawner1/2" (thug brawlers) 10 ahead, the cell doors and
@@ -18,7 +19,7 @@ using UnityEngine;
 //                (-x), Zil with its cutscene trigger (BossCutscene)
 //   Gangster     a gangster soldier (Thug/Ubot) with a boss bar (BossSettings) whose post-boss object is
 //                the cutscene trigger (BossCutscene)
-// In levels 2..6 they stand in the west wing of sector 2 (Build): x -60..-15, z 20..40 on its own floor,
+// In levels 2..6 they stand in the west wing of sector 2 (Build): x -60..-15, z 20..44 on its own floor,
 // behind a wall at x = -15.75 whose doorway (z 20..25) opens onto the main floor just past the portal. The
 // player comes in along z = 22 ("a" from the portal) and walks north ("w") at a part's x into its trigger
 // (z = 24); a boss sleeps (inactive) until its Activator there (z = 25) wakes it:
@@ -49,8 +50,8 @@ public static class AmbushParts
 	{
 		if (spec.buildIndex < 2 || spec.buildIndex > 6 || LevelScene.sectors.Length < 2) return;
 		wing = LevelScene.Object("WestWing", LevelScene.sectors[1].transform, new Vector3(-38, 0, 30)).transform;
-		LevelProps.Floor("WingFloor", wing, new Vector3(-37.5f, -0.5f, 30), new Vector3(45, 1, 20));
-		PlayerScene.Block("WingWall", new Vector3(-15.75f, 1.5f, 32.5f), new Vector3(0.5f, 3, 15), wing);
+		LevelProps.Floor("WingFloor", wing, new Vector3(-37.5f, -0.5f, 32), new Vector3(45, 1, 24));
+		PlayerScene.Block("WingWall", new Vector3(-15.75f, 1.5f, 34.5f), new Vector3(0.5f, 3, 19), wing);
 		// the ambushes place and respawn their own enemies: the second sector's own respawn stands aside
 		if (spec.buildIndex <= 4) LevelScene.portal.sectorSpawnMethod = spawnTypes.manual;
 		switch (spec.buildIndex)

@@ -192,7 +192,8 @@ public static class LevelProps
 			if (go.GetComponent<ArrowBleed>() != null && go.transform.parent != null)
 			{
 				MainDamageReciever victim = go.transform.root.GetComponent<MainDamageReciever>();
-				lines.Add("[props] arrow in " + go.transform.parent.name + " of " + victim.name + ", its health " + Mathf.RoundToInt(victim.health) + (victim.dead ? ", dead" : ""));
+				if (victim == null) lines.Add("[props] arrow in " + go.transform.parent.name);
+				else lines.Add("[props] arrow in " + go.transform.parent.name + " of " + victim.name + ", its health " + Mathf.RoundToInt(victim.health) + (victim.dead ? ", dead" : ""));
 			}
 		if (swayCamera != null && swayCamera.gameObject.activeInHierarchy)
 			lines.Add("[props] SwayCamera: pitch " + (swayCamera.transform.localEulerAngles.x).ToString("0.###", System.Globalization.CultureInfo.InvariantCulture));

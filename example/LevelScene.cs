@@ -258,7 +258,7 @@ public static class LevelScene
 
 	/// <summary>"Bounds" (in "Geometry"): invisible walls, 4 high, along the open edges of every floor (a
 	/// layer-9 box no more than 1 thick and at least 2 across), so that no one falls off the level; they are
-	/// on layer 2 (Ignore Raycast), so they stop the player but not sight, shots or the fall check. An edge
+	/// on layer 2 (Ignore Raycast), so they stop the player and shots but not sight or the fall check. An edge
 	/// stays open where another floor lies just beyond it no more than a step (0.5) higher: the passage to a
 	/// floor that touches it, or the drop onto a lower one. Built last, over every floor the scene holds.</summary>
 	public static GameObject BuildBounds()

@@ -29,7 +29,7 @@ public static class PlayerReport
 		Vector3 v = player.GetComponent<CharacterController>().velocity;
 		lines.Add("[player] at " + V(t.position) + " facing " + N(t.eulerAngles.y) + ", speed " + N(new Vector3(v.x, 0, v.z).magnitude)
 			+ (state.aimed ? ", aiming" : "") + (LevelControl.gameGui.crossGui.enabled ? ", crosshair" : "") + (state.lockedState ? ", locked" : "") + (state.charMot.canControl ? "" : ", no control")
-			+ (state.semiLockedState ? ", carrying" : "") + (weapons.weapons[weapons.currentWeapon].gameObject.activeSelf ? "" : ", weapon put away"));
+			+ (state.semiLockedState ? ", carrying" : "") + (weapons.weapons[weapons.currentWeapon] == null || weapons.weapons[weapons.currentWeapon].gameObject.activeSelf ? "" : ", weapon put away"));
 		lines.Add("[player] camera yaw " + N(motion.cameraVector.x) + " pitch " + N(motion.cameraVector.y)
 			+ (motion.fpsMode ? ", first person" : ", distance " + N(motion.cameraDistance)) + (motion.zoomed ? ", zoomed" : "")
 			+ (state.cameraIsLocked && !motion.fpsMode ? ", over the shoulder" : "") + ", at " + V(MotorMotionInput.cameraObject.position));

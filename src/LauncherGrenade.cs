@@ -37,7 +37,8 @@ public class LauncherGrenade : UnityEngine.MonoBehaviour
 
 	public virtual void OnTriggerEnter(UnityEngine.Collider col)
 	{
-		// Any trigger contact sets it off, with no check on the layer.
+		// Any contact sets it off but a walk-in trigger's (layer 1), which the player's shots pass.
+		if (col.gameObject.layer == 1) return;
 		Explode();
 	}
 

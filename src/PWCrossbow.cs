@@ -13,7 +13,7 @@ public override void SetAmmoCount(int newVal){weaponController.arrows = newVal;}
 public override int GetMaximumBullets(){return 99;}
 public override void AddAmmoCount(int count){weaponController.AddArrows(count);}
 public override void Fire(){
-int mask = 1 << 8;
+int mask = (1 << 8) | (1 << 1);
 mask = ~mask;
 
 float time_ = Time.time - lastShotTime;

@@ -46,7 +46,7 @@ public override void Fire(){
 float time_ = Time.time - lastShotTime;
 	
 
-int mask = 1 << 8;
+int mask = (1 << 8) | (1 << 1);
 mask = ~mask;
 RaycastHit hit;
 

@@ -529,11 +529,11 @@ public class SupportHeavy : SupportBot
     /// <summary>
     /// Keeping close to the player takes priority over shooting. Once the player is beyond
     /// maxDistanceFromPlayer (5.5 by default), the bot breaks off and follows even if a target is
-    /// in sight.
+    /// in sight, unless it holds its ground in turret mode.
     /// </summary>
     public override void InAiming()
     {
-        if (Vector3.Distance(this.thisTransform.position, this.followTarget.position) > this.maxDistanceFromPlayer)
+        if (!this.turretMode && Vector3.Distance(this.thisTransform.position, this.followTarget.position) > this.maxDistanceFromPlayer)
         {
             this.FollowPlayerPos();
         }
@@ -729,7 +729,7 @@ public class SupportSpecial : SupportBot
 
     public override void InAiming()
     {
-        if (Vector3.Distance(this.thisTransform.position, this.followTarget.position) > this.maxDistanceFromPlayer)
+        if (!this.turretMode && Vector3.Distance(this.thisTransform.position, this.followTarget.position) > this.maxDistanceFromPlayer)
         {
             this.FollowPlayerPos();
         }

@@ -35,7 +35,7 @@ public class SupportStorm : SupportBot {
 	}
 
 	public override void InAiming () {
-		if (Vector3.Distance (thisTransform.position, followTarget.position) <= maxDistanceFromPlayer) {
+		if (turretMode || Vector3.Distance (thisTransform.position, followTarget.position) <= maxDistanceFromPlayer) {
 			if (InStraightView ()) {
 				lastMoveTimer.Reset ();
 				if (InAttackRadius ()) {

@@ -387,7 +387,7 @@ public class ArenaBotTests : EngineTest
 	}
 
 	[Fact]
-	public void MickeyThrowsStonesTwiceThenABarrelAndABarrelBurstNearHimHurtsHim()
+	public void MickeyThrowsStonesTwiceThenABarrelAndABarrelBurstNearHimHurtsHimMoreThanARoundToTheHead()
 	{
 		Enter(3, -48, 25);
 		var mickey = AmbushParts.mickey;
@@ -410,6 +410,9 @@ public class ArenaBotTests : EngineTest
 		Assert.Equal("Reacting", Action(mickey));
 		Host.Frame(0.02f);
 		Assert.Equal("Mickey 0.8", Bar());
+		Shoot(mickey, 70, "metarig/Hips/Chest/Head"); // a Colt round: his parts come off only in his scripted death
+		Host.Frame(0.02f);
+		Assert.False(mickey.mainDamageRec.dead);
 		Assert.Empty(Host.errors);
 	}
 
@@ -439,10 +442,10 @@ public class ArenaBotTests : EngineTest
 		Enter(6, -24, 25);
 		BossSettings boss = AmbushParts.gangster;
 		Run(0.1f);
-		Assert.Equal("BOSS 1.0", Bar());
+		Assert.Equal("The gangster 1.0", Bar());
 		Shoot(boss, 60, "metarig/hips/spine/chest");
 		Run(0.1f);
-		Assert.Equal("BOSS 0.4", Bar());
+		Assert.Equal("The gangster 0.4", Bar());
 		Shoot(boss, 60, "metarig/hips/spine/chest");
 		Run(0.1f);
 		Assert.Equal("", Bar());

@@ -339,7 +339,7 @@ public class ArenaTests : EngineTest
 	}
 
 	[Fact]
-	public void AnAllyWalkingIntoTheTurretPostHoldsItsGround()
+	public void AnAllyWalkingIntoTheTurretPostHoldsItsGroundAndShootsTheWaveThoughThePlayerIsFar()
 	{
 		StartArena();
 		var ally = Spawn("Allies/SupportStorm", ArenaScene.turretPost.transform.position - Vector3.up).GetComponent<SupportBot>();
@@ -347,6 +347,8 @@ public class ArenaTests : EngineTest
 		Assert.True(ally.turretMode);
 		Assert.Same(LevelScene.sectors[0].transform, ally.transform.parent);
 		Assert.Equal("StayAndShoot", ally.currentAction.Method.Name);
+		Run(28);
+		Assert.Contains(Enemies, e => e.GetComponent<MainDamageReciever>().dead);
 		Assert.Empty(Host.errors);
 	}
 

@@ -225,7 +225,7 @@ public class EnemyTests : EngineTest
 		PlacePlayer(zil.transform.position - new Vector3(0, 0, 1.2f));
 		Run(0.1f);
 		GameObject panel = GameObject.Find("/_global/Menu Canvas/BossHealth/Panel");
-		Assert.Equal("BOSSZIL", panel.transform.Find("BossName").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Equal("Zil", panel.transform.Find("BossName").GetComponent<UnityEngine.UI.Text>().text);
 		LevelControl.playerWeapon.LoudSphere(15f, 1f);
 		Assert.Equal("PanicProcess", zil.currentAction.Method.Name);
 		Run(2.2f);
@@ -272,13 +272,14 @@ public class EnemyTests : EngineTest
 	}
 
 	[Fact]
-	public void ABomberRunsUpAndBlowsUpOnceHurtingThePlayer()
+	public void ABomberRunsUpAndBlowsUpOnceHurtingThePlayerAndDyingInItsBlast()
 	{
 		EnterEastWing(5);
 		var bomber = Bot<SquareHeadBomber>();
 		PlacePlayer(bomber.transform.position + new Vector3(-10, 0, -4));
 		for (int i = 0; i < 500 && !bomber.alreadyExplode; i++) Host.Frame(0.02f);
 		Assert.True(bomber.lightObj.gameObject.activeSelf);
+		Assert.True(bomber.mainDamageRec.dead);
 		float health = PlayerHealth;
 		Assert.True(health < 100);
 		Run(3);

@@ -59,7 +59,7 @@ public class LevelScreenTests : LevelTest
 		Run(0.1f);
 		boss.SendMessage("Hurt", 25f);
 		Run(0.1f);
-		Assert.Equal("BOSS", Find("_global/Menu Canvas/BossHealth/Panel/BossName").GetComponent<Text>().text);
+		Assert.Equal("The gangster", Find("_global/Menu Canvas/BossHealth/Panel/BossName").GetComponent<Text>().text);
 		Assert.Equal(0.75f, Gui.bossHealth.fillAmount);
 		boss.SendMessage("Hurt", 100f);
 		Run(0.1f);

@@ -96,6 +96,45 @@ public class PlayerRulesTests : PlayerTest
 	}
 
 	[Fact]
+	public void TheShotgunTheCrossbowAndTheLauncherShootThroughAWalkInTrigger()
+	{
+		StartLevel();
+		D.debugImmortal = true;
+		Gui.TurnTriggerMode(false);
+		W.shells = 8;
+		W.arrows = 8;
+		W.subGrenades = 4;
+		foreach (int id in new[] { 4, 6, 7 }) // the InfoTrigger stands across the floor at z = 7; the grenade would burst there, 5.5 short of the bot
+		{
+			W.SetBoughtWeapon(WeaponLoader.GetWeaponById(id), 2);
+			P.position = new Vector3(0, 0, 5.5f);
+			Input.HoldKey("mouse 1");
+			Run(1);
+			var bot = Spawn("Thug/Ubot", new Vector3(MotorMotionInput.cameraObject.position.x, 0, 12.5f)).GetComponent<MainDamageReciever>();
+			Run(0.1f);
+			Key("mouse 0", 1);
+			Input.ReleaseKey("mouse 1");
+			Assert.True(bot.health < 100, W.currentWeaponScript.name);
+			Object.Destroy(bot.gameObject);
+		}
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void AFirstPersonShotAtAKnifemansNeckMeetsAHitBox()
+	{
+		StartLevel();
+		Gui.TurnTriggerMode(false);
+		Key("c"); // the camera at 1.62, between the chest's top and the head
+		var knifeman = Spawn("Ambush/MeleeGuy", new Vector3(MotorMotionInput.cameraObject.position.x, 0, 2.5f)).GetComponent<MainDamageReciever>();
+		Input.HoldKey("mouse 1");
+		Run(0.5f);
+		Key("mouse 0", 0.5f);
+		Input.ReleaseKey("mouse 1");
+		Assert.True(knifeman.health < 80);
+	}
+
+	[Fact]
 	public void TheDefaultSlotIsNotSwappedAWeaponHeldIsNotOfferedAndABoughtOneReplacesTheSlot()
 	{
 		StartLevel();
