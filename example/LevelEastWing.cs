@@ -39,9 +39,9 @@ public static class LevelEastWing
 		Transform sector = LevelScene.sectors[1].transform;
 		wing = LevelScene.Object("EastWing", sector, sector.position).transform;
 		LevelProps.Floor("EastFloor", wing, new Vector3(37.5f, -0.5f, 30), new Vector3(45, 1, 20));
-		Wall("EastWallSouth", new Vector3(16, 1.5f, 20.75f), new Vector3(0.4f, 3, 1.5f));
-		Wall("EastWallNorth", new Vector3(16, 1.5f, 31.75f), new Vector3(0.4f, 3, 16.5f));
-		Wall("EastBaffle", new Vector3(18.5f, 1.5f, 23.5f), new Vector3(0.4f, 3, 7));
+		PlayerScene.Block("EastWallSouth", new Vector3(16, 1.5f, 20.75f), new Vector3(0.4f, 3, 1.5f), wing);
+		PlayerScene.Block("EastWallNorth", new Vector3(16, 1.5f, 31.75f), new Vector3(0.4f, 3, 16.5f), wing);
+		PlayerScene.Block("EastBaffle", new Vector3(18.5f, 1.5f, 23.5f), new Vector3(0.4f, 3, 7), wing);
 		entry = LevelScene.Trigger("WingEntry", wing, new Vector3(17.3f, 1, 25), new Vector3(2, 2, 0.5f)).AddComponent<Activator>();
 		Transform route = LevelScene.Object("EastRoute", LevelScene.patrolPoints.Find("1"), new Vector3(55, 0, 38)).transform;
 		foreach (Vector3 p in new[] { new Vector3(30, 0, 32), new Vector3(42, 0, 37), new Vector3(54, 0, 31) })
@@ -142,13 +142,6 @@ public static class LevelEastWing
 	static string Number(float value) { return (Mathf.Abs(value) < 0.05f ? 0f : value).ToString("0.#", System.Globalization.CultureInfo.InvariantCulture); }
 
 	// ---- parts ----
-
-	static void Wall(string name, Vector3 center, Vector3 size)
-	{
-		GameObject go = LevelScene.Object(name, wing, center, typeof(BoxCollider), typeof(MeshRenderer));
-		go.layer = 9;
-		go.GetComponent<BoxCollider>().size = size;
-	}
 
 	/// <summary>A bot standing in the wing: a root of the scene, inactive until WingEntry wakes it, placed
 	/// in the editor (it is not respawned).</summary>
