@@ -184,7 +184,7 @@ public class AnimationController : MonoBehaviour {
 		}
 		
 		//tilt animation
-		tilt = transform.eulerAngles.y - lastEulerAnglesY ;
+		tilt = Mathf.DeltaAngle(lastEulerAnglesY, transform.eulerAngles.y) ;
 		// A 10 degree turn at 2 units per second gives 10/20*2 = 1, a full lean; the result always
 		// stays within -1 to 1.
 		tilt = Mathf.Clamp((tilt/20) * horizontalVelocity.magnitude, -1.0f, 1.0f);
@@ -334,7 +334,8 @@ public class AnimationController : MonoBehaviour {
 	}
 	
 	public virtual void AnimateFire (){
-		// Zero fade restarts the shot at once so quick shots are not smeared together.
+		// Rewinding and a zero fade restart the shot at once so quick shots are not smeared together.
+		thisAnimation[shootAnimation.name].normalizedTime = 0;
 		thisAnimation.CrossFade(shootAnimation.name , 0) ;
 	}
 

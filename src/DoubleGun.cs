@@ -144,7 +144,7 @@ public class DoubleGun : MonoBehaviour
 				{
 					// Each pellet damages its target separately, so a target hit by all seven
 					// pellets takes seven times damage.
-					if (Physics.Raycast(playerCam.transform.position, directions[i], out hit, damage, ignoreWpSplitter))
+					if (Physics.Raycast(playerCam.transform.position, directions[i], out hit, maxDistance, ignoreWpSplitter))
 					{
 						damageRec = hit.collider.gameObject.GetComponent<DamageReciever>();
 						if (damageRec)

@@ -20,6 +20,8 @@ public class ObliqueNear : MonoBehaviour {
     
     public void OnPreCull()
     {
+        // The projection set last frame stays until reset; the oblique plane is worked from the camera's own.
+        GetComponent<Camera>().ResetProjectionMatrix();
         Matrix4x4 projInverse = GetComponent<Camera>().projectionMatrix;
         Matrix4x4 worldToCam = GetComponent<Camera>().worldToCameraMatrix;
 

@@ -349,7 +349,7 @@ public class PlayerStateMachine : MonoBehaviour
     }
     public virtual void TPSMode()
     {
-        if (!cameraIsLocked)
+        if (triggerIsOn)
         {
             FarCameraMode();
         }

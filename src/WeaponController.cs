@@ -815,6 +815,7 @@ public class WeaponController : MonoBehaviour
 			if (trigger)
 			{
 				hits = Physics.CapsuleCastAll(temp, halfPoint, radiusCast, direction, 100, ignoreLayer);
+				state.inGameGui.crossGui.color = Color.white;
 				for (int i = 0; i < hits.Length; i++)
 				{
 					// Targets are colliders on layer 11 whose root tag is neither ours nor "Swat".
@@ -848,8 +849,8 @@ public class WeaponController : MonoBehaviour
 							break;
 						}
 					}
-					// Runs for every hit that is not a target, so the crosshair stays white unless
-					// the loop broke on one.
+					// Runs for every hit that is not a target; the crosshair turns red only when the
+					// loop breaks on a visible target.
 					state.inGameGui.crossGui.color = Color.white;
 				}
 			}

@@ -123,6 +123,7 @@ public class PlayerTests : PlayerTest
 		Assert.True(Vector3.Distance(MotorMotionInput.cameraHolder.position, m.playerHead.position) < 0.5f);
 		Key("x", 0.5f);
 		Assert.False(m.fpsMode);
+		Assert.False(State.cameraIsLocked); // back to the far camera, as trigger mode wants
 		Assert.True(Vector3.Distance(MotorMotionInput.cameraHolder.position, m.playerHead.position) > 0.5f);
 		Assert.Empty(Host.errors);
 	}

@@ -30,5 +30,8 @@ namespace UnityEngine
 		public static float Clamp01(float value) => value < 0f ? 0f : value > 1f ? 1f : value;
 
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+
+		/// <summary>The shortest turn from one angle to another, in -180 to 180 degrees.</summary>
+		public static float DeltaAngle(float current, float target) => ((target - current) % 360f + 540f) % 360f - 180f;
 	}
 }

@@ -85,6 +85,8 @@ namespace UnityEngine
 			set { customProjection = value; }
 		}
 
+		public void ResetProjectionMatrix() { customProjection = null; }
+
 		/// <summary>World to camera space, looking down -z as OpenGL does.</summary>
 		public Matrix4x4 worldToCameraMatrix
 		{
