@@ -76,7 +76,7 @@ public class ObjectPools : MonoBehaviour
 
         // Splitting on '\n' alone leaves any '\r' on each name, and a trailing newline adds an
         // empty entry.
-        enemyPathList = pathListFile.text.Split('\n');
+        enemyPathList = pathListFile ? pathListFile.text.Split('\n') : new string[0];
         enemies = new GameObject[Extensions.get_length(enemyPathList)];
         for(int i = 0; i < Extensions.get_length(enemies); i++)
         {
