@@ -181,6 +181,7 @@ public class ObjectPools : MonoBehaviour
 
     /// <summary>
     /// Takes the 1-based id from GetWeaponId and returns the pool entry that will be dropped next.
+    /// GetWeaponId puts the double gun before the Spas 12, DropWeapon's ids the other way round.
     /// </summary>
     public virtual Transform ReturnWeapon(int id)
     {
@@ -203,11 +204,11 @@ public class ObjectPools : MonoBehaviour
         }
         else if(weapon == 4)
         {
-            return doubleGuns[weaponIds[weapon]].transform;
+            return doubleGuns[weaponIds[5]].transform;
         }
         else if(weapon == 5)
         {
-            return spas12s[weaponIds[weapon]].transform;
+            return spas12s[weaponIds[4]].transform;
         }
         else
         {
