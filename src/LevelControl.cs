@@ -572,6 +572,7 @@ public class LevelControl : MonoBehaviour
 			if (damage.readyToRespawn==true && IsVisibleByCamera(playerCamera, enemiesOnSector[i].gameObject)==false)
 			{	
 				Transform spawner = FindBestSpawnerOfType (enemiesOnSector[i].tag);
+				if (spawner == null) continue;
 				
 				enemiesOnSector[i].position = spawner.position;
 				enemiesOnSector[i].rotation = spawner.rotation;
@@ -596,6 +597,7 @@ public class LevelControl : MonoBehaviour
 			if (damage.readyToRespawn==true)
 			{	
 				Transform spawner = FindBestSpawnerOfType (enemiesOnSector[i].tag);
+				if (spawner == null) continue;
 				
 				enemiesOnSector[i].position = spawner.position;
 				enemiesOnSector[i].rotation = spawner.rotation;
@@ -630,7 +632,7 @@ public class LevelControl : MonoBehaviour
 		else
 		spawnerOfType = thugSpawners;
 		
-		// An empty list of the wanted type gives null, which the callers then use as a spawner.
+		// An empty list of the wanted type gives null, and the callers leave that enemy dead.
 		if (spawnerOfType.Length==0)
 		{
 			Debug.LogWarning("Can't copy array. May Be it's empty");
