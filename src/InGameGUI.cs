@@ -545,9 +545,9 @@ public class InGameGUI : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// If the log is idle, the full slide-in runs. If a non-important message is on screen, the new
-	/// one replaces it and restarts the text stage. An important message is never replaced while it
-	/// is still showing.
+	/// If the log is idle, the full slide-in runs; a bar still sliding slides in whole first. If a
+	/// non-important message is on screen, the new one replaces it and restarts the text stage. An
+	/// important message is never replaced while it is still showing.
 	/// </summary>
 	public void LogMessage(string message, float time, bool importance) {
 		if (!logIsUpdating ) {
@@ -561,6 +561,9 @@ public class InGameGUI : MonoBehaviour
 				importantMessage = importance;
 				logMessageGui.text = message;
 				logTextTime = time;
+				// A bar sliding out slides in again, and one sliding in goes on, before the text shows.
+				if (logAction == (Action)this.HidingLog) ShowLog();
+				if (logAction == (Action)this.ShowingLog) return;
 				logSpeed = 0.2f;
 				logTimer.Reset();
 				logAction = this.ShowingMessage;
