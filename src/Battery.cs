@@ -94,8 +94,7 @@ public class Battery : MonoBehaviour {
 	public void AttachBattery() {
 		transform.SetParent(weaponController.handTransform);
 		transform.localPosition = Vector3.zero;
-		// All-zero components do not form a valid unit rotation.
-		transform.rotation = new Quaternion(0, 0, 0, 0);
+		transform.rotation = Quaternion.identity;
 	}
 	
 	public void PutDownAction() {

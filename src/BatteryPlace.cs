@@ -47,8 +47,7 @@ public class BatteryPlace : MonoBehaviour {
 		// The battery is parented to the socket and snapped to its origin.
 		batt.parent =  transform;
 		batt.localPosition =  Vector3.zero;
-		// This is an all-zero quaternion, not Quaternion.identity.
-		batt.rotation =  new Quaternion (0, 0, 0, 0);
+		batt.rotation =  Quaternion.identity;
 		swithcToPower.SendMessage ( "TurnPowerOn");
 		print ( "power is on");
 		// The socket collider turns off once powered, so it cannot be used again until Uninstall.

@@ -83,8 +83,7 @@ public class DropBatteryZone : MonoBehaviour {
 		battery.SetParent(batteryHold);
 		batteryCollider= battery.gameObject.GetComponent<Collider>();
 		battery.localPosition = Vector3.zero;
-		// All four components are zero here, not Quaternion.identity.
-		battery.localRotation = new Quaternion(0,0,0,0);
+		battery.localRotation = Quaternion.identity;
 		floor.gameObject.SetActive(false);
 		objLigth.gameObject.SetActive(false);
 		thisAnimation.Play();
