@@ -22,9 +22,10 @@ public class Hosp_03CutsceneAddon : MonoBehaviour {
    	public new void  CloseDoors (){ 
    		AnimationClip temp = gatesAnimation["BigDoorOpen"].clip;
    		
-   		// Runs the open clip backwards at speed -1 to close the gates.
+   		// Runs the open clip backwards at speed -1 from its end to close the gates.
    		gatesAnimation.AddClip(temp,"BigDoorSlowClose");
    		gatesAnimation["BigDoorSlowClose"].speed = -1;
+   		gatesAnimation["BigDoorSlowClose"].time = temp.length;
 		gatesAnimation.CrossFade("BigDoorSlowClose");
 	}
 }

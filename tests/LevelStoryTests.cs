@@ -86,6 +86,7 @@ public class LevelStoryTests : LevelTest
 		Animation gates = cutscene.transform.Find("Gates").GetComponent<Animation>();
 		Assert.True(gates.IsPlaying("BigDoorSlowClose"));
 		Assert.Equal(-1, gates["BigDoorSlowClose"].speed);
+		Assert.Equal(0.8f, gates["BigDoorSlowClose"].time, 1); // closing from the open end, not shut at once
 		Assert.True(MusicPlayer.aud.volume < 0.01f);
 
 		Press("space");
