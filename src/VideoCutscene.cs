@@ -36,6 +36,7 @@ public class VideoCutscene : MonoBehaviour
         // Passing this object as caller makes EndAction here run when the animation time ends.
         LevelControl.playerStateMachine.ExternalAction(actionAnimation, actionAnimation.length, 0.1f, ((Component)this).gameObject, true);
         LevelControl.playerStateMachine.RotateToOverTime(Quaternion.LookRotation(((Component)this).transform.position - owner.position), 0.3f);
+        playerTransform = owner;
         ScreenFadeIn(actionAnimation.length);
         Invoke("PlayMovie", actionAnimation.length);
     }
@@ -46,8 +47,6 @@ public class VideoCutscene : MonoBehaviour
         else
         {
             LevelControl.playerStateMachine.ExternalAction(actionAnimation, 1f, 0.1f, ((Component)this).gameObject, true);
-            // playerTransform is set only here, so newPos needs the trigger path; StartAction
-            // leaves it unset.
             playerTransform = ((Component)col).transform.root;
             ScreenFadeIn(1f);
             Invoke("PlayMovie", 1f);

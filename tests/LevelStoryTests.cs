@@ -193,4 +193,18 @@ public class LevelStoryTests : LevelTest
 		Assert.False(LevelStory.video.gameObject.activeSelf);
 		Assert.Empty(Host.errors);
 	}
+
+	[Fact]
+	public void TheVideoStartedAsAnActionMovesThePlayerToo()
+	{
+		StartLevel();
+		Run(2);
+		LevelStory.video.isTrigger = false;
+		LevelStory.video.StartAction(Player); // as the action key sends it
+		Run(1.1f);
+		Near(Story("VideoExit").position, Player.position);
+		Run(2.1f);
+		Assert.Equal(0, Gui.blackScreenGui.color.a);
+		Assert.Empty(Host.errors);
+	}
 }
