@@ -69,7 +69,7 @@ public class CutsceneManager : MonoBehaviour
     public virtual void  Update()
     {        
         // Fades run only when the first cutscene camera is assigned.
-        if (updateFading && cutsceneCameras[0])
+        if (updateFading && cutsceneCameras.Length > 0 && cutsceneCameras[0])
         {
             FadingScreen();
         }
@@ -99,7 +99,7 @@ public class CutsceneManager : MonoBehaviour
 
         // The screen goes fully black before switching cameras, so the cut happens behind black
         // until a fade-out is called.
-        if (cutsceneCameras[0])
+        if (cutsceneCameras.Length > 0 && cutsceneCameras[0])
         {
             Color screenColor = blackScreen.color;
             screenColor.a = 1;
@@ -246,7 +246,7 @@ public class CutsceneManager : MonoBehaviour
         {   
             Cursor.visible = false;
          
-            if (cutsceneCameras[0])
+            if (cutsceneCameras.Length > 0 && cutsceneCameras[0])
             {
                 TurnCamera(false);
             }

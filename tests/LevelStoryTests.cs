@@ -134,6 +134,19 @@ public class LevelStoryTests : LevelTest
 	}
 
 	[Fact]
+	public void ALevelEndCutsceneWithNoCameraStillPlaysAndLoadsTheNextLevel()
+	{
+		StartLevel();
+		Run(2.1f);
+		Transform end = LevelScene.sectors[LevelScene.sectors.Length - 1].transform.Find("EndCutscene");
+		end.GetComponent<CutsceneManager>().cutsceneCameras = new Camera[0];
+		WalkToTheEnd();
+		Run(4.02f);
+		Assert.Equal(2, Application.loadedLevel);
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
 	public void TheStoryLevelsEndEachInTheNextByMovieOrCutsceneAndTheLastInTheFinalMovieAndTheMenu()
 	{
 		var output = new StringWriter();
