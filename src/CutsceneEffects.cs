@@ -32,9 +32,10 @@ public class CutsceneEffects : MonoBehaviour
 
     public virtual void TurnLightOn(int i)
     {
-        // This cancels a pending off-switch, so rapid shots keep the flash lit instead of cutting
-        // it short.
+        // This cancels a pending off-switch and switches the last actor off at once, so rapid shots
+        // keep the flash lit and an earlier actor's flash does not stay on.
         CancelInvoke();
+        TurnLightOff();
         actorMuzzles[i].muzzleRenderer.enabled = true;
         actorMuzzles[i].muzzleLight.enabled = true;
         // A random roll angle makes each muzzle flash look different.
@@ -42,8 +43,7 @@ public class CutsceneEffects : MonoBehaviour
         Vector3 angles = actorMuzzles[i].muzzleRenderer.transform.localEulerAngles;
         angles.z = temp;
         actorMuzzles[i].muzzleRenderer.transform.localEulerAngles = angles;
-        // Only the last actor is remembered, so a flash from an earlier actor cut short by line
-        // 269 stays lit.
+        // Only the last actor is remembered for the pending off-switch.
         lastActor = i;
         Invoke("TurnLightOff", 0.05f);
     }
