@@ -200,7 +200,10 @@ public class CutsceneManager : MonoBehaviour
         }
         else 
         {
-            // The final frame is not lerped, so alpha can stop just short of the target value.
+            // The final frame sets the target value, so alpha does not stop just short of it.
+            Color screenColor = blackScreen.color;
+            screenColor.a = to;
+            blackScreen.color = screenColor;
             updateFading = false;
         }
     }
