@@ -69,7 +69,7 @@ public class CutsceneManager : MonoBehaviour
     public virtual void  Update()
     {        
         // Fades run only when the first cutscene camera is assigned.
-        if (updateFading && cutsceneCameras[0])
+        if (updateFading && cutsceneCameras.Length > 0 && cutsceneCameras[0])
         {
             FadingScreen();
         }
@@ -99,7 +99,7 @@ public class CutsceneManager : MonoBehaviour
 
         // The screen goes fully black before switching cameras, so the cut happens behind black
         // until a fade-out is called.
-        if (cutsceneCameras[0])
+        if (cutsceneCameras.Length > 0 && cutsceneCameras[0])
         {
             Color screenColor = blackScreen.color;
             screenColor.a = 1;
@@ -200,7 +200,10 @@ public class CutsceneManager : MonoBehaviour
         }
         else 
         {
-            // The final frame is not lerped, so alpha can stop just short of the target value.
+            // The final frame sets the target value, so alpha does not stop just short of it.
+            Color screenColor = blackScreen.color;
+            screenColor.a = to;
+            blackScreen.color = screenColor;
             updateFading = false;
         }
     }
@@ -246,7 +249,7 @@ public class CutsceneManager : MonoBehaviour
         {   
             Cursor.visible = false;
          
-            if (cutsceneCameras[0])
+            if (cutsceneCameras.Length > 0 && cutsceneCameras[0])
             {
                 TurnCamera(false);
             }

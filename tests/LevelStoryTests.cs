@@ -86,6 +86,7 @@ public class LevelStoryTests : LevelTest
 		Animation gates = cutscene.transform.Find("Gates").GetComponent<Animation>();
 		Assert.True(gates.IsPlaying("BigDoorSlowClose"));
 		Assert.Equal(-1, gates["BigDoorSlowClose"].speed);
+		Assert.Equal(0.8f, gates["BigDoorSlowClose"].time, 1); // closing from the open end, not shut at once
 		Assert.True(MusicPlayer.aud.volume < 0.01f);
 
 		Press("space");
@@ -129,6 +130,19 @@ public class LevelStoryTests : LevelTest
 		Assert.Equal(2, Application.loadedLevel);
 		Assert.Equal(0, Level.currentSector);
 		Assert.False(PlayerPrefs.HasKey("Level2SavedData"));
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void ALevelEndCutsceneWithNoCameraStillPlaysAndLoadsTheNextLevel()
+	{
+		StartLevel();
+		Run(2.1f);
+		Transform end = LevelScene.sectors[LevelScene.sectors.Length - 1].transform.Find("EndCutscene");
+		end.GetComponent<CutsceneManager>().cutsceneCameras = new Camera[0];
+		WalkToTheEnd();
+		Run(4.02f);
+		Assert.Equal(2, Application.loadedLevel);
 		Assert.Empty(Host.errors);
 	}
 
@@ -190,6 +204,20 @@ public class LevelStoryTests : LevelTest
 		Run(2.1f);
 		Assert.Equal(0, Gui.blackScreenGui.color.a);
 		Assert.False(LevelStory.video.gameObject.activeSelf);
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void TheVideoStartedAsAnActionMovesThePlayerToo()
+	{
+		StartLevel();
+		Run(2);
+		LevelStory.video.isTrigger = false;
+		LevelStory.video.StartAction(Player); // as the action key sends it
+		Run(1.1f);
+		Near(Story("VideoExit").position, Player.position);
+		Run(2.1f);
+		Assert.Equal(0, Gui.blackScreenGui.color.a);
 		Assert.Empty(Host.errors);
 	}
 }
