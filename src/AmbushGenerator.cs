@@ -65,7 +65,7 @@ public class AmbushGenerator : MonoBehaviour {
 	public virtual void SplitSettingsFile () 
 	{
 		spawnListFile =  Resources.Load("Settings/"+spawnListName, typeof(TextAsset)) as TextAsset;
-		spawnList = spawnListFile.text.Split('\n');
+		spawnList = spawnListFile.text.Split(new char[] {'\n', '\r'}, System.StringSplitOptions.RemoveEmptyEntries);
 	}
 	//What is happening when the guy step in to trigger
 	public virtual void OnTriggerEnter ( Collider col) 

@@ -72,9 +72,9 @@ public void Update () {
 
 public void SplitSettingsFile () {
 	spawnListFile = Resources.Load<TextAsset>("Settings/" + spawnListName);
-	// Splitting on '\n' keeps any '\r' and yields a trailing empty entry if the file ends with a
-	// newline.
-	spawnList = spawnListFile.text.Split("\n"[0]);
+	// Splitting on both line ends and dropping empty entries keeps a '\r' or a final newline out of
+	// the list.
+	spawnList = spawnListFile.text.Split(new char[] {'\n', '\r'}, System.StringSplitOptions.RemoveEmptyEntries);
 }
 
 public void OnTriggerEnter (Collider col) {

@@ -57,7 +57,7 @@ public void Update () {
 
 public void SplitSettingsFile () {
     spawnListFile = Resources.Load<TextAsset>("Settings/" + spawnListName);
-    spawnList = spawnListFile.text.Split("\n"[0]);
+    spawnList = spawnListFile.text.Split(new char[] {'\n', '\r'}, System.StringSplitOptions.RemoveEmptyEntries);
 }
 
 public void OnTriggerEnter (Collider col) {

@@ -328,6 +328,38 @@ public class ArenaBotTests : EngineTest
 		Assert.Empty(Host.errors);
 	}
 
+	[Fact]
+	public void TheAmbushSawmillAndGasStationRunAListWithWindowsLineEndsAndAFinalNewlineToItsEnd()
+	{
+		string file = System.IO.Path.Combine(Host.resourcesPath, "Settings/CrlfList.txt");
+		System.IO.File.WriteAllText(file, "Thug/HitGuy\r\nThug/Ubot\r\n");
+		void Clear(System.Func<bool> running)
+		{
+			LevelControl.playerDamage.debugImmortal = true;
+			Run(2.1f);
+			for (int i = 0; i < 8 && running(); i++)
+			{
+				KillAll();
+				Run(5.5f);
+			}
+			Assert.False(running());
+		}
+		try
+		{
+			Enter(2, -24, 24, () => AmbushParts.ambush.spawnListName = "CrlfList");
+			Clear(() => AmbushParts.ambush.ambushStarted);
+			Enter(3, -24, 24, () => AmbushParts.sawmill.spawnListName = "CrlfList");
+			Clear(() => AmbushParts.sawmill.ambushStarted);
+			Enter(4, -52, 24, () => AmbushParts.gasStation.spawnListName = "CrlfList");
+			Clear(() => Application.loadedLevel == 4);
+			Assert.Empty(Host.errors);
+		}
+		finally
+		{
+			System.IO.File.Delete(file);
+		}
+	}
+
 	static string Bar()
 	{
 		InGameGUI gui = LevelControl.gameGui;
