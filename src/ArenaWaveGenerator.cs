@@ -111,8 +111,8 @@ using UnityEngine;
 	{
 		InGameGUI.waveText.fontSize = 17;
 		InGameGUI.waveText.text = "wave"+"\n"+(nextWave+1)+"/10";		
-		spawnList = waveLists[nextWave].text.Split('\n');
-		// Every line counts as an enemy, including a trailing empty one.
+		spawnList = waveLists[nextWave].text.Split(new char[] {'\n', '\r'}, System.StringSplitOptions.RemoveEmptyEntries);
+		// Every line counts as an enemy; a '\r' or a final newline makes none.
 		enemiesOnWave = spawnList.Length;
 		UpdateEnemyCount();
 	}

@@ -76,6 +76,30 @@ public class ArenaTests : EngineTest
 	}
 
 	[Fact]
+	public void AWaveListWithWindowsLineEndsAndAFinalNewlineCountsItsEnemiesAndEnds()
+	{
+		string file = System.IO.Path.Combine(Host.resourcesPath, "Settings/CrlfWave.txt");
+		System.IO.File.WriteAllText(file, "Arena/MeleeGuy\r\nArena/MeleeGuy\r\nArena/Slave\r\n");
+		try
+		{
+			StartArena();
+			ArenaScene.waves.waveLists[0] = Resources.Load<TextAsset>("Settings/CrlfWave");
+			Run(20);
+			Assert.Equal("3", Hud("Enemies"));
+			foreach (Transform enemy in Alive) Shoot(enemy);
+			Run(2.1f);
+			Shoot(Alive.Single());
+			Run(3.2f);
+			Assert.Equal(1, ArenaWaveGenerator.nextWave);
+			Assert.Empty(Host.errors);
+		}
+		finally
+		{
+			System.IO.File.Delete(file);
+		}
+	}
+
+	[Fact]
 	public void EachOfTheTenWavesOpensWithTheSpawnersKindsAndNamesOnlyEnemiesThePoolHas()
 	{
 		StartArena();
