@@ -44,6 +44,9 @@ if (Vector3.Distance(player.position, transform.position) < 2) {
 	var part1 = (GameObject)Instantiate(particles, transform.position, Quaternion.identity);
 	Destroy(part1, 3);
 	Destroy(gameObject);
+	// Destroy is deferred, so the barrel is spent now: a collision in this physics step must not
+	// burst it again.
+	barActive = false;
 	}
 }
 
@@ -64,6 +67,7 @@ if (barActive==false){
 	var part1 = (GameObject)Instantiate(particles, transform.position, Quaternion.identity);
 	Destroy(part1, 3);
 	Destroy(gameObject);
+	barActive = false;
 }
 
 
@@ -80,6 +84,7 @@ public void GetDamage (DamageParams damage) {
 	
 	if (barrelHealth < 1){
 		damaged = true;
+		barActive = false;
 		
 		var part = (GameObject)Instantiate(particles, transform.position, Quaternion.identity);
 		barrelAudio.gameObject.transform.parent = null;

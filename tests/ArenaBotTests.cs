@@ -449,6 +449,25 @@ public class ArenaBotTests : EngineTest
 	}
 
 	[Fact]
+	public void MickeysBarrelBurstingAtThePlayerAsItHitsTheFloorHurtsHimOnce()
+	{
+		Enter(3, -48, 25);
+		var mickey = AmbushParts.mickey;
+		for (int i = 0; i < 500 && !mickey.newBarrel; i++)
+		{
+			Heal();
+			Host.Frame(0.02f);
+		}
+		mickey.ThrowBarrel();
+		Heal();
+		mickey.newBarrel.transform.position = Player.position + Player.forward + new Vector3(0, 0.3f, 0);
+		Host.Frame(0.02f);
+		Assert.True(PlayerHealth > 60);
+		Assert.Single(Host.AllObjects(), g => g.name.StartsWith("GrenadeExplosion"));
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
 	public void TsantsaPanicsRunsToItsPointRestsWhenThePlayerFallsBehindAndIsGoneThere()
 	{
 		Enter(4, -20, 25);
