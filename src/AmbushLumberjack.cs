@@ -86,7 +86,14 @@ public class AmbushLumberjack : ArenaBot
 
 	public override void BotAttack()
 	{
-		MakeSimpleAttack();
+		if (rageMode && Vector3.Distance(thisTransform.position, targetObject.position) > 4.5f)
+		{
+			MakeJumpAttack();
+		}
+		else
+		{
+			MakeSimpleAttack();
+		}
 	}
 
 	public override void MakeJumpAttack()

@@ -259,6 +259,27 @@ public class ArenaBotTests : EngineTest
 	}
 
 	[Fact]
+	public void TheAmbushsLumberjackInRageLeapsAtThePlayerFromAfar()
+	{
+		Enter(2, -24);
+		LevelControl.playerDamage.debugImmortal = true;
+		Run(2.1f);
+		for (int i = 0; i < 15 && !Enemies().Contains("Lumberjack(Clone)"); i++)
+		{
+			KillAll();
+			Run(2.5f);
+		}
+		var lumberjack = OnSector.First(e => e.name == "Lumberjack(Clone)").GetComponent<AmbushLumberjack>();
+		lumberjack.transform.position = Player.position + Player.forward * 7;
+		Shoot(lumberjack, 60);
+		Run(0.1f);
+		Assert.True(lumberjack.rageMode);
+		Run(0.6f);
+		Assert.Equal("AttackingInAir", Action(lumberjack));
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
 	public void TheAmbushBrawlerDiesOnlyFromABackStabTheShieldBearerDropsItsShield()
 	{
 		Enter(2, -24);
