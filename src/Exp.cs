@@ -66,11 +66,11 @@ using UnityEngine;
 		maxBL = int.Parse(lvlPart[2]);
 		maxSS = int.Parse(lvlPart[3]);
 		maxGN = int.Parse(lvlPart[4]);
-		cacheM = float.Parse(lvlPart[5]);
-		expToUpgrade = float.Parse(lvlPart[6]);
+		cacheM = float.Parse(lvlPart[5], System.Globalization.CultureInfo.InvariantCulture);
+		expToUpgrade = float.Parse(lvlPart[6], System.Globalization.CultureInfo.InvariantCulture);
 	
 		
-		float cacheBuf = float.Parse(lvlPart[8]);
+		float cacheBuf = float.Parse(lvlPart[8], System.Globalization.CultureInfo.InvariantCulture);
 		
 		// Credits are only raised to the level's floor, never lowered.
 		if (cache < cacheBuf)

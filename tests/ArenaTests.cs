@@ -196,6 +196,28 @@ public class ArenaTests : EngineTest
 	}
 
 	[Fact]
+	public void ALevelsCreditScaleIsReadAlikeWhereTheDecimalSeparatorIsAComma()
+	{
+		var culture = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+		culture.NumberFormat.NumberDecimalSeparator = ",";
+		culture.NumberFormat.NumberGroupSeparator = ".";
+		var shipped = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = culture;
+		try
+		{
+			PlayerPrefs.SetInt("ExpLvlW4", 2);
+			StartArena();
+			float cache = Exp.cache;
+			Exp.GainExp(0, new Cred(10));
+			Assert.Equal(cache + 14, Exp.cache);
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = shipped;
+		}
+	}
+
+	[Fact]
 	public void TheTerminalSlowsTimeSellsAmmunitionAndSupportRefusesWhatIsTooDearOrTooHighAndCloses()
 	{
 		StartArena();
