@@ -136,9 +136,9 @@ public class ArenaTurret : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The order matters. CancelInvoke clears a pending TurnLightOff or Kill first. The turret then
-	/// moves to the hand one tenth into the pick animation, and midAction clears when the animation
-	/// ends.
+	/// The order matters. CancelInvoke clears a pending TurnLightOff or Kill first, so the light is
+	/// put out here. The turret then moves to the hand one tenth into the pick animation, and
+	/// midAction clears when the animation ends.
 	/// </summary>
 	public void PickUpAction ()
 	{
@@ -150,6 +150,7 @@ public class ArenaTurret : MonoBehaviour
 		}
 		
 		CancelInvoke ();
+		TurnLightOff ();
 		midAction = true;
 		weaponController = (WeaponController) player.GetComponent("WeaponController");
 		weaponController.state.StartPickObject(pickAnimation);
