@@ -236,9 +236,10 @@ public void ThrowingBarrel() {
 /// <summary>
 /// Called by MickeyBarrels when a barrel bursts within 2 units, and by ThrowBarrel when the held
 /// barrel is gone. The barrel throw is dropped and the boss goes back to the stone piles
-/// afterwards.
+/// afterwards, starting the two-stones-then-barrel cycle over.
 /// </summary>
 public override void ReactToExplosion() {
+	stoneThrowCount = 0;
 
 	if (navAgent.enabled == true){
 		navAgent.Stop();
