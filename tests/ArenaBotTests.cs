@@ -259,6 +259,27 @@ public class ArenaBotTests : EngineTest
 	}
 
 	[Fact]
+	public void TheAmbushsLumberjackInRageLeapsAtThePlayerFromAfar()
+	{
+		Enter(2, -24);
+		LevelControl.playerDamage.debugImmortal = true;
+		Run(2.1f);
+		for (int i = 0; i < 15 && !Enemies().Contains("Lumberjack(Clone)"); i++)
+		{
+			KillAll();
+			Run(2.5f);
+		}
+		var lumberjack = OnSector.First(e => e.name == "Lumberjack(Clone)").GetComponent<AmbushLumberjack>();
+		lumberjack.transform.position = Player.position + Player.forward * 7;
+		Shoot(lumberjack, 60);
+		Run(0.1f);
+		Assert.True(lumberjack.rageMode);
+		Run(0.6f);
+		Assert.Equal("AttackingInAir", Action(lumberjack));
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
 	public void TheAmbushBrawlerDiesOnlyFromABackStabTheShieldBearerDropsItsShield()
 	{
 		Enter(2, -24);
@@ -326,6 +347,38 @@ public class ArenaBotTests : EngineTest
 		Assert.True(Playing(AmbushParts.cellDoors[0], "CellDoorOpen"));
 		Assert.False(LevelControl.gameGui.bossPanel.gameObject.activeInHierarchy);
 		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void TheAmbushSawmillAndGasStationRunAListWithWindowsLineEndsAndAFinalNewlineToItsEnd()
+	{
+		string file = System.IO.Path.Combine(Host.resourcesPath, "Settings/CrlfList.txt");
+		System.IO.File.WriteAllText(file, "Thug/HitGuy\r\nThug/Ubot\r\n");
+		void Clear(System.Func<bool> running)
+		{
+			LevelControl.playerDamage.debugImmortal = true;
+			Run(2.1f);
+			for (int i = 0; i < 8 && running(); i++)
+			{
+				KillAll();
+				Run(5.5f);
+			}
+			Assert.False(running());
+		}
+		try
+		{
+			Enter(2, -24, 24, () => AmbushParts.ambush.spawnListName = "CrlfList");
+			Clear(() => AmbushParts.ambush.ambushStarted);
+			Enter(3, -24, 24, () => AmbushParts.sawmill.spawnListName = "CrlfList");
+			Clear(() => AmbushParts.sawmill.ambushStarted);
+			Enter(4, -52, 24, () => AmbushParts.gasStation.spawnListName = "CrlfList");
+			Clear(() => Application.loadedLevel == 4);
+			Assert.Empty(Host.errors);
+		}
+		finally
+		{
+			System.IO.File.Delete(file);
+		}
 	}
 
 	static string Bar()
@@ -413,6 +466,25 @@ public class ArenaBotTests : EngineTest
 		Shoot(mickey, 70, "metarig/Hips/Chest/Head"); // a Colt round: his parts come off only in his scripted death
 		Host.Frame(0.02f);
 		Assert.False(mickey.mainDamageRec.dead);
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void MickeysBarrelBurstingAtThePlayerAsItHitsTheFloorHurtsHimOnce()
+	{
+		Enter(3, -48, 25);
+		var mickey = AmbushParts.mickey;
+		for (int i = 0; i < 500 && !mickey.newBarrel; i++)
+		{
+			Heal();
+			Host.Frame(0.02f);
+		}
+		mickey.ThrowBarrel();
+		Heal();
+		mickey.newBarrel.transform.position = Player.position + Player.forward + new Vector3(0, 0.3f, 0);
+		Host.Frame(0.02f);
+		Assert.True(PlayerHealth > 60);
+		Assert.Single(Host.AllObjects(), g => g.name.StartsWith("GrenadeExplosion"));
 		Assert.Empty(Host.errors);
 	}
 
