@@ -80,10 +80,10 @@ public class PlayerDamageReciever : MonoBehaviour
         
         string[] perDiff = settings[lineNum].Split(':');
         
-        damageMultiplyer = float.Parse(perDiff[1]);
-        restoreHealthUpon = float.Parse(perDiff[2]);
-        critModeUpon = float.Parse(perDiff[3]);
-        healthRestoreSpeed = float.Parse(perDiff[4]);
+        damageMultiplyer = float.Parse(perDiff[1], System.Globalization.CultureInfo.InvariantCulture);
+        restoreHealthUpon = float.Parse(perDiff[2], System.Globalization.CultureInfo.InvariantCulture);
+        critModeUpon = float.Parse(perDiff[3], System.Globalization.CultureInfo.InvariantCulture);
+        healthRestoreSpeed = float.Parse(perDiff[4], System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public virtual void Start()
