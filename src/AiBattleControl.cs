@@ -53,8 +53,10 @@ public class AiBattleControl : MonoBehaviour {
 			cameraTime = Random.Range(5,10);
 		} else if (CameraIsDead(camerasInScene[rndCam])) {
 			deadCameras ++;
-			// The switch to the top camera happens once the dead count reaches length minus one.
+			// The switch to the top camera happens once the dead count reaches length minus one;
+			// the count starts again for the next cycle.
 			if (deadCameras == camerasInScene.Length - 1) {
+				deadCameras = 0;
 				SetTopCamera();
 			} else {
 				GetRandomCamera();

@@ -378,6 +378,19 @@ public class EnemyTests : EngineTest
 	}
 
 	[Fact]
+	public void BattleCamerasWithEverySoldierDeadKeepToTheTopCamera()
+	{
+		EnterEastWing(6);
+		AiBattleControl control = LevelEastWing.battle;
+		foreach (GameObject camera in control.camerasInScene) camera.transform.root.GetComponent<MainDamageReciever>().Kill();
+		control.GetRandomCamera();
+		Assert.True(control.topCamera.activeSelf);
+		control.GetRandomCamera();
+		Assert.True(control.topCamera.activeSelf);
+		Assert.Equal(new[] { false, false, false, false }, control.camerasInScene.Select(c => c.activeSelf));
+	}
+
+	[Fact]
 	public void AShotSpringsTheTrapAStabOpensTheCellAndThePrisonKnifemanSitsUpAfterHisMovieOrDiesOnTheFourthHit()
 	{
 		var said = new System.IO.StringWriter();
