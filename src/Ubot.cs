@@ -484,9 +484,8 @@ public class Ubot : ProtoEnemy {
 			} else {
 				
 				RotateToTarget();
-				// This test passes for any count of 0 or more, so the reload branch runs only when
-				// bulletsLeft is below zero.
-				if(weaponScript.bulletsLeft > -1) {
+				// With the magazine empty the bot goes to reload instead of firing.
+				if(weaponScript.bulletsLeft > 0) {
 					if(weaponScript.CanShoot())
 						weaponScript.Fire(destinationPosition - thisTransform.position);
 				} else {

@@ -71,6 +71,21 @@ public class EnemyTests : EngineTest
 	}
 
 	[Fact]
+	public void ASoldierBotWhoseMagazineRunsDryGoesToReloadRatherThanPullTheTrigger()
+	{
+		EnterSecondSector();
+		var ubot = Enemy("Ubot").GetComponent<Ubot>();
+		LevelControl.playerDamage.debugImmortal = true;
+		PlacePlayer(ubot.transform.position + new Vector3(0, 0, -8));
+		LevelControl.playerWeapon.LoudSphere(15f, 1f);
+		for (int i = 0; i < 1000 && ubot.weaponScript.bulletsLeft > 0; i++) Host.Frame(0.02f);
+		Assert.Equal("InAiming", Action(ubot));
+		Host.Frame(0.02f);
+		Assert.NotEqual("InAiming", Action(ubot));
+		Assert.Equal(0, ubot.weaponScript.bulletsLeft);
+	}
+
+	[Fact]
 	public void AGrenadeKillsASpawnedBotThatDropsItsGunAndTheLevelRevivesItAtItsSpawner()
 	{
 		EnterSecondSector();
