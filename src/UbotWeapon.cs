@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 [System.Serializable]
 public class UbotWeapon : MonoBehaviour
@@ -100,7 +101,7 @@ public class UbotWeapon : MonoBehaviour
 					// after the prefix. Since the text was already split on '\n', this split
 					// always yields one part, and a trailing '\r' is left in it.
 					string[] parts = item.Substring(weaponSettingsName.Length + "Damage".Length).Split('\n');
-					damage = float.Parse (parts[0]);
+					damage = float.Parse (parts[0], CultureInfo.InvariantCulture);
 				}
 				else if (item.StartsWith (weaponSettingsName + "MagazineSize"))
 				{
@@ -111,7 +112,7 @@ public class UbotWeapon : MonoBehaviour
 				else if (item.StartsWith (weaponSettingsName + "Disaccuracy"))
 				{
 					string[] parts = item.Substring(weaponSettingsName.Length + "Disaccuracy".Length).Split('\n');
-					disaccuracy = float.Parse (parts[0]);
+					disaccuracy = float.Parse (parts[0], CultureInfo.InvariantCulture);
 				}
 				else if (item.StartsWith (weaponSettingsName + "MaxDistance"))
 				{
@@ -120,7 +121,7 @@ public class UbotWeapon : MonoBehaviour
 					if(customFireDistance == 0)
 					{
 						string[] parts = item.Substring(weaponSettingsName.Length + "MaxDistance".Length).Split('\n');
-						maxDistance = float.Parse (parts[0]);
+						maxDistance = float.Parse (parts[0], CultureInfo.InvariantCulture);
 					}
 					else
 					{
@@ -131,7 +132,7 @@ public class UbotWeapon : MonoBehaviour
 				else if (item.StartsWith (weaponSettingsName + "LoudRadius"))
 				{
 					string[] parts = item.Substring(weaponSettingsName.Length + "LoudRadius".Length).Split('\n');
-					loudRadius = float.Parse (parts[0]);
+					loudRadius = float.Parse (parts[0], CultureInfo.InvariantCulture);
 				}
 				else if (item.StartsWith (weaponSettingsName + "Directions"))
 				{
