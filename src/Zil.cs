@@ -131,6 +131,7 @@ public partial class Zil : MonoBehaviour
 	public void Idle() {
 		navAgent.enabled = true;
 		navAgent.ResetPath();
+		navAgent.Resume();
 		lastActionTimer.Reset();
 		currentAction = IdlingProcess;
 		navAgent.speed = walkSpeed;
@@ -178,7 +179,7 @@ public partial class Zil : MonoBehaviour
 		ani.CrossFade("ZilStartPanic", 0.2f);
 		lastActionTimer.Reset();
 		currentAction = PanicProcess;
-		// Stopping the agent keeps the boss in place while it turns and fires.
+		// Stopping the agent keeps the boss in place while it turns and fires; Idle resumes it.
 		navAgent.Stop();
 	}
 

@@ -283,6 +283,24 @@ public class EnemyTests : EngineTest
 	}
 
 	[Fact]
+	public void ZilWandersAgainAfterItsPanic()
+	{
+		EnterSecondSector(5);
+		PlacePlayer(new Vector3(-24, 0, 25));
+		Run(0.1f);
+		Zil zil = AmbushParts.zil;
+		LevelControl.playerDamage.debugImmortal = true;
+		PlacePlayer(zil.transform.position - new Vector3(0, 0, 1.2f));
+		Run(0.1f);
+		LevelControl.playerWeapon.LoudSphere(15f, 1f);
+		Assert.Equal("PanicProcess", zil.currentAction.Method.Name);
+		for (int i = 0; i < 1000 && zil.currentAction.Method.Name != "IdlingProcess"; i++) Host.Frame(0.02f);
+		Vector3 from = zil.transform.position;
+		Run(7);
+		Assert.NotEqual(from, zil.transform.position);
+	}
+
+	[Fact]
 	public void SquareHeadWandersCalmHearsTheNoiseThenChasesAndStrikesAsEveryonesEnemy()
 	{
 		EnterSecondSector();
