@@ -67,8 +67,8 @@ public class AIHelper
 
     /// <summary>
     /// Unlike FoundEnemy, this sets enemy before the visibility test. It returns at the first
-    /// nearer candidate that is visible, so enemy can end up holding a nearer one that was not
-    /// visible.
+    /// candidate within radius that is visible, which need not be the nearest; when none is,
+    /// enemy can end up holding one that was not visible.
     /// </summary>
     public static bool FoundBotEnemy(Transform ai, float radius, float angle, int layer, string tag)
     {
@@ -81,7 +81,6 @@ public class AIHelper
                 float dist = Vector3.Distance(col.transform.position, ai.position);
                 if (dist < minDist)
                 {
-                    minDist = dist;
                     enemy = col.transform;
                     Vector3 candidatePos = col.transform.position + new Vector3(0, 1.5f, 0);
                     Vector3 pos = ai.position + new Vector3(0, 1.5f, 0);
@@ -147,7 +146,7 @@ public class AIHelper
     {
         Vector3 forward = ai.position - currentTarget.position;
         Transform bestPoint = patrolPoints.transform.GetChild(UnityEngine.Random.Range(0, patrolPoints.transform.childCount));
-        int maxDist = 0;
+        float maxDist = 0;
         for (int i = 0; i < patrolPoints.transform.childCount; i++)
         {
             Vector3 direction = patrolPoints.transform.GetChild(i).position - ai.position;
@@ -157,10 +156,7 @@ public class AIHelper
                 float dist = Vector3.Distance(ai.position, patrolPoints.transform.GetChild(i).position);
                 if (dist > maxDist)
                 {
-                    // Truncated to int. A later point only wins if its distance exceeds the
-                    // floored value. For example, after a point at 7.9 the kept value is 7, so a
-                    // point at 7.5 would replace it.
-                    maxDist = (int)dist;
+                    maxDist = dist;
                     bestPoint = patrolPoints.transform.GetChild(i);
                 }
                 continue;
@@ -187,14 +183,14 @@ public class AIHelper
     }
 
     /// <summary>
-    /// Needs at least two children, or the array size or Range bounds go wrong. Both the loop and
-    /// the final Range stop one short, so the last child and the last filled slot are never chosen.
+    /// Picks uniformly among the children other than currentPoint. Needs at least one child; if
+    /// currentPoint is the only one, it returns null.
     /// </summary>
     public static Transform GetRandomPatrolPoint(GameObject patrolPoints, Transform currentPoint)
     {
         int count = 0;
-        Transform[] availableTrans = new Transform[patrolPoints.transform.childCount - 1];
-        for (var i = 0; i < patrolPoints.transform.childCount-1; i++)
+        Transform[] availableTrans = new Transform[patrolPoints.transform.childCount];
+        for (var i = 0; i < patrolPoints.transform.childCount; i++)
         {
             if (currentPoint != patrolPoints.transform.GetChild(i))
             {
@@ -202,7 +198,7 @@ public class AIHelper
                 count++;
             }
         }
-        Transform selected = availableTrans[UnityEngine.Random.Range(0, availableTrans.Length - 1)];
+        Transform selected = availableTrans[UnityEngine.Random.Range(0, count)];
         return selected;
     }
 

@@ -214,6 +214,20 @@ public class EnemyTests : EngineTest
 	}
 
 	[Fact]
+	public void AnAllySeesAFartherGangsterInViewPastANearerOneBehindCover()
+	{
+		EnterEastWing(4);
+		SupportBot ally = LevelEastWing.allies[0];
+		Vector3 at = ally.transform.position;
+		PlayerScene.Block("Cover", at + new Vector3(1.5f, 1.5f, 0), new Vector3(0.4f, 3, 2));
+		Bot<HitGuy>().transform.position = at + new Vector3(3, 0, 0);
+		Transform gangster = Enemy("Ubot");
+		gangster.position = at + new Vector3(-8, 0, 0);
+		Assert.True(ally.InStraightView());
+		Assert.Same(gangster, ally.targetObject);
+	}
+
+	[Fact]
 	public void TheBreakInKnifemanDodgesAFrontStabThenStrikesAndLeapsWhenInTheMood()
 	{
 		StartLevel();
