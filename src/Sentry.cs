@@ -223,10 +223,10 @@ public class Sentry : MonoBehaviour {
 			// turret.
 			if (closeObjects[i].tag == enemyTags[0] || closeObjects[i].tag == "EveryonesEnemy" || closeObjects[i].tag == enemyTags[1] ){
 				float distanceToEnemy = Vector3.Distance(closeObjects[i].transform.position, xAxis.position);
-				if (distanceToEnemy < closestDistance){ //выбирает самого близкого врага
-					closestDistance = distanceToEnemy;
-					// targetObject is set before the visibility check, so a nearer enemy that is
-					// blocked by cover still stays as the target while the loop goes on.
+				if (distanceToEnemy < closestDistance){ // within view distance
+					// targetObject is set before the visibility check, so when no enemy is found it
+					// can hold one that is blocked by cover. The first enemy both in sight and in
+					// the view angle is taken, which need not be the nearest.
 					targetObject = closeObjects[i].transform;
 					Vector3 destinationPos = closeObjects[i].transform.position;
 					if (!Physics.Linecast(destinationPos, xAxis.position, 512)){ // 512 - Layer NO weapon collide
@@ -234,10 +234,9 @@ public class Sentry : MonoBehaviour {
 							return true;
 							} else {
 								targetObject = null;
-								return false;
 							}
 					}//enemy visibility	
-				}//closest object	
+				}//within view distance	
 			}//enemy tag
 		}//for closeObjsct
 		return false;
@@ -253,12 +252,12 @@ public class Sentry : MonoBehaviour {
 		RaycastHit hit = new RaycastHit();
 		Vector3 bulletDirection = transform.TransformDirection(new Vector3(Random.Range(-disaccuracy,disaccuracy),Random.Range(-disaccuracy,disaccuracy), 1));
 		
-		// Damage reaches the tracked target whenever the ray hits anything on layers 8 or 11
-		// within viewDistance+10, even if the hit collider belongs to something else.
+		// Damage reaches the tracked target only when the ray, on layers 8 or 11 within
+		// viewDistance+10, hits one of the target's own colliders.
 		if (Physics.Raycast(rotatedPosition, aimDirection, out hit, viewDistance+10, playerAndNPCMask) ){
 			Debug.DrawRay(rotatedPosition, aimDirection, Color.red);
 			DamageParams damage = new DamageParams(transform, hit.point, 20, this.damage);
-			if (targetObject) {//если никаких препятствий нет вдруг
+			if (targetObject && hit.collider.transform.IsChildOf(targetObject)) {//если никаких препятствий нет вдруг
 				targetObject.SendMessage("GetDamage", damage, SendMessageOptions.DontRequireReceiver);
 			}
 		}//if raycast

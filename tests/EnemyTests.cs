@@ -382,6 +382,33 @@ public class EnemyTests : EngineTest
 	}
 
 	[Fact]
+	public void ASentryFindsAGangsterInViewPastThePlayerBehindItOrBehindCoverAndHitsOnlyWhatItsShotMeets()
+	{
+		EnterEastWing(2);
+		Sentry sentry = LevelEastWing.sentry;
+		Run(0.1f);
+		Transform gangster = Enemy("Ubot");
+		gangster.position = new Vector3(42, 0, 31);
+		PlacePlayer(new Vector3(31, 0, 31));
+		Assert.True(sentry.FoundEnemy());
+		Assert.Same(gangster, sentry.targetObject);
+
+		PlayerScene.Block("Cover", new Vector3(36.5f, 1.5f, 29.5f), new Vector3(0.4f, 3, 1));
+		PlacePlayer(new Vector3(38, 0, 28.5f));
+		Assert.True(sentry.FoundEnemy());
+		Assert.Same(gangster, sentry.targetObject);
+
+		// the shield guy steps between the sentry and the player it aims at
+		gangster.position = new Vector3(42, 0, 20);
+		PlacePlayer(new Vector3(44, 0, 31));
+		Bot<ShieldGuy>().transform.position = new Vector3(39, 0, 31);
+		Assert.True(sentry.FoundEnemy());
+		Assert.Same(Player, sentry.targetObject);
+		sentry.Fire(Vector3.right);
+		Assert.Equal(100, PlayerHealth);
+	}
+
+	[Fact]
 	public void AHitboxPassesOnItsDamageTimesItsMultiplierAndAShotOffHeadKillsIntoARagdollTheLevelMayRespawn()
 	{
 		EnterEastWing(6);
