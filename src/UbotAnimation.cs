@@ -286,8 +286,8 @@ public class UbotAnimation : MonoBehaviour
         float frontForce = Vector3.Angle(horizontalVelocity, transform.forward);
         // The angle to transform.right is under 50 degrees when moving right and over 110 when
         // moving left. Leftward movement plays Strafe with negative speed, so the same clip runs
-        // backwards.
-        float sideForce = Vector3.Angle(horizontalVelocity, transform.right);
+        // backwards. Without a Strafe clip it counts as 90, so no strafe branch runs.
+        float sideForce = standartAnimations.strafe ? Vector3.Angle(horizontalVelocity, transform.right) : 90f;
         int garbageVariable = 1;
         if(horizontalVelocity.magnitude > walkSpeed + 0.1f)
         {
@@ -368,7 +368,7 @@ public class UbotAnimation : MonoBehaviour
 
         // Tilt is the yaw change this frame, divided by 3 and scaled by speed, then clamped to -1
         // to 1. For example, 6 degrees at speed 0.5 gives 1, a full lean left.
-        tilt = transform.eulerAngles.y - lastEulerAnglesY;
+        tilt = Mathf.DeltaAngle(lastEulerAnglesY, transform.eulerAngles.y);
         tilt = Mathf.Clamp(tilt / 3 * horizontalVelocity.magnitude, -1f, 1f);
         // Opposite signs go to the two additive tilts, so only one side has a positive weight at a
         // time.
@@ -391,7 +391,7 @@ public class UbotAnimation : MonoBehaviour
         thisAnimation.Blend("TiltLeft", 0f, 0.1f);
         // This is twice the yaw delta, clamped, so 0.5 degrees per frame already gives full Turn
         // weight. The speed sign picks the stepping direction.
-        tilt = (transform.eulerAngles.y - lastEulerAnglesY) * 2;
+        tilt = Mathf.DeltaAngle(lastEulerAnglesY, transform.eulerAngles.y) * 2;
         tilt = Mathf.Clamp(tilt, -1f, 1f);
         thisAnimation["Turn"].speed = -tilt * 0.5f;
         thisAnimation.Blend("Turn", Mathf.Abs(tilt), 0.2f);

@@ -191,6 +191,25 @@ public class EnemyTests : EngineTest
 	}
 
 	[Fact]
+	public void ABotWithoutAStrafeClipMovesSidewaysWithoutAnError()
+	{
+		StartLevel();
+		GameObject bot = Spawn("Thug/Ubot", new Vector3(3, 0, 6), 0);
+		StandartUbotAnimations clips = bot.GetComponent<UbotAnimation>().standartAnimations;
+		bot.GetComponent<Animation>().RemoveClip(clips.strafe);
+		clips.strafe = null;
+		Run(0.1f);
+		var agent = bot.GetComponent<NavMeshAgent>();
+		for (int i = 0; i < 5; i++)
+		{
+			agent.velocity = bot.transform.right * 2;
+			Host.Frame(0.02f);
+		}
+		Assert.True(bot.GetComponent<Animation>().IsPlaying("Run"));
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
 	public void TheBrawlerRunsUpAndHitsThePlayerAndTheAlliesShootItThenHoldTheirGroundInTurretMode()
 	{
 		EnterEastWing(4);
