@@ -204,6 +204,8 @@ public class AISoundManager : SoundManager {
 	}
 	
 	public virtual void OnDestroy () {
+		if(visualSteps && stepMaterial)
+			Destroy(stepMaterial);
 		if(visualSteps)
 			Destroy(visualSteps.gameObject);
 	}

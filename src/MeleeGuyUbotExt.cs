@@ -9,6 +9,8 @@ public class MeleeGuyUbotExt : Ubot
     public bool inMoodToJump;
     [HideInInspector]
     public bool damageDone;
+    [HideInInspector]
+    public int attackIndex = 1;
     public int damage = 10;
     public AnimationClip jumpAttackAnimation;
     public AnimationClip simpleAttackAnimation01;
@@ -160,7 +162,7 @@ public class MeleeGuyUbotExt : Ubot
         // Random.Range(-1, 1) on integers returns -1 or 0, so this is a 50% chance.
         inMoodToJump = 0 > Random.Range(-1, 1);
         // The integer range gives 1 or 2, which selects the clip "Attack01" or "Attack02".
-        int attackIndex = Random.Range(1, 3);
+        attackIndex = Random.Range(1, 3);
         soundManager.MeleeGuyAttack(attackIndex);
         aniManager.thisAnimation.CrossFade(RuntimeServices.op_Addition(@"Attack0", attackIndex), 0.2f);
         currentAction = new System.Action(MakingSimpleAttack);
@@ -170,13 +172,13 @@ public class MeleeGuyUbotExt : Ubot
     public virtual void MakingSimpleAttack()
     {
         RotateToTarget();
-        // Timing uses the length of Attack01 even when Attack02 is playing.
-        if (!damageDone && !(lastMoveTimer.Seconds() <= aniManager.thisAnimation[@"Attack01"].length * 0.5f))
+        // Timing uses the length of the attack clip that was picked.
+        if (!damageDone && !(lastMoveTimer.Seconds() <= aniManager.thisAnimation[@"Attack0" + attackIndex].length * 0.5f))
         {
             HurtTarget();
             damageDone = true;
         }
-        else if (!(lastMoveTimer.Seconds() <= aniManager.thisAnimation[@"Attack01"].length))
+        else if (!(lastMoveTimer.Seconds() <= aniManager.thisAnimation[@"Attack0" + attackIndex].length))
         {
             StartPursuit();
         }

@@ -492,9 +492,8 @@ public class SquareHead : ProtoEnemy
 
         if (havePath)
         {
-            // corners[1] is read whenever the array is non-empty, so a one-corner path would go
-            // out of range.
-            if (path.corners.Length > 0)
+            // corners[0] is the start position, so corners[1] is the first real waypoint to face.
+            if (path.corners.Length > 1)
             {
                 nextPoint = path.corners[1];
             }

@@ -194,6 +194,7 @@ using UnityEngine;
         completelyCalm = true;
         navAgent.enabled = true;
         navAgent.ResetPath();
+        navAgent.Resume();
         thisAnimation.CrossFade(stayAnimation.name, 0.5f);
         lastActionTimer.Reset();
         // Idle lasts 2 to 5 seconds before WalkAround is tried.

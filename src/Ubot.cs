@@ -255,6 +255,7 @@ public class Ubot : ProtoEnemy {
 			targetObject = GameObject.Find("Player").transform;
 			destinationPosition = targetObject.position;
 			StartPursuit();
+			return;
 		}
 		if(FoundEnemy()){
 			StartPursuit();
@@ -377,7 +378,7 @@ public class Ubot : ProtoEnemy {
 			lastDisturbTime.Reset();
 			if(navAgent.velocity.magnitude > walkSpeed + 0.5f){
 				StopFromRun();
-				nextAction = Patroling;
+				nextAction = StartPatrol;
 			}
 			else
 				StartPatrol();
