@@ -255,6 +255,7 @@ public class Ubot : ProtoEnemy {
 			targetObject = GameObject.Find("Player").transform;
 			destinationPosition = targetObject.position;
 			StartPursuit();
+			return;
 		}
 		if(FoundEnemy()){
 			StartPursuit();
@@ -377,7 +378,7 @@ public class Ubot : ProtoEnemy {
 			lastDisturbTime.Reset();
 			if(navAgent.velocity.magnitude > walkSpeed + 0.5f){
 				StopFromRun();
-				nextAction = Patroling;
+				nextAction = StartPatrol;
 			}
 			else
 				StartPatrol();
@@ -484,9 +485,8 @@ public class Ubot : ProtoEnemy {
 			} else {
 				
 				RotateToTarget();
-				// This test passes for any count of 0 or more, so the reload branch runs only when
-				// bulletsLeft is below zero.
-				if(weaponScript.bulletsLeft > -1) {
+				// With the magazine empty the bot goes to reload instead of firing.
+				if(weaponScript.bulletsLeft > 0) {
 					if(weaponScript.CanShoot())
 						weaponScript.Fire(destinationPosition - thisTransform.position);
 				} else {

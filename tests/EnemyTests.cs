@@ -71,6 +71,37 @@ public class EnemyTests : EngineTest
 	}
 
 	[Fact]
+	public void ASoldierBotWhoseMagazineRunsDryGoesToReloadRatherThanPullTheTrigger()
+	{
+		EnterSecondSector();
+		var ubot = Enemy("Ubot").GetComponent<Ubot>();
+		LevelControl.playerDamage.debugImmortal = true;
+		PlacePlayer(ubot.transform.position + new Vector3(0, 0, -8));
+		LevelControl.playerWeapon.LoudSphere(15f, 1f);
+		for (int i = 0; i < 1000 && ubot.weaponScript.bulletsLeft > 0; i++) Host.Frame(0.02f);
+		Assert.Equal("InAiming", Action(ubot));
+		Host.Frame(0.02f);
+		Assert.NotEqual("InAiming", Action(ubot));
+		Assert.Equal(0, ubot.weaponScript.bulletsLeft);
+	}
+
+	[Fact]
+	public void ABotReadsItsWeaponsFractionsWhereTheCultureWritesADecimalComma()
+	{
+		var culture = System.Globalization.CultureInfo.CurrentCulture;
+		var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		System.Globalization.CultureInfo.CurrentCulture = comma;
+		try
+		{
+			EnterSecondSector();
+			Assert.Equal(0.05f, Enemy("Ubot").GetComponent<UbotWeapon>().disaccuracy);
+		}
+		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+	}
+
+	[Fact]
 	public void AGrenadeKillsASpawnedBotThatDropsItsGunAndTheLevelRevivesItAtItsSpawner()
 	{
 		EnterSecondSector();
@@ -160,6 +191,25 @@ public class EnemyTests : EngineTest
 	}
 
 	[Fact]
+	public void ABotWithoutAStrafeClipMovesSidewaysWithoutAnError()
+	{
+		StartLevel();
+		GameObject bot = Spawn("Thug/Ubot", new Vector3(3, 0, 6), 0);
+		StandartUbotAnimations clips = bot.GetComponent<UbotAnimation>().standartAnimations;
+		bot.GetComponent<Animation>().RemoveClip(clips.strafe);
+		clips.strafe = null;
+		Run(0.1f);
+		var agent = bot.GetComponent<NavMeshAgent>();
+		for (int i = 0; i < 5; i++)
+		{
+			agent.velocity = bot.transform.right * 2;
+			Host.Frame(0.02f);
+		}
+		Assert.True(bot.GetComponent<Animation>().IsPlaying("Run"));
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
 	public void TheBrawlerRunsUpAndHitsThePlayerAndTheAlliesShootItThenHoldTheirGroundInTurretMode()
 	{
 		EnterEastWing(4);
@@ -180,6 +230,20 @@ public class EnemyTests : EngineTest
 		Assert.All(LevelEastWing.allies, a => Assert.True(a.turretMode));
 		Assert.Equal(posts, LevelEastWing.allies.Select(a => a.transform.position));
 		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void AnAllySeesAFartherGangsterInViewPastANearerOneBehindCover()
+	{
+		EnterEastWing(4);
+		SupportBot ally = LevelEastWing.allies[0];
+		Vector3 at = ally.transform.position;
+		PlayerScene.Block("Cover", at + new Vector3(1.5f, 1.5f, 0), new Vector3(0.4f, 3, 2));
+		Bot<HitGuy>().transform.position = at + new Vector3(3, 0, 0);
+		Transform gangster = Enemy("Ubot");
+		gangster.position = at + new Vector3(-8, 0, 0);
+		Assert.True(ally.InStraightView());
+		Assert.Same(gangster, ally.targetObject);
 	}
 
 	[Fact]
@@ -252,6 +316,24 @@ public class EnemyTests : EngineTest
 	}
 
 	[Fact]
+	public void ZilWandersAgainAfterItsPanic()
+	{
+		EnterSecondSector(5);
+		PlacePlayer(new Vector3(-24, 0, 25));
+		Run(0.1f);
+		Zil zil = AmbushParts.zil;
+		LevelControl.playerDamage.debugImmortal = true;
+		PlacePlayer(zil.transform.position - new Vector3(0, 0, 1.2f));
+		Run(0.1f);
+		LevelControl.playerWeapon.LoudSphere(15f, 1f);
+		Assert.Equal("PanicProcess", zil.currentAction.Method.Name);
+		for (int i = 0; i < 1000 && zil.currentAction.Method.Name != "IdlingProcess"; i++) Host.Frame(0.02f);
+		Vector3 from = zil.transform.position;
+		Run(7);
+		Assert.NotEqual(from, zil.transform.position);
+	}
+
+	[Fact]
 	public void SquareHeadWandersCalmHearsTheNoiseThenChasesAndStrikesAsEveryonesEnemy()
 	{
 		EnterSecondSector();
@@ -319,6 +401,33 @@ public class EnemyTests : EngineTest
 	}
 
 	[Fact]
+	public void ASentryFindsAGangsterInViewPastThePlayerBehindItOrBehindCoverAndHitsOnlyWhatItsShotMeets()
+	{
+		EnterEastWing(2);
+		Sentry sentry = LevelEastWing.sentry;
+		Run(0.1f);
+		Transform gangster = Enemy("Ubot");
+		gangster.position = new Vector3(42, 0, 31);
+		PlacePlayer(new Vector3(31, 0, 31));
+		Assert.True(sentry.FoundEnemy());
+		Assert.Same(gangster, sentry.targetObject);
+
+		PlayerScene.Block("Cover", new Vector3(36.5f, 1.5f, 29.5f), new Vector3(0.4f, 3, 1));
+		PlacePlayer(new Vector3(38, 0, 28.5f));
+		Assert.True(sentry.FoundEnemy());
+		Assert.Same(gangster, sentry.targetObject);
+
+		// the shield guy steps between the sentry and the player it aims at
+		gangster.position = new Vector3(42, 0, 20);
+		PlacePlayer(new Vector3(44, 0, 31));
+		Bot<ShieldGuy>().transform.position = new Vector3(39, 0, 31);
+		Assert.True(sentry.FoundEnemy());
+		Assert.Same(Player, sentry.targetObject);
+		sentry.Fire(Vector3.right);
+		Assert.Equal(100, PlayerHealth);
+	}
+
+	[Fact]
 	public void AHitboxPassesOnItsDamageTimesItsMultiplierAndAShotOffHeadKillsIntoARagdollTheLevelMayRespawn()
 	{
 		EnterEastWing(6);
@@ -375,6 +484,19 @@ public class EnemyTests : EngineTest
 		Assert.False(control);
 		Assert.Equal(6, Application.loadedLevel);
 		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void BattleCamerasWithEverySoldierDeadKeepToTheTopCamera()
+	{
+		EnterEastWing(6);
+		AiBattleControl control = LevelEastWing.battle;
+		foreach (GameObject camera in control.camerasInScene) camera.transform.root.GetComponent<MainDamageReciever>().Kill();
+		control.GetRandomCamera();
+		Assert.True(control.topCamera.activeSelf);
+		control.GetRandomCamera();
+		Assert.True(control.topCamera.activeSelf);
+		Assert.Equal(new[] { false, false, false, false }, control.camerasInScene.Select(c => c.activeSelf));
 	}
 
 	[Fact]

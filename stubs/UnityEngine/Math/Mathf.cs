@@ -31,7 +31,12 @@ namespace UnityEngine
 
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 
-		/// <summary>The shortest turn from one angle to another, in -180 to 180 degrees.</summary>
-		public static float DeltaAngle(float current, float target) => ((target - current) % 360f + 540f) % 360f - 180f;
+		/// <summary>The shortest signed difference from current to target in degrees, in -180..180.</summary>
+		public static float DeltaAngle(float current, float target)
+		{
+			float d = (target - current) % 360f;
+			if (d < 0f) d += 360f;
+			return d > 180f ? d - 360f : d;
+		}
 	}
 }
