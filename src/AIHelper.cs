@@ -87,6 +87,7 @@ public class AIHelper
                     RaycastHit wall;
                     if (!Physics.Linecast(candidatePos, pos, out wall, 1<<9) && InViewAngle(ai, col.transform, angle))
                     {
+                        minDist = dist;
                         return true;
                     }
                 }

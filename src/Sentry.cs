@@ -231,9 +231,11 @@ public class Sentry : MonoBehaviour {
 					Vector3 destinationPos = closeObjects[i].transform.position;
 					if (!Physics.Linecast(destinationPos, xAxis.position, 512)){ // 512 - Layer NO weapon collide
 						if (InViewAngle(closeObjects[i].transform)){	//если в угле обзора
+							closestDistance = distanceToEnemy;
 							return true;
 							} else {
 								targetObject = null;
+								continue;
 							}
 					}//enemy visibility	
 				}//within view distance	
