@@ -352,8 +352,6 @@ public class ArenaBotTests : EngineTest
 	[Fact]
 	public void TheAmbushSawmillAndGasStationRunAListWithWindowsLineEndsAndAFinalNewlineToItsEnd()
 	{
-		string file = System.IO.Path.Combine(Host.resourcesPath, "Settings/CrlfList.txt");
-		System.IO.File.WriteAllText(file, "Thug/HitGuy\r\nThug/Ubot\r\n");
 		void Clear(System.Func<bool> running)
 		{
 			LevelControl.playerDamage.debugImmortal = true;
@@ -365,7 +363,7 @@ public class ArenaBotTests : EngineTest
 			}
 			Assert.False(running());
 		}
-		try
+		WithResourceFile("Settings/CrlfList.txt", "Thug/HitGuy\r\nThug/Ubot\r\n", () =>
 		{
 			Enter(2, -24, 24, () => AmbushParts.ambush.spawnListName = "CrlfList");
 			Clear(() => AmbushParts.ambush.ambushStarted);
@@ -374,11 +372,7 @@ public class ArenaBotTests : EngineTest
 			Enter(4, -52, 24, () => AmbushParts.gasStation.spawnListName = "CrlfList");
 			Clear(() => Application.loadedLevel == 4);
 			Assert.Empty(Host.errors);
-		}
-		finally
-		{
-			System.IO.File.Delete(file);
-		}
+		});
 	}
 
 	static string Bar()

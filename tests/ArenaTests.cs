@@ -78,9 +78,7 @@ public class ArenaTests : EngineTest
 	[Fact]
 	public void AWaveListWithWindowsLineEndsAndAFinalNewlineCountsItsEnemiesAndEnds()
 	{
-		string file = System.IO.Path.Combine(Host.resourcesPath, "Settings/CrlfWave.txt");
-		System.IO.File.WriteAllText(file, "Arena/MeleeGuy\r\nArena/MeleeGuy\r\nArena/Slave\r\n");
-		try
+		WithResourceFile("Settings/CrlfWave.txt", "Arena/MeleeGuy\r\nArena/MeleeGuy\r\nArena/Slave\r\n", () =>
 		{
 			StartArena();
 			ArenaScene.waves.waveLists[0] = Resources.Load<TextAsset>("Settings/CrlfWave");
@@ -92,11 +90,7 @@ public class ArenaTests : EngineTest
 			Run(3.2f);
 			Assert.Equal(1, ArenaWaveGenerator.nextWave);
 			Assert.Empty(Host.errors);
-		}
-		finally
-		{
-			System.IO.File.Delete(file);
-		}
+		});
 	}
 
 	[Fact]
@@ -198,23 +192,14 @@ public class ArenaTests : EngineTest
 	[Fact]
 	public void ALevelsCreditScaleIsReadAlikeWhereTheDecimalSeparatorIsAComma()
 	{
-		var culture = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
-		culture.NumberFormat.NumberDecimalSeparator = ",";
-		culture.NumberFormat.NumberGroupSeparator = ".";
-		var shipped = System.Globalization.CultureInfo.CurrentCulture;
-		System.Globalization.CultureInfo.CurrentCulture = culture;
-		try
+		WithDecimalComma(() =>
 		{
 			PlayerPrefs.SetInt("ExpLvlW4", 2);
 			StartArena();
 			float cache = Exp.cache;
 			Exp.GainExp(0, new Cred(10));
 			Assert.Equal(cache + 14, Exp.cache);
-		}
-		finally
-		{
-			System.Globalization.CultureInfo.CurrentCulture = shipped;
-		}
+		});
 	}
 
 	[Fact]

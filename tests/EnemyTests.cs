@@ -88,17 +88,11 @@ public class EnemyTests : EngineTest
 	[Fact]
 	public void ABotReadsItsWeaponsFractionsWhereTheCultureWritesADecimalComma()
 	{
-		var culture = System.Globalization.CultureInfo.CurrentCulture;
-		var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
-		comma.NumberFormat.NumberDecimalSeparator = ",";
-		comma.NumberFormat.NumberGroupSeparator = ".";
-		System.Globalization.CultureInfo.CurrentCulture = comma;
-		try
+		WithDecimalComma(() =>
 		{
 			EnterSecondSector();
 			Assert.Equal(0.05f, Enemy("Ubot").GetComponent<UbotWeapon>().disaccuracy);
-		}
-		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+		});
 	}
 
 	[Fact]

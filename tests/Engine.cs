@@ -64,6 +64,28 @@ public abstract class EngineTest : System.IDisposable
 		LevelControl.player.transform.rotation = Quaternion.Euler(0, yaw, 0);
 	}
 
+	/// <summary>Runs the body where the current culture writes a decimal comma (and a dot between thousands),
+	/// then puts the culture back.</summary>
+	protected static void WithDecimalComma(System.Action body)
+	{
+		var culture = System.Globalization.CultureInfo.CurrentCulture;
+		var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		System.Globalization.CultureInfo.CurrentCulture = comma;
+		try { body(); }
+		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+	}
+
+	/// <summary>Runs the body with a text file of its own at that path under Resources, removed after.</summary>
+	protected static void WithResourceFile(string path, string text, System.Action body)
+	{
+		string file = Path.Combine(Host.resourcesPath, path);
+		File.WriteAllText(file, text);
+		try { body(); }
+		finally { File.Delete(file); }
+	}
+
 	public void Dispose()
 	{
 		Host.Reset();
