@@ -17,8 +17,8 @@ public class AiBattleControl : MonoBehaviour {
 	
 	}
 	
-	public virtual void SetAutoChange (bool bo) {
-		autoChange = bo;
+	public virtual void SetAutoChange (bool on) {
+		autoChange = on;
 	}
 	
 	public virtual void  RestartLevel () {
@@ -41,17 +41,17 @@ public class AiBattleControl : MonoBehaviour {
 		// cameras.
 		CancelInvoke();
 		camerasInScene[lastCamera].SetActive(false);
-		int rndCam = lastCamera + 1;
-		if (rndCam > camerasInScene.Length - 1) {
-			rndCam = 0;
+		int nextCam = lastCamera + 1;
+		if (nextCam > camerasInScene.Length - 1) {
+			nextCam = 0;
 		}
-		lastCamera = rndCam;
-		if (!CameraIsDead(camerasInScene[rndCam])) {
-			camerasInScene[rndCam].SetActive(true);
+		lastCamera = nextCam;
+		if (!CameraIsDead(camerasInScene[nextCam])) {
+			camerasInScene[nextCam].SetActive(true);
 			deadCameras = 0;
 			lastTimeCameraChanged = Time.time;
 			cameraTime = Random.Range(5,10);
-		} else if (CameraIsDead(camerasInScene[rndCam])) {
+		} else if (CameraIsDead(camerasInScene[nextCam])) {
 			deadCameras ++;
 			// The switch to the top camera happens once the dead count reaches length minus one;
 			// the count starts again for the next cycle.
@@ -65,11 +65,10 @@ public class AiBattleControl : MonoBehaviour {
 	}
 	
 	public virtual bool CameraIsDead (GameObject cam){
-		bool trueVal = true;
 		// A camera counts as dead when the MainDamageReciever on its root object reports dead.
 		damageRec = cam.transform.root.gameObject.GetComponent<MainDamageReciever>();
 		currentCamIsdead = damageRec.dead;
-		if (damageRec.dead == trueVal) {
+		if (damageRec.dead) {
 			return true;
 		} else {
 			return false;
