@@ -38,7 +38,7 @@ public class DamageReciever : MonoBehaviour {
 	
 	public virtual void  Start (){
 		if(!sendMessageMode){
-			mainDamageRec = transform.root.gameObject.GetComponent<MainDamageReciever>() as MainDamageReciever;
+			mainDamageRec = transform.root.gameObject.GetComponent<MainDamageReciever>();
 		}
 		damageTimer = new Timer();
 		damageTimer.Reset();
@@ -68,19 +68,19 @@ public class DamageReciever : MonoBehaviour {
 			
 			
 			// blood spash
-			GameObject thisBlood = Instantiate(bloodSplash, damage.hitPoint, Quaternion.identity) as GameObject;
+			GameObject thisBlood = Instantiate(bloodSplash, damage.hitPoint, Quaternion.identity);
 			Destroy(thisBlood, 5);
 			
 			// send feedback about hit
 			transform.root.SendMessage("GetHit", damage.shootSource, SendMessageOptions.DontRequireReceiver);
 			
 			// modify source
-			DamageParams newNewDamage = new DamageParams(damage.shootSource,
+			DamageParams multipliedDamage = new DamageParams(damage.shootSource,
 																   damage.hitPoint,
 																   damage.pushForce,
 																   damage.damage*damageMultiplyer);
 			// take damage
-			mainDamageRec.GetDamage(newNewDamage);
+			mainDamageRec.GetDamage(multipliedDamage);
 			
 			hitPoint = damage.hitPoint;
 			newForce = damage.pushForce;
@@ -123,7 +123,7 @@ public class DamageReciever : MonoBehaviour {
 		mainDamageRec.BloodyKillBonus();
 		// The part is shrunk instead of destroyed, so its transform and joints stay in place.
 		transform.localScale = new Vector3(0.01f,0.01f,1);
-		GameObject thisMeatExplosion = Instantiate(meatExplosion, pos, Quaternion.identity) as GameObject;
+		GameObject thisMeatExplosion = Instantiate(meatExplosion, pos, Quaternion.identity);
 		Destroy (thisMeatExplosion, 1);
 	}
 }
