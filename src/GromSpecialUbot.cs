@@ -27,8 +27,7 @@ public class GromSpecialUbot : Ubot {
 		// grenada
 		grenade = Resources.Load("Prefabs/Weapons/Grenade", typeof(GameObject)) as GameObject;
 		// One grenade is made per bot and reused for every throw; it stays hidden until thrown.
-		GameObject newGranade = Instantiate(grenade, hand.position, Quaternion.identity) as GameObject;
-		grenade = newGranade;
+		grenade = Instantiate(grenade, hand.position, Quaternion.identity);
 		grenadeScript = grenade.GetComponent<Grenade>();
 		grenadeScript.MakeFullyInactive();
 		
@@ -36,9 +35,9 @@ public class GromSpecialUbot : Ubot {
 	
 	public override void  AimWeapon (){
 		
-		int _strategyId = Random.Range(0,100);
+		int strategyRoll = Random.Range(0,100);
 		// About 40% of aim calls throw a grenade, but never within 10 seconds of the last throw.
-		if(_strategyId<40 && Time.time - lastGrenadeTime > 10){
+		if(strategyRoll<40 && Time.time - lastGrenadeTime > 10){
 			// throw a grenade
 			ThrowGrenade( 8.0f );
 		}
@@ -110,10 +109,10 @@ public class GromSpecialUbot : Ubot {
 			navAgent.enabled = false;
 			
 			// roll a dice, if we have Weapon - drop it, if grenades - drop it
-			int _tmpRoll = Random.Range(0,100);
+			int dropRoll = Random.Range(0,100);
 			// A roll of 51 to 99 drops the bot's weapon; 0 to 50 drops grenades, so grenades are a
 			// little more likely.
-			if(_tmpRoll>50){
+			if(dropRoll>50){
 				globalPool.DropWeapon((int)weaponScript.weaponType,transform.position);
 			}
 			else {
