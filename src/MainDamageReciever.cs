@@ -85,15 +85,15 @@ public class MainDamageReciever : MonoBehaviour {
 		// While alive, the bones are kinematic triggers so the animation drives them. Each bone's
 		// player-damage flag is copied from this component.
 		gameObject.layer = 13;
-		Component[] rbs = transform.GetComponentsInChildren(typeof(Transform));
-		foreach(Transform rb in rbs){
-			if(rb.gameObject.GetComponent(typeof(Rigidbody))){
-				rb.gameObject.GetComponent<Rigidbody>().useGravity = false;
-				rb.gameObject.GetComponent<Rigidbody>().isKinematic = true;
-				rb.gameObject.GetComponent<Collider>().isTrigger = true;
-				rb.gameObject.layer = 11;
+		Component[] parts = transform.GetComponentsInChildren(typeof(Transform));
+		foreach(Transform part in parts){
+			if(part.gameObject.GetComponent(typeof(Rigidbody))){
+				part.gameObject.GetComponent<Rigidbody>().useGravity = false;
+				part.gameObject.GetComponent<Rigidbody>().isKinematic = true;
+				part.gameObject.GetComponent<Collider>().isTrigger = true;
+				part.gameObject.layer = 11;
 			}
-			if(rb.gameObject.GetComponent<DamageReciever>()){rb.gameObject.GetComponent<DamageReciever>().ignorePlayerDamage = ignorePlayerDamage;}
+			if(part.gameObject.GetComponent<DamageReciever>()){part.gameObject.GetComponent<DamageReciever>().ignorePlayerDamage = ignorePlayerDamage;}
 		}
 		thisAni = GetComponent<Animation>();
 		thisAni.enabled = true;
@@ -104,22 +104,22 @@ public class MainDamageReciever : MonoBehaviour {
 		// Animation is disabled first so it does not override the ragdoll bones.
 		thisAni.enabled = false;
 		gameObject.layer = 12;
-		Component[] rbs = transform.GetComponentsInChildren(typeof(Transform));
-		foreach(Transform rb in rbs){
-			if(rb.gameObject.GetComponent(typeof(Rigidbody))){
-				rb.gameObject.GetComponent<Rigidbody>().useGravity = true;
-				rb.gameObject.GetComponent<Rigidbody>().isKinematic = false;
-				rb.gameObject.GetComponent<Collider>().isTrigger = false;
-				rb.gameObject.layer = 12;
+		Component[] parts = transform.GetComponentsInChildren(typeof(Transform));
+		foreach(Transform part in parts){
+			if(part.gameObject.GetComponent(typeof(Rigidbody))){
+				part.gameObject.GetComponent<Rigidbody>().useGravity = true;
+				part.gameObject.GetComponent<Rigidbody>().isKinematic = false;
+				part.gameObject.GetComponent<Collider>().isTrigger = false;
+				part.gameObject.layer = 12;
 			}
 		}
 	}
 
 	// Generate blood
 	public virtual void GenerateBlood () {
-		GameObject _obj = (GameObject)Instantiate (bloodSplash, transform.position + new Vector3(0, 1.2f, 0), Quaternion.identity);
+		GameObject blood = Instantiate (bloodSplash, transform.position + new Vector3(0, 1.2f, 0), Quaternion.identity);
 		// Each blood effect is destroyed after one second.
-		Destroy(_obj, 1.0f);
+		Destroy(blood, 1.0f);
 	}
 
 	// Get damaged and let it know from whar direction
@@ -134,11 +134,9 @@ public class MainDamageReciever : MonoBehaviour {
 			}
 		} else {
 			if(damage.shootSource.gameObject.layer == 20){
-				float _damage = damage.damage * grenadeDamage;
-				Hurt(_damage);
+				Hurt(damage.damage * grenadeDamage);
 			} else if(damage.shootSource.GetComponent<Grenade>()){
-				float _grenadeDamage = damage.damage * grenadeDamage;
-				Hurt(_grenadeDamage);
+				Hurt(damage.damage * grenadeDamage);
 			} else {
 				Hurt(damage.damage);
 			}
@@ -148,9 +146,9 @@ public class MainDamageReciever : MonoBehaviour {
 	// Find bleed arrows and destroy them
 	public virtual void FindAndDestroyArrows ()
 	{
-		Component[] _arrows = transform.GetComponentsInChildren(typeof(ArrowBleed));
-		foreach (ArrowBleed _arrow in _arrows) {
-			Destroy(_arrow.gameObject);
+		Component[] arrows = transform.GetComponentsInChildren(typeof(ArrowBleed));
+		foreach (ArrowBleed arrow in arrows) {
+			Destroy(arrow.gameObject);
 		}
 	}
 	
