@@ -65,7 +65,7 @@ public partial class HitGuy : Ubot
 
     public override void AddCustomAnimations()
     {
-        for(int i = 0; i < Extensions.get_length(attackAnimations); i++)
+        for(int i = 0; i < attackAnimations.Length; i++)
         {
             // Layer 16 puts attacks above hit reactions (15) and below stabs (20).
             aniManager.AssignCustomAnimation(attackAnimations[i], 16);
@@ -120,7 +120,7 @@ public partial class HitGuy : Ubot
     {
         damageDone = false;
         int attackId;
-        attackId = UnityEngine.Random.Range(0, Extensions.get_length(attackAnimations));
+        attackId = UnityEngine.Random.Range(0, attackAnimations.Length);
         soundManager.MeleeGuyAttack(attackId);
         aniManager.thisAnimation.CrossFade(attackAnimations[attackId].name, 0.1f);
         // The clip length drives how long MakingSimpleAttack waits before resuming pursuit.
@@ -157,11 +157,10 @@ public partial class HitGuy : Ubot
         // 8192 is bit 13, so only colliders on layer 13 hear the sound.
         layerMask = 8192;
         Collider[] hittedColliders;
-        hittedColliders = Physics.OverlapSphere(transform.position, radius, layerMask) as Collider[];
-        Collider[] array = hittedColliders;
-        for(int i = 0; i < Extensions.get_length(array); i++)
+        hittedColliders = Physics.OverlapSphere(transform.position, radius, layerMask);
+        for(int i = 0; i < hittedColliders.Length; i++)
         {
-            Collider col = array[i];
+            Collider col = hittedColliders[i];
             // Receivers without a HearSound handler are skipped rather than raising an error.
             col.SendMessage("HearSound", soundParams, SendMessageOptions.DontRequireReceiver);
         }
