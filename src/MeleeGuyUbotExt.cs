@@ -92,7 +92,7 @@ public class MeleeGuyUbotExt : Ubot
                     if (!(navAgent.velocity.magnitude <= walkSpeed + 0.5f))
                     {
                         StopFromRun();
-                        nextAction = new System.Action(Idle);
+                        nextAction = Idle;
                     }
                     else
                     {
@@ -116,7 +116,7 @@ public class MeleeGuyUbotExt : Ubot
         }
         enemyIsWaitingAtPlace = false;
         navAgent.enabled = true;
-        currentAction = new System.Action(Pursuiting);
+        currentAction = Pursuiting;
         navAgent.speed = runSpeed;
         Navigate(destinationPosition);
     }
@@ -127,7 +127,7 @@ public class MeleeGuyUbotExt : Ubot
         damageDone = false;
         soundManager.MeleeGuyJumpAttack();
         aniManager.thisAnimation.CrossFade(@"MgJumpAttack", 0.1f);
-        currentAction = new System.Action(AttackingInAir);
+        currentAction = AttackingInAir;
         lastMoveTimer.Reset();
     }
 
@@ -164,8 +164,8 @@ public class MeleeGuyUbotExt : Ubot
         // The integer range gives 1 or 2, which selects the clip "Attack01" or "Attack02".
         attackIndex = Random.Range(1, 3);
         soundManager.MeleeGuyAttack(attackIndex);
-        aniManager.thisAnimation.CrossFade(RuntimeServices.op_Addition(@"Attack0", attackIndex), 0.2f);
-        currentAction = new System.Action(MakingSimpleAttack);
+        aniManager.thisAnimation.CrossFade(@"Attack0" + attackIndex, 0.2f);
+        currentAction = MakingSimpleAttack;
         lastMoveTimer.Reset();
     }
 
@@ -222,10 +222,10 @@ public class MeleeGuyUbotExt : Ubot
         {
             aniManager.headTarget = null;
             soundManager.DieSound();
-            currentAction = new System.Action(Wait);
+            currentAction = Wait;
             navAgent.enabled = false;
             CancelInvoke();
-            currentAction = new System.Action(Wait);
+            currentAction = Wait;
             blobShadow.gameObject.SetActive(false);
         }
     }
@@ -235,7 +235,7 @@ public class MeleeGuyUbotExt : Ubot
         navAgent.enabled = false;
         lastMoveTimer.Reset();
         targetObject = newTarget;
-        currentAction = new System.Action(TurningToTarget);
+        currentAction = TurningToTarget;
     }
 
     public override IEnumerator FrontStab(Transform shooter)
@@ -246,7 +246,7 @@ public class MeleeGuyUbotExt : Ubot
         if (!(mainDamageRec.health <= 50))
         {
             soundManager.HitSound();
-            currentAction = new System.Action(Wait);
+            currentAction = Wait;
             navAgent.enabled = false;
             // The dodge clip is rewound so a repeated stab plays it from the start.
             aniManager.thisAnimation[@"MgFrontStabDodge"].normalizedTime = 0;
@@ -261,7 +261,7 @@ public class MeleeGuyUbotExt : Ubot
         }
         else
         {
-            currentAction = new System.Action(Wait);
+            currentAction = Wait;
             navAgent.enabled = false;
             aniManager.headTarget = null;
             aniManager.AnimateFrontStab();

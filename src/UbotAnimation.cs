@@ -288,7 +288,7 @@ public class UbotAnimation : MonoBehaviour
         // moving left. Leftward movement plays Strafe with negative speed, so the same clip runs
         // backwards. Without a Strafe clip it counts as 90, so no strafe branch runs.
         float sideForce = standartAnimations.strafe ? Vector3.Angle(horizontalVelocity, transform.right) : 90f;
-        int garbageVariable = 1;
+        int walkDirection = 1;
         if(horizontalVelocity.magnitude > walkSpeed + 0.1f)
         {
             if(sideForce < 50)
@@ -323,11 +323,11 @@ public class UbotAnimation : MonoBehaviour
         {
             if(frontForce < 45)
             {
-                garbageVariable = 1;
+                walkDirection = 1;
             }
             else if(frontForce > 120)
             {
-                garbageVariable = -1;
+                walkDirection = -1;
             }
 
             if(sideForce < 50)
@@ -428,7 +428,7 @@ public class UbotAnimation : MonoBehaviour
         // The integer Range excludes its upper bound, so this picks 0 or 1, matching the clips
         // GetHit0 and GetHit1.
         animationId = UnityEngine.Random.Range(0, 2);
-        thisAnimation.CrossFade(RuntimeServices.op_Addition("GetHit", animationId), 0.2f);
+        thisAnimation.CrossFade("GetHit" + animationId, 0.2f);
     }
 
     public virtual void AnimateSoundReaction()
