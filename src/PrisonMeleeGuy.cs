@@ -15,7 +15,7 @@ public class PrisonMeleeGuy : MonoBehaviour {
 	public GameObject weapon ;
 	
    	public new void  GetDamage ( DamageParams damage   ){ 
-   		GameObject temp = (GameObject)Instantiate(sparks,damage.hitPoint,Quaternion.identity);
+   		Instantiate(sparks,damage.hitPoint,Quaternion.identity);
    		
    		// The fourth hit and every later one call KillMG.
    		damageDone++;

@@ -13,7 +13,7 @@ using Boo.Lang;
 		/// </summary>
 		public virtual void GetDamage(DamageParams damage)
 		{
-			GameObject newSpark = (GameObject) Instantiate(sparks, damage.hitPoint, Quaternion.identity);
+			Instantiate(sparks, damage.hitPoint, Quaternion.identity);
 		}
 		
 		public virtual void Main()

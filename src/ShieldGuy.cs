@@ -11,7 +11,7 @@ public class ShieldGuy : Ubot {
             
             // Dead check comes first so a second kill call neither spawns another loose shield nor
             // replays the death sound.
-            GameObject newShield = (GameObject)Instantiate(newShieldPref, shieldRef.transform.position, shieldRef.transform.rotation);
+            GameObject newShield = Instantiate(newShieldPref, shieldRef.transform.position, shieldRef.transform.rotation);
             // The dropped shield copy is removed 50 seconds after spawning; the carried one stays
             // hidden until revive.
             Destroy(newShield, 50);

@@ -14,7 +14,7 @@ public class TrapEnemy : MonoBehaviour
 	/// </summary>
 	public virtual void GetDamage(DamageParams damage)
 	{
-		GameObject instSparcs = (GameObject)Instantiate(sparks,transform.position,Quaternion.identity);
+		GameObject instSparcs = Instantiate(sparks,transform.position,Quaternion.identity);
 		Destroy(instSparcs,1);
 		
 		trapAnimation = GetComponentInChildren<Animation>();
