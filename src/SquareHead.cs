@@ -236,10 +236,8 @@ public class SquareHead : ProtoEnemy
 
     }
 
-    public override void HearSound(SoundParemeters @params)
+    public override void HearSound(SoundParemeters sound)
     {
-        bool stance = true;
-
         if (mainDamageRec.dead)
         {
             return;
@@ -247,10 +245,10 @@ public class SquareHead : ProtoEnemy
 
         // A soldier ignores its own noise and only reacts while calm, so a loud death does not
         // keep re-triggering the one who made it.
-        if (@params.source != transform && completelyCalm == stance)
+        if (sound.source != transform && completelyCalm)
         {
 
-            if (@params.panicForce >= 1)
+            if (sound.panicForce >= 1)
             {
                 GetConfused();
             }
@@ -471,8 +469,8 @@ public class SquareHead : ProtoEnemy
         {
             audioSrc.PlayOneShot(hitSounds[Random.Range(0, hitSounds.Length)]);
             // The hit point is raised 1.5 units above the target's origin.
-            DamageParams fields = new DamageParams(transform, targetObject.position + new Vector3(0, 1.5f, 0), 50, damage);
-            targetObject.SendMessage("GetDamage", fields);
+            DamageParams damageParams = new DamageParams(transform, targetObject.position + new Vector3(0, 1.5f, 0), 50, damage);
+            targetObject.SendMessage("GetDamage", damageParams);
         }
     }
 
@@ -542,9 +540,7 @@ public class SquareHead : ProtoEnemy
         Vector3 fromXZ = new Vector3(from.x, 0, from.z);
         Vector3 toXZ = new Vector3(to.x, 0, to.z);
 
-        float angle = Vector3.Angle(fromXZ, toXZ);
-
-        return angle;
+        return Vector3.Angle(fromXZ, toXZ);
     }
 
     public override void TurningToPath()
@@ -587,8 +583,8 @@ public class SquareHead : ProtoEnemy
     public override void WalkAnimationController()
     {
         horizontalVelocity = navAgent.velocity; // walking speed - no y movement!
-        float dot = Vector3.Angle(horizontalVelocity, transform.forward);
-        float normRightDot = Vector3.Angle(horizontalVelocity, transform.right);
+        float forwardAngle = Vector3.Angle(horizontalVelocity, transform.forward);
+        float rightAngle = Vector3.Angle(horizontalVelocity, transform.right);
 
         // Above walkSpeed plus 0.1 the run clip is blended in by speed; e.g. 2 units/s with
         // runSpeed 4 gives weight 0.5 at half clip speed.
@@ -659,28 +655,25 @@ public class SquareHead : ProtoEnemy
 
     public override void LoudSphere(float loudRadius)
     {
-        SoundParemeters fields = new SoundParemeters(transform, 1);
+        SoundParemeters soundParams = new SoundParemeters(transform, 1);
 
         // The overlap mask includes only layer 13, so only colliders on that layer receive
         // HearSound.
-        int ignoreLayers = 1 << 13;
+        int hearingLayer = 1 << 13;
 
-        Collider[] hitColliders = Physics.OverlapSphere(transform.position, loudRadius, ignoreLayers);
-        Collider[] array = hitColliders;
-        for (int i = 0, length = array.Length; i < length; i++)
+        Collider[] hitColliders = Physics.OverlapSphere(transform.position, loudRadius, hearingLayer);
+        for (int i = 0, length = hitColliders.Length; i < length; i++)
         {
-            Collider c = array[i];
+            Collider c = hitColliders[i];
             // DontRequireReceiver lets the sphere hit colliders that have no HearSound handler
             // without error.
-            c.SendMessage("HearSound", fields, SendMessageOptions.DontRequireReceiver);
+            c.SendMessage("HearSound", soundParams, SendMessageOptions.DontRequireReceiver);
         }
     }
 
     public override void SwitchTag(bool stance)
     {
-        bool answerTrue = true;
-
-        if (stance == answerTrue)
+        if (stance)
         {
             // The active tag marks the soldier as a pursuer; Idle switches it back to inactive.
             this.tag = "EveryonesEnemy";

@@ -256,7 +256,7 @@ using UnityEngine;
         }
     }
 
-    public virtual void HearSound(SoundParemeters @params)
+    public virtual void HearSound(SoundParemeters sound)
     {
         if (mainDamageRec.dead)
         {
@@ -264,7 +264,7 @@ using UnityEngine;
         }
         // Only reacts while calm and never to its own noise, so its own LoudSphere and repeated
         // noises cannot loop it back into confusion.
-        if (@params.source != thisTransform && completelyCalm && @params.panicForce >= 1)
+        if (sound.source != thisTransform && completelyCalm && sound.panicForce >= 1)
         {
             GetConfused();
         }
@@ -463,8 +463,7 @@ using UnityEngine;
     {
         Vector3 flatFrom = new Vector3(from.x, 0f, from.z);
         Vector3 flatTo = new Vector3(to.x, 0f, to.z);
-        float angle = Vector3.Angle(flatFrom, flatTo);
-        return angle;
+        return Vector3.Angle(flatFrom, flatTo);
     }
 
     public virtual void TurningToPath()
@@ -635,7 +634,7 @@ using UnityEngine;
         Invoke("LightOff", 0.1f);
         // The blast is heard in a radius of 5, drawing nearby listeners toward it.
         LoudSphere(5f);
-        GameObject particles = (GameObject)Instantiate(explosionParticles, transform.position, Quaternion.identity);
+        GameObject particles = Instantiate(explosionParticles, transform.position, Quaternion.identity);
         Destroy(particles, 2f);
         Collider[] victims = Physics.OverlapSphere(transform.position, explosionRadius, layer);
         float distance;
