@@ -135,10 +135,10 @@ public class Sentry : MonoBehaviour {
 		if (rotateTimer.Seconds() / rotationTime < 1) {
 			Quaternion rotation = Quaternion.Lerp (lastRotation, lookToRot, rotateTimer.Seconds() / rotationTime);
 			Quaternion yAxisRotation = yAxis.rotation;
-			Vector3 temp = yAxisRotation.eulerAngles;
+			Vector3 euler = yAxisRotation.eulerAngles;
 			// Only the yaw is copied, so the YAxis never pitches toward the target.
-			temp.y = rotation.eulerAngles.y;
-			yAxisRotation.eulerAngles = temp;
+			euler.y = rotation.eulerAngles.y;
+			yAxisRotation.eulerAngles = euler;
 			yAxis.rotation = yAxisRotation;
 		} else {
 			currentAction = TrackEnemy; 
@@ -172,9 +172,9 @@ public class Sentry : MonoBehaviour {
 		// ease-in that never quite arrives.
 		Quaternion rotation = Quaternion.Lerp(yAxis.rotation, lookToRot, Time.deltaTime * 5);
 		Quaternion yAxisRotation = yAxis.rotation;
-		Vector3 temp = yAxisRotation.eulerAngles;
-		temp.y = rotation.eulerAngles.y;
-		yAxisRotation.eulerAngles = temp;
+		Vector3 euler = yAxisRotation.eulerAngles;
+		euler.y = rotation.eulerAngles.y;
+		yAxisRotation.eulerAngles = euler;
 		yAxis.rotation = yAxisRotation;
 	}
 //End RotateAxisToEnemy
@@ -183,9 +183,9 @@ public class Sentry : MonoBehaviour {
 		if (rotateSide == 1){
 			float yAxisYRotation = yAxis.rotation.eulerAngles.y + rotateSpeed*Time.deltaTime;			
 			Quaternion rotation = yAxis.rotation;
-			Vector3 temp = rotation.eulerAngles;
-			temp.y = yAxisYRotation;
-			rotation.eulerAngles = temp;
+			Vector3 euler = rotation.eulerAngles;
+			euler.y = yAxisYRotation;
+			rotation.eulerAngles = euler;
 		
 			yAxis.rotation = new Quaternion(rotation.x, rotation.y, rotation.z, rotation.w);	
 			// The sweep turns back once the barrel's angle from the base's right axis passes 90 ±
@@ -196,9 +196,9 @@ public class Sentry : MonoBehaviour {
 		} else if (rotateSide == 0) {
 			float yAxisYRotation = yAxis.rotation.eulerAngles.y - rotateSpeed*Time.deltaTime;	
 			Quaternion rotation = yAxis.rotation;
-			Vector3 temp = rotation.eulerAngles;
-			temp.y = yAxisYRotation;
-			rotation.eulerAngles = temp;
+			Vector3 euler = rotation.eulerAngles;
+			euler.y = yAxisYRotation;
+			rotation.eulerAngles = euler;
 
 			yAxis.rotation = new Quaternion(rotation.x, rotation.y, rotation.z, rotation.w);			
 		 	if (Vector3.Angle(transform.right, -yAxis.up) > 90 + rotateMaxAngle){
@@ -258,9 +258,9 @@ public class Sentry : MonoBehaviour {
 		// viewDistance+10, hits one of the target's own colliders.
 		if (Physics.Raycast(rotatedPosition, aimDirection, out hit, viewDistance+10, playerAndNPCMask) ){
 			Debug.DrawRay(rotatedPosition, aimDirection, Color.red);
-			DamageParams damage = new DamageParams(transform, hit.point, 20, this.damage);
+			DamageParams damageParams = new DamageParams(transform, hit.point, 20, damage);
 			if (targetObject && hit.collider.transform.IsChildOf(targetObject)) {//если никаких препятствий нет вдруг
-				targetObject.SendMessage("GetDamage", damage, SendMessageOptions.DontRequireReceiver);
+				targetObject.SendMessage("GetDamage", damageParams, SendMessageOptions.DontRequireReceiver);
 			}
 		}//if raycast
 		LoudSphere();
@@ -278,10 +278,10 @@ public class Sentry : MonoBehaviour {
 		CancelInvoke();
 		flash.enabled = true;
 		
-		int l = UnityEngine.Random.Range(0, 360);
-		var modV3 = muzzle.transform.localEulerAngles; 
-		modV3.z = l;
-		muzzle.transform.localEulerAngles = modV3;			
+		int angle = UnityEngine.Random.Range(0, 360);
+		var euler = muzzle.transform.localEulerAngles; 
+		euler.z = angle;
+		muzzle.transform.localEulerAngles = euler;			
 		muzzle.enabled = true;
 		Invoke("TurnLightOff", 0.05f);
 	}
@@ -292,11 +292,11 @@ public class Sentry : MonoBehaviour {
 	}
 	
 	public virtual void LoudSphere(){
-		SoundParemeters sound = new SoundParemeters(transform, 1);
-		int layer = 8192; // Player only layer
-		Collider[] hitColliders = Physics.OverlapSphere(transform.position, loudRadius, layer);
+		SoundParemeters soundParams = new SoundParemeters(transform, 1);
+		int hearingLayer = 8192; // Player only layer
+		Collider[] hitColliders = Physics.OverlapSphere(transform.position, loudRadius, hearingLayer);
 		for (int i=0; i< hitColliders.Length; i++){
-			hitColliders[i].SendMessage("HearSound", sound, SendMessageOptions.DontRequireReceiver);
+			hitColliders[i].SendMessage("HearSound", soundParams, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 		
@@ -311,8 +311,8 @@ public class Sentry : MonoBehaviour {
 		// Damage from a source whose tag matches this turret's root tag is ignored. A root tag
 		// that differs from the tag AssignEnemies sets changes who counts as friendly.
 		if (damage.shootSource.tag != transform.root.tag){
-			GameObject sp = (GameObject)Instantiate(sparks, damage.hitPoint, Quaternion.identity);
-			Destroy(sp, 1);
+			GameObject effect = Instantiate(sparks, damage.hitPoint, Quaternion.identity);
+			Destroy(effect, 1);
 			// Fractional damage is truncated after subtracting, so 100 - 0.5 leaves 99.
 			health = (int)(health - damage.damage);
 			if (health < 1){
@@ -322,8 +322,8 @@ public class Sentry : MonoBehaviour {
 	}
 	
 	public virtual void BackStab(Transform shooter){
-		GameObject sp = (GameObject)Instantiate(sparks, xAxis.position, Quaternion.identity);
-		Destroy(sp, 1);
+		GameObject effect = Instantiate(sparks, xAxis.position, Quaternion.identity);
+		Destroy(effect, 1);
 		health -= 30;
 		if (health < 1){
 			Kill();
@@ -331,8 +331,8 @@ public class Sentry : MonoBehaviour {
 	}
 	
 	public virtual void FrontStab(Transform shooter){
-		GameObject sp = (GameObject)Instantiate(sparks, xAxis.position, Quaternion.identity);
-		Destroy(sp, 1);
+		GameObject effect = Instantiate(sparks, xAxis.position, Quaternion.identity);
+		Destroy(effect, 1);
 		health -= 10;
 		if (health < 1){
 			Kill();
@@ -340,8 +340,8 @@ public class Sentry : MonoBehaviour {
 	}
 	
 	public virtual void Kill(){
-		GameObject sp = (GameObject)Instantiate(explosion, xAxis.position, Quaternion.identity);
-		Destroy(sp, 1);
+		GameObject effect = Instantiate(explosion, xAxis.position, Quaternion.identity);
+		Destroy(effect, 1);
 		// The object is disabled first so it stops updating and being hit, and is destroyed 10 s
 		// later. LoudSphere still runs on the now inactive object.
 		gameObject.SetActive(false);
