@@ -303,14 +303,14 @@ public class Ubot : ProtoEnemy {
 		}
 	}
 
-	public override void HearSound (SoundParemeters @params) {
+	public override void HearSound (SoundParemeters sound) {
 		if(mainDamageRec.dead || mute)
 			return;
 		// Ignores its own sounds and sounds from the object it already targets, so repeated noise
 		// from the same source does not restart the reaction.
-		if(@params.source != thisTransform && BotCanHear() && @params.source != targetObject) {
-			targetObject = @params.source;
-			destinationPosition = @params.source.position;
+		if(sound.source != thisTransform && BotCanHear() && sound.source != targetObject) {
+			targetObject = sound.source;
+			destinationPosition = sound.source.position;
 			lastDisturbTime.Reset();
 			
 			// A calm bot first plays a confused reaction; one already disturbed goes straight to
@@ -517,7 +517,7 @@ public class Ubot : ProtoEnemy {
 
 		// Reaction values of 2 and above reload on the spot after starting to move to cover; lower
 		// ones wait until they reach cover or another exit condition.
-		if((int) reaction >= 2) {
+		if(reaction >= Reactions.Reckless) {
 			ReloadWeapon();
 		}
 		else {
@@ -853,9 +853,9 @@ public class Ubot : ProtoEnemy {
 	} 
 
 	public override float GetYAngle(Vector3 from, Vector3 to) {
-		Vector3 v1 = new Vector3(from.x,0,from.z);
-		Vector3 v2 = new  Vector3(to.x,0,to.z);
-		return Vector3.Angle(v1,v2);
+		Vector3 flatFrom = new Vector3(from.x,0,from.z);
+		Vector3 flatTo = new  Vector3(to.x,0,to.z);
+		return Vector3.Angle(flatFrom,flatTo);
 	}
 
 	public override void SetTurningData () {
@@ -953,12 +953,12 @@ public class Ubot : ProtoEnemy {
 	} 
 	
 	public override void LoudSphere(float loudRadius) {
-        SoundParemeters sParams = new SoundParemeters(thisTransform, 1);
+        SoundParemeters soundParams = new SoundParemeters(thisTransform, 1);
 		int enemiesAndObstacles = 1 << 13;
 		Collider[] objectsInSphere = Physics.OverlapSphere(thisTransform.position, loudRadius, enemiesAndObstacles);
 
 		foreach (Collider col in objectsInSphere) {
-			col.SendMessage("HearSound", sParams, SendMessageOptions.DontRequireReceiver);
+			col.SendMessage("HearSound", soundParams, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
