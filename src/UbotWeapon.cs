@@ -173,8 +173,8 @@ public class UbotWeapon : MonoBehaviour
 			int layerMask = (1 << 8) | (1 << 9) | (1 << 11);
 			Quaternion rotation = Quaternion.LookRotation(aimDirection);
 			
-			Vector3 offset = transform.rotation*new Vector3(0,1.6f,0) + transform.position;
-			Vector3 offset2 = rotation*new Vector3(0,0,0) + offset;
+			Vector3 shoulder = transform.rotation*new Vector3(0,1.6f,0) + transform.position;
+			Vector3 origin = rotation*new Vector3(0,0,0) + shoulder;
 			RaycastHit hit;
 			hit = new RaycastHit ();
 			
@@ -204,12 +204,12 @@ public class UbotWeapon : MonoBehaviour
 			
 			for (int i = 0; i < directions.Length; i++)
 			{		
-				if (Physics.Raycast(offset2, aimDirection + directions[i], out hit, maxDistance, layerMask))
+				if (Physics.Raycast(origin, aimDirection + directions[i], out hit, maxDistance, layerMask))
 				{
 					if (hit.collider.gameObject.layer != 9)
 					{
-					DamageParams dam = new DamageParams(this.transform, hit.point, 20, damage);
-					(hit.collider).SendMessage("GetDamage", dam, SendMessageOptions.DontRequireReceiver);// Damage
+					DamageParams damageParams = new DamageParams(this.transform, hit.point, 20, damage);
+					hit.collider.SendMessage("GetDamage", damageParams, SendMessageOptions.DontRequireReceiver);// Damage
 					}
 				}
 			}
@@ -230,8 +230,8 @@ public class UbotWeapon : MonoBehaviour
 	public virtual void ReloadAni()
 	{	
 		if(weaponReloadSound&&sound){sound.PlayOneShot(weaponReloadSound, 0.5f);}
-		Animation ani = weapon.GetComponent<Animation>();
-		if(ani){ani.CrossFade("Reload");}
+		Animation weaponAnimation = weapon.GetComponent<Animation>();
+		if(weaponAnimation){weaponAnimation.CrossFade("Reload");}
 	}
 	public virtual void Reload()
 	{
@@ -256,13 +256,13 @@ public class UbotWeapon : MonoBehaviour
 	}
 	public virtual void LoudSphere()
 	{
-		SoundParemeters sound = new SoundParemeters(transform, 1);
+		SoundParemeters soundParams = new SoundParemeters(transform, 1);
 		int soundLayer = 1 << 13;      	
 		// Only colliders on layer 13 are told about the noise, within loudRadius.
 		Collider[] hitColliders = Physics.OverlapSphere(transform.position, loudRadius, soundLayer);       
 		int i = 0; 				while (i < hitColliders.Length) 
 		{ 
-			hitColliders[i].SendMessage("HearSound", sound, SendMessageOptions.DontRequireReceiver);		 			
+			hitColliders[i].SendMessage("HearSound", soundParams, SendMessageOptions.DontRequireReceiver);		 			
 			i++; 		 
 		}
 	}      
@@ -270,23 +270,23 @@ public class UbotWeapon : MonoBehaviour
 	{
 		// This includes this object's own Transform and every child's, so every collider in the
 		// hierarchy is toggled.
-		Component[] all = transform.GetComponentsInChildren(typeof(Transform));
-		foreach(Component obj in all)
+		Component[] parts = transform.GetComponentsInChildren(typeof(Transform));
+		foreach(Component part in parts)
 		{
-			if (obj.GetComponent<Collider>())
+			if (part.GetComponent<Collider>())
 			{
-				obj.GetComponent<Collider>().enabled = false;
+				part.GetComponent<Collider>().enabled = false;
 			}
 		}
 	}
 	public virtual void TurnCollidersOn()
 	{
-		Component[] all = transform.GetComponentsInChildren(typeof(Transform));
-		foreach(Component obj in all)
+		Component[] parts = transform.GetComponentsInChildren(typeof(Transform));
+		foreach(Component part in parts)
 		{
-			if (obj.GetComponent<Collider>())
+			if (part.GetComponent<Collider>())
 			{
-				obj.GetComponent<Collider>().enabled = true;
+				part.GetComponent<Collider>().enabled = true;
 			}
 		}
 	}
