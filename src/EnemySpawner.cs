@@ -15,9 +15,9 @@ public class EnemySpawner : MonoBehaviour {
 
 	public virtual void Awake () {
 		levelControl = GameObject.Find("_global").GetComponent<LevelControl>();
-		MeshRenderer re = GetComponent<MeshRenderer>();
+		MeshRenderer marker = GetComponent<MeshRenderer>();
 		// The spawner mesh is only an editor marker and stays hidden in play.
-		re.enabled = false;
+		marker.enabled = false;
 		if (generationType == gType.Spec) {
 			generationTag = "Swat";
 		} else if (generationType == gType.Thug) {
@@ -41,21 +41,21 @@ public class EnemySpawner : MonoBehaviour {
 				generatable = Resources.Load(("Prefabs/Enemies/" + generationType + "/" + firstGeneration), typeof(GameObject)) as GameObject; 
 				Debug.LogWarning("Loading enemy from Resources. It's very drastic!");
 			}
-			GameObject enmy = Instantiate(generatable, transform.position, transform.rotation) as GameObject;
+			GameObject enemy = Instantiate(generatable, transform.position, transform.rotation);
 
 			if (dontSetToRespawn) {
 				// Flags the enemy so it is treated as placed in the editor rather than one to
 				// respawn.
-				enmy.GetComponent<MainDamageReciever> ().wasBornInEditor = true;
+				enemy.GetComponent<MainDamageReciever> ().wasBornInEditor = true;
 			}
 			
 			if (enemyStartsFrom == startAction.Wait) {
-				enmy.SendMessage("makeEnemyWait");
+				enemy.SendMessage("makeEnemyWait");
 			} else if (enemyStartsFrom == startAction.Run) {
-				enmy.SendMessage("makeEnemyRun");
+				enemy.SendMessage("makeEnemyRun");
 			}
 
-			return enmy.transform;
+			return enemy.transform;
 		} else {
 			// With firstGeneration set to None, nothing spawns and callers get null.
 			return null;

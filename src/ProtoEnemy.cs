@@ -425,7 +425,7 @@ public class ProtoEnemy : MonoBehaviour
 	{
 	}
 
-	public virtual void ThrowGrenade(float delay)
+	public virtual void ThrowGrenade(float speed)
 	{
 	}
 
