@@ -54,7 +54,7 @@ public class AmbushLumberjack : ArenaBot
 	public override void GetHit(Transform shooter)
 	{
 		// Ignores hits after death so the hit sound and timer reset do not run on a corpse.
-		if (Equals(mainDamageRec.dead, true))
+		if (mainDamageRec.dead)
 		{
 			return;
 		}
@@ -151,7 +151,7 @@ public class AmbushLumberjack : ArenaBot
 
 	public override System.Collections.IEnumerator FrontStab(Transform shooter)
 	{
-		if (!Equals(mainDamageRec.dead, true))
+		if (!mainDamageRec.dead)
 		{
 			LerpPosRotInv(shooter);
 			currentAction = Wait;
@@ -190,7 +190,7 @@ public class AmbushLumberjack : ArenaBot
 
 	public override void KillMain()
 	{
-		if (!Equals(mainDamageRec.dead, true))
+		if (!mainDamageRec.dead)
 		{
 			soundManager.DieSound();
 			currentAction = Wait;

@@ -76,7 +76,7 @@ public class AmbushMeleeGuy : ArenaBot
 	public override void KillMain()
 	{
 		// Death runs only once; a second kill on a dead bot does nothing.
-		if (!Equals(mainDamageRec.dead, true))
+		if (!mainDamageRec.dead)
 		{
 			soundManager.DieSound();
 			currentAction = Wait;

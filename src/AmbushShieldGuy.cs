@@ -74,7 +74,7 @@ public class AmbushShieldGuy : ArenaBot
 
 	public override void KillMain()
 	{
-		if (!Equals(mainDamageRec.dead, true))
+		if (!mainDamageRec.dead)
 		{
 			// A free shield copy is spawned at the carried shield's pose and removed after 50
 			// seconds; the carried one is hidden until MainRevive.

@@ -57,7 +57,7 @@ public class AmbushShootGuy : ArenaBot
 
 	public override void KillMain()
 	{
-		if (!Equals(mainDamageRec.dead, true))
+		if (!mainDamageRec.dead)
 		{
 			soundManager.DieSound();
 			currentAction = Wait;
