@@ -200,7 +200,7 @@ public class AmbushGenerator : MonoBehaviour {
 			}
 		}
 		// Spawns at spawners[randomSpawner], so that field must be set before calling.
-		GameObject enemy =  Instantiate(prefab,spawners[randomSpawner].position, spawners[randomSpawner].rotation) as GameObject;
+		GameObject enemy =  Instantiate(prefab,spawners[randomSpawner].position, spawners[randomSpawner].rotation);
 		return enemy.transform;
 	}
 

@@ -78,7 +78,7 @@ public class AmbushShieldGuy : ArenaBot
 		{
 			// A free shield copy is spawned at the carried shield's pose and removed after 50
 			// seconds; the carried one is hidden until MainRevive.
-			GameObject newShield = (GameObject) UnityEngine.Object.Instantiate(newShieldPref, shieldRef.transform.position, shieldRef.transform.rotation);
+			GameObject newShield = UnityEngine.Object.Instantiate(newShieldPref, shieldRef.transform.position, shieldRef.transform.rotation);
 			UnityEngine.Object.Destroy(newShield, 50f);
 			shieldRef.SetActive(false);
 			soundManager.DieSound();

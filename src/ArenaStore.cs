@@ -65,7 +65,7 @@ public class ArenaStore
 			Debug.LogWarning("Can't find terminal prefab");
 		}
 		// If the prefab is missing, only a warning is logged and Instantiate then receives null.
-		arenaTerminal = (GameObject)GameObject.Instantiate(arenaTerminal,Vector3.zero,Quaternion.identity);
+		arenaTerminal = GameObject.Instantiate(arenaTerminal,Vector3.zero,Quaternion.identity);
 		
 		weaponStore = arenaTerminal.transform.Find("WeaponStore");
 		ammoStore = arenaTerminal.transform.Find("AmmoStore");
@@ -356,7 +356,7 @@ public class ArenaStore
 		UpdateStats();
 		
 		GameObject toSpawn = (GameObject)Resources.Load(data[3],typeof(GameObject));			
-		GameObject instSupport = (GameObject)GameObject.Instantiate(toSpawn,ArenaWaveGenerator.supportSpawn.position,ArenaWaveGenerator.supportSpawn.rotation);
+		GameObject instSupport = GameObject.Instantiate(toSpawn,ArenaWaveGenerator.supportSpawn.position,ArenaWaveGenerator.supportSpawn.rotation);
 		
 		Transform[] allTr = arenaTerminal.GetComponentsInChildren<Transform>(true);
 		foreach(Transform tr in allTr)

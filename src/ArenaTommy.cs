@@ -32,14 +32,14 @@ public class ArenaTommy : ArenaBot
     {
         // Clips are optional; a missing one is skipped here, but AimWeapon and InAiming read its
         // name and need it assigned.
-        if ((bool)aimAnimation)
+        if (aimAnimation)
         {
             thisAnimation.AddClip(aimAnimation, aimAnimation.name);
             // Aim and shoot sit on separate layers, so the shoot clip (layer 6) plays over the aim
             // pose (layer 5).
             thisAnimation[aimAnimation.name].layer = 5;
         }
-        if ((bool)shootAnimation)
+        if (shootAnimation)
         {
             thisAnimation.AddClip(shootAnimation, shootAnimation.name);
             thisAnimation[shootAnimation.name].layer = 6;
@@ -132,7 +132,7 @@ public class ArenaTommy : ArenaBot
     {
         // The grenade prefab needs a ZilGrenade component; the throw is an impulse of 10 along
         // fireSpot's forward axis.
-        GameObject bullet = (GameObject)Instantiate(bulletPrefab, fireSpot.position, fireSpot.rotation);
+        GameObject bullet = Instantiate(bulletPrefab, fireSpot.position, fireSpot.rotation);
         ZilGrenade bulletScript = bullet.GetComponent<ZilGrenade>();
         bulletScript.MakeActive();
         bulletScript.Throw(fireSpot.forward * 10f);

@@ -489,7 +489,7 @@ public class ArenaTurret : MonoBehaviour
 		var source = damage.shootSource;
 		if (source.tag != transform.root.tag)
 		{
-			GameObject partEffect = (GameObject)Instantiate (sparks, damage.hitPoint, Quaternion.identity);
+			GameObject partEffect = Instantiate (sparks, damage.hitPoint, Quaternion.identity);
 			Destroy (partEffect, 1f);
 			
 			// The float damage is truncated toward zero after subtracting, so 10 damage takes 200
@@ -525,7 +525,7 @@ public class ArenaTurret : MonoBehaviour
 
 	public void Kill ()
 	{
-		GameObject explodEffect = (GameObject)Instantiate (explosion, transform.position, Quaternion.identity);
+		GameObject explodEffect = Instantiate (explosion, transform.position, Quaternion.identity);
 		Destroy (explodEffect, 1f);
 		// The object is deactivated at once so it stops updating; it is destroyed after 10 s.
 		gameObject.SetActive(false);

@@ -254,7 +254,7 @@ using UnityEngine;
 			}
 		}
 		
-		GameObject newEnemy =(GameObject)Object.Instantiate(obj, spawners[randomSpawner].position, spawners[randomSpawner].rotation) as GameObject;
+		GameObject newEnemy =Object.Instantiate(obj, spawners[randomSpawner].position, spawners[randomSpawner].rotation);
 		return newEnemy.transform;
 	}
 	public virtual void NextSpawnerId()

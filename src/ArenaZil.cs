@@ -30,12 +30,12 @@ public class ArenaZil : ArenaBot
 
     public override void LegacyAwake()
     {
-        if ((bool)shootAnimation)
+        if (shootAnimation)
         {
             thisAnimation.AddClip(shootAnimation, shootAnimation.name);
             thisAnimation[shootAnimation.name].layer = 6;
         }
-        if ((bool)punchAnimation)
+        if (punchAnimation)
         {
             thisAnimation.AddClip(punchAnimation, punchAnimation.name);
             // Punch sits on layer 7, above the shoot clip on 6, so it overrides a throw in
@@ -164,7 +164,7 @@ public class ArenaZil : ArenaBot
         {
             mainDamageRec.Kill();
         }
-        GameObject bullet = (GameObject)Instantiate(bulletPrefab, fireSpot.position, fireSpot.rotation);
+        GameObject bullet = Instantiate(bulletPrefab, fireSpot.position, fireSpot.rotation);
         ArenaZilGrenade bulletScript = bullet.GetComponent<ArenaZilGrenade>();
         bulletScript.MakeActive();
         // Thrown softer than the other bot's grenade: impulse 7 instead of 10.

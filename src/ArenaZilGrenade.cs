@@ -52,7 +52,7 @@ public class ArenaZilGrenade : MonoBehaviour
         lightObj.gameObject.SetActive(true);
         // The flash lasts 0.1 s; the object is destroyed 2 s later, so LightOff runs first.
         Invoke("LightOff", 0.1f);
-        GameObject explosion = (GameObject)Instantiate(explosionParticles, transform.position, Quaternion.identity);
+        GameObject explosion = Instantiate(explosionParticles, transform.position, Quaternion.identity);
         Destroy(explosion, 2f);
         Collider[] colliderArray = Physics.OverlapSphere(transform.position, explosionRadius, layer);
         float distance;

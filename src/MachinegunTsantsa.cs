@@ -176,7 +176,7 @@ public class MachinegunTsantsa : MonoBehaviour
                 }
                 else
                 {
-                    var sparksObj = ((GameObject)(Instantiate(sparks, hit.point, Quaternion.identity)));
+                    var sparksObj = Instantiate(sparks, hit.point, Quaternion.identity);
                     Destroy(sparksObj, 1);
                 }
             }

@@ -332,7 +332,7 @@ public void StoneLOFF() {
 public void BarrelON() {
 	// A fresh barrel is spawned at the held prop. It is kinematic and parented to the prop's
 	// parent, so it follows the hand until ThrowBarrel releases it.
-	newBarrel = (GameObject)Instantiate(barrelPrefab, barrel.transform.position, Quaternion.identity);
+	newBarrel = Instantiate(barrelPrefab, barrel.transform.position, Quaternion.identity);
 	MickeyBarrels newBarrelScript = newBarrel.GetComponent<MickeyBarrels>();
 	newBarrelScript.mickey = transform;
 	newBarrelScript.mickeyDamg = mainDamageRec;
@@ -348,7 +348,7 @@ public void BarrelOFF() {
 }
 
 public void ThrowLeftStone() {
-	GameObject thrownStone = (GameObject)Instantiate(stonePrefab, leftStone.transform.position, Quaternion.identity );
+	GameObject thrownStone = Instantiate(stonePrefab, leftStone.transform.position, Quaternion.identity );
 	var magnitudeOfForce = Vector3.Distance(playerObject.position, transform.position);
 	
 	// The aim point is lowered by 20% of the distance to the player, which aims the throw higher.
@@ -366,7 +366,7 @@ public void ThrowRightStone() {
 	var stoneDir =  Vector3.Normalize(playerObject.position - (rightStone.transform.position + 
 		new Vector3(0 , magnitudeOfForce*-0.20f , 0)));
 		
-	GameObject thrownStone = (GameObject)Instantiate(stonePrefab, rightStone.transform.position, Quaternion.identity );
+	GameObject thrownStone = Instantiate(stonePrefab, rightStone.transform.position, Quaternion.identity );
 	thrownStone.GetComponent<Rigidbody>().AddForce(stoneDir * 20, ForceMode.Impulse);
 }
 

@@ -41,7 +41,7 @@ if (Vector3.Distance(player.position, transform.position) < 2) {
 	if (playerDamg.health < 22){
 		playerDamg.Kill();
 	}
-	var part1 = (GameObject)Instantiate(particles, transform.position, Quaternion.identity);
+	var part1 = Instantiate(particles, transform.position, Quaternion.identity);
 	Destroy(part1, 3);
 	Destroy(gameObject);
 	// Destroy is deferred, so the barrel is spent now: a collision in this physics step must not
@@ -64,7 +64,7 @@ if (barActive==false){
 		Destroy(barrelAudio.gameObject, 2);
 	}
 	// The barrel bursts on any collision, even when the player is out of range.
-	var part1 = (GameObject)Instantiate(particles, transform.position, Quaternion.identity);
+	var part1 = Instantiate(particles, transform.position, Quaternion.identity);
 	Destroy(part1, 3);
 	Destroy(gameObject);
 	barActive = false;
@@ -78,7 +78,7 @@ public void GetDamage (DamageParams damage) {
 	if (damaged == true) {
 	}
 	else {
-	var sparking = (GameObject)Instantiate(sparks, transform.position + new Vector3(0 , 0.5f , 0), Quaternion.identity);	
+	var sparking = Instantiate(sparks, transform.position + new Vector3(0 , 0.5f , 0), Quaternion.identity);	
 	Destroy(sparking, 1f);
 	barrelHealth -=1;
 	
@@ -86,7 +86,7 @@ public void GetDamage (DamageParams damage) {
 		damaged = true;
 		barActive = false;
 		
-		var part = (GameObject)Instantiate(particles, transform.position, Quaternion.identity);
+		var part = Instantiate(particles, transform.position, Quaternion.identity);
 		barrelAudio.gameObject.transform.parent = null;
 		barrelAudio.Play();	
 		Destroy(barrelAudio.gameObject, 2);

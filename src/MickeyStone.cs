@@ -25,7 +25,7 @@ public void FixedUpdate () {
 		if (playerDamg.health < 7){
 			playerDamg.Kill();
 		}
-		var part = (GameObject)Instantiate(particles, transform.position, Quaternion.identity);
+		var part = Instantiate(particles, transform.position, Quaternion.identity);
 		Destroy(part, 3);
 		Destroy(gameObject);
 	}

@@ -222,14 +222,14 @@ public partial class Zil : MonoBehaviour
 	/// fireSpot.forward.
 	/// </summary>
 	public void MakeSingleShot() {
-		GameObject newB = (GameObject)Instantiate(bulletPrefab, fireSpot.position, fireSpot.rotation);
+		GameObject newB = Instantiate(bulletPrefab, fireSpot.position, fireSpot.rotation);
 		ZilGrenade newG = newB.GetComponent<ZilGrenade>();
 		newG.MakeActive();
 		newG.Throw(fireSpot.forward * 10);
 	}
 
 	public void SecondShot() {
-		GameObject newBullet = (GameObject)Instantiate(bulletPrefab, fireSpot.position, fireSpot.rotation);
+		GameObject newBullet = Instantiate(bulletPrefab, fireSpot.position, fireSpot.rotation);
 		ZilGrenade newGrenade = newBullet.GetComponent<ZilGrenade>();
 		newGrenade.MakeActive();
 		newGrenade.Throw(fireSpot.forward * 15);
@@ -253,7 +253,7 @@ public partial class Zil : MonoBehaviour
 	}
 
 	public void GenerateBlood() {
-		GameObject splash = (GameObject)Instantiate(bloodSplash, transform.position + new Vector3(0, 1.2f, 0), Quaternion.identity);
+		GameObject splash = Instantiate(bloodSplash, transform.position + new Vector3(0, 1.2f, 0), Quaternion.identity);
 		Destroy(splash, 1);
 	}
 	
@@ -268,7 +268,7 @@ public partial class Zil : MonoBehaviour
 	/// Each stab leaves a grenade drop that is removed after 10 seconds.
 	/// </summary>
 	public void GetStabbed() {
-		GameObject newDrop = (GameObject)Instantiate(grenadeDrop, thisTransform.position, Quaternion.identity);
+		GameObject newDrop = Instantiate(grenadeDrop, thisTransform.position, Quaternion.identity);
 		Destroy(newDrop, 10);
 		ani.CrossFade("ZilStabReaction", 0.2f);
 		lastActionTimer.Reset();

@@ -55,7 +55,7 @@ public class ZilGrenade : MonoBehaviour
         audSrc.Play();
         lightObj.gameObject.SetActive(true);
         Invoke("LightOff", 0.1f);
-        GameObject explosion = (GameObject)Instantiate(explosionParticles, transform.position, Quaternion.identity);
+        GameObject explosion = Instantiate(explosionParticles, transform.position, Quaternion.identity);
         Destroy(explosion, 2f);
         Collider[] colliderArray = Physics.OverlapSphere(transform.position, explosionRadius, layer);
         float distance;
