@@ -143,8 +143,7 @@ public class AmbushGenerator : MonoBehaviour {
 	public virtual void PlaceNewEnemyFromList () 
 	{
 		LevelControl.enemiesWaitingForRespawn --;
-		var tmp =  spawnList[nextSpawnId];
-		spawnPathCode =  tmp;
+		spawnPathCode =  spawnList[nextSpawnId];
 		nextSpawnId++;
 		//Searching for the same enemy that can be respawned
 		var counter =  0;

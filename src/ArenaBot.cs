@@ -189,8 +189,6 @@ public class ArenaBot : ProtoEnemy {
 	// WalkAnimationController
 	public override void WalkAnimationController () {
 		horizontalVelocity = navAgent.velocity;
-		float _angle = Vector3.Angle(horizontalVelocity, transform.forward);
-		float _angle1 = Vector3.Angle(horizontalVelocity, transform.right);
 		// The 0.1 margin keeps the bot walking just above walkSpeed. With walkSpeed 1 and runSpeed
 		// 4, moving at 2 gives a run weight of 0.5 and a run playback speed of 0.5 ×
 		// animationSpeedcorrection.

@@ -120,16 +120,14 @@ public class ArenaStore
 	/// </summary>
 	public static void TranslateAllMenus()
 	{
-		Text onLevel;
 		Text[] allTexts = arenaTerminal.GetComponentsInChildren<Text>(true);
 		foreach(Text txt in allTexts)
 		{
-			onLevel = txt;
-			string prewText = onLevel.text;
+			string prewText = txt.text;
 			string translated = GetTranslate.ByCode(prewText);
 			if(translated != null)
 			{	
-				onLevel.text = translated;
+				txt.text = translated;
 			}
 			else
 			{

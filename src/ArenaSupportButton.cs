@@ -38,8 +38,7 @@ public class ArenaSupportButton : MonoBehaviour
 		// required level, 2 price, 4 sprite path; id picks the line.
 		TextAsset itemsData = (TextAsset)Resources.Load(@"Settings/ArenaSupport", typeof(TextAsset));				
 		string[] supportsArr = itemsData.text.Split('\n');
-		var currentId = id;
-		var supportData = supportsArr[currentId].Split(':');
+		var supportData = supportsArr[id].Split(':');
 
 		icon = (Sprite)Resources.Load(supportData[4], typeof(Sprite));
 		supportIcon.sprite = icon;

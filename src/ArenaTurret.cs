@@ -452,8 +452,7 @@ public class ArenaTurret : MonoBehaviour
 	{
 		var sndParams = new SoundParemeters (transform, 1);
 		
-		int onlyMonsterLayers = 8192;
-		var hitColliders = Physics.OverlapSphere(transform.position, loudRadius, onlyMonsterLayers);
+		var hitColliders = Physics.OverlapSphere(transform.position, loudRadius, onlyBots);
 		for(var i = 0; i < hitColliders.Length; i++)
 		{
 			hitColliders[i].SendMessage("HearSound", sndParams, SendMessageOptions.DontRequireReceiver);

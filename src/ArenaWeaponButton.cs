@@ -38,8 +38,7 @@ public class ArenaWeaponButton : MonoBehaviour
 		// path.
 		TextAsset itemsData = (TextAsset)Resources.Load(@"Settings/ArenaWeapon", typeof(TextAsset));				
 		string[] weaponsArr = itemsData.text.Split('\n');
-		var currentId = id;
-		var weaponData = weaponsArr[currentId].Split(':');
+		var weaponData = weaponsArr[id].Split(':');
 
 		icon = (Sprite)Resources.Load(weaponData[4], typeof(Sprite));
 		weaponIcon.sprite = icon;
@@ -85,7 +84,6 @@ public class ArenaWeaponButton : MonoBehaviour
 	/// </summary>
 	public void Refresh()
 	{				
-		var boughtState = true;
 		if (Exp.currentLvl < lvl)
 		{
 			butt.interactable = false;
@@ -96,8 +94,7 @@ public class ArenaWeaponButton : MonoBehaviour
 			butt.interactable = true;
 			lvlPic.color = Color.white;
 		}
-		// Compared with a true local, so this is simply "already bought".
-		if(ArenaStore.IsWeaponBought(id) == boughtState)
+		if(ArenaStore.IsWeaponBought(id))
 		{
 			weaponPriceText.text = GetTranslate.ByCode("WEAPONOPENED");
 			butt.interactable = true;

@@ -57,11 +57,10 @@ public class ArenaZilGrenade : MonoBehaviour
         Collider[] colliderArray = Physics.OverlapSphere(transform.position, explosionRadius, layer);
         float distance;
         float hitPower;
-        Collider[] arr = colliderArray;
         int i = 0;
-        while (i < arr.Length)
+        while (i < colliderArray.Length)
         {
-            Collider collider = arr[i];
+            Collider collider = colliderArray[i];
             // Measured to the collider's pivot; a collider at the blast centre gives distance 0
             // and infinite values.
             distance = Vector3.Distance(collider.transform.position, transform.position);

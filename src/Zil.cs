@@ -102,9 +102,6 @@ public partial class Zil : MonoBehaviour
 	}
 
 	public void FreeAni() {
-		// velAngle is computed but not read anywhere in this method.
-		float velAngle = Vector3.Angle(horizontalVelocity, transform.forward);
-		
 		if(horizontalVelocity.magnitude > 0.1f)
 		{
 			// Walk playback speed scales with actual speed, e.g. 2 units/s at walkSpeed 1 plays

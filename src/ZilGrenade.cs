@@ -59,11 +59,10 @@ public class ZilGrenade : MonoBehaviour
         Destroy(explosion, 2f);
         Collider[] colliderArray = Physics.OverlapSphere(transform.position, explosionRadius, layer);
         float distance;
-        Collider[] arr = colliderArray;
         int i = 0;
-        while (i < arr.Length)
+        while (i < colliderArray.Length)
         {
-            Collider collider = arr[i];
+            Collider collider = colliderArray[i];
             // Distance is from the collider's transform, not its surface; at 0 the divisions below
             // give infinity.
             distance = Vector3.Distance(collider.transform.position, transform.position);
