@@ -146,7 +146,7 @@ public class AmbushGenerator : MonoBehaviour {
 		spawnPathCode =  spawnList[nextSpawnId];
 		nextSpawnId++;
 		//Searching for the same enemy that can be respawned
-		var counter =  0;
+		var respawnId =  0;
 		var found =  false;
 		// The enemy uses the current spawner, and the index then advances round-robin for the next
 		// spawn.
@@ -157,9 +157,9 @@ public class AmbushGenerator : MonoBehaviour {
 			damRec =  levelControl.enemiesOnSector[i].GetComponent<MainDamageReciever>();
 			if ( damRec.readyToRespawn)
 			{
-				// counter holds the last ready slot even without a path match, so that corpse is
+				// respawnId holds the last ready slot even without a path match, so that corpse is
 				// the one replaced below.
-				counter =  i;
+				respawnId =  i;
 				// Check if we found same enemy in the respawn codes
 				if ( damRec.respawnPath ==  spawnPathCode)
 				{
@@ -171,17 +171,17 @@ public class AmbushGenerator : MonoBehaviour {
 		//if (respawning enemy is found) respawn means reset pos, animation and so on
 		if ( found)
 		{
-			levelControl.enemiesOnSector[counter].position =  spawners[randomSpawner].position;
-			levelControl.enemiesOnSector[counter].rotation =  spawners[randomSpawner].rotation;
-			levelControl.enemiesOnSector[counter].SendMessage("MainRevive");
+			levelControl.enemiesOnSector[respawnId].position =  spawners[randomSpawner].position;
+			levelControl.enemiesOnSector[respawnId].rotation =  spawners[randomSpawner].rotation;
+			levelControl.enemiesOnSector[respawnId].SendMessage("MainRevive");
 		}
 		else // if (no irispawnable enemy are found), spawning a new one on his place.
 		{
 			// If the prefab is missing, this stores null in the slot, which later loops then
 			// dereference.
 			var enemy =  GenerateNewEnemy(spawnPathCode);
-			Destroy(levelControl.enemiesOnSector[counter].gameObject);
-			levelControl.enemiesOnSector[counter] =  enemy;
+			Destroy(levelControl.enemiesOnSector[respawnId].gameObject);
+			levelControl.enemiesOnSector[respawnId] =  enemy;
 		}
 	}
 
@@ -205,17 +205,17 @@ public class AmbushGenerator : MonoBehaviour {
 
 	public virtual bool AllEnemiesAreDead () 
 	{
-		var flag =  true;
+		var allDead =  true;
 		for ( var i =  0; i < levelControl.enemiesOnSector.Length; i++)
 		{
 			damRec =  levelControl.enemiesOnSector[i].GetComponent<MainDamageReciever>();
 			if ( !damRec.dead)
 			{
-				flag =  false;
+				allDead =  false;
 				break;
 			}
 		}
-		return flag;
+		return allDead;
 	}
 
 	public virtual void NextSpawnerId () 

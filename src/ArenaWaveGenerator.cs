@@ -241,20 +241,20 @@ using UnityEngine;
 	}
 	public virtual Transform GenerateNewEnemy(string type)
 	{
-		GameObject obj = ObjectPools.GetEnemyByType(type);
+		GameObject prefab = ObjectPools.GetEnemyByType(type);
 		
-		if (!obj)
+		if (!prefab)
 		{
-			obj = (GameObject) Resources.Load("Prefabs/Enemies/"+type, typeof(GameObject));
+			prefab = (GameObject) Resources.Load("Prefabs/Enemies/"+type, typeof(GameObject));
 			Debug.LogWarning("Loading enemy from Resources. It's very drastic!");
-			if (!obj)
+			if (!prefab)
 			{
 				Debug.LogWarning("Can't spawn enemy. Check spawn list");
 				return null;
 			}
 		}
 		
-		GameObject newEnemy =Object.Instantiate(obj, spawners[randomSpawner].position, spawners[randomSpawner].rotation);
+		GameObject newEnemy =Object.Instantiate(prefab, spawners[randomSpawner].position, spawners[randomSpawner].rotation);
 		return newEnemy.transform;
 	}
 	public virtual void NextSpawnerId()

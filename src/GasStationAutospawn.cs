@@ -150,7 +150,7 @@ public void PlaceNewEnemyFromList() {
 	spawnPathCode = path;
 	nextSpawnId++;
 	
-	int nomerIkonki = 0;
+	int respawnId = 0;
 	bool foundPosition = false;
 	
 	// Spawners are used in order (round robin) rather than at random.
@@ -163,7 +163,7 @@ public void PlaceNewEnemyFromList() {
 			
 			// The slot reused is a matching dead enemy, or else the last one ready to respawn, or
 			// else index 0.
-			nomerIkonki = i;
+			respawnId = i;
 			if (damRec.respawnPath == path) {
 				foundPosition = true;
 				break;
@@ -174,19 +174,19 @@ public void PlaceNewEnemyFromList() {
 	if (foundPosition == true) {//way panther
 	
 		// A matching body is revived in place, which avoids creating a new object.
-		levelControl.enemiesOnSector[nomerIkonki].position = spawners[randomSpawner].position;
-		levelControl.enemiesOnSector[nomerIkonki].rotation = spawners[randomSpawner].rotation;
+		levelControl.enemiesOnSector[respawnId].position = spawners[randomSpawner].position;
+		levelControl.enemiesOnSector[respawnId].rotation = spawners[randomSpawner].rotation;
 		
-		levelControl.enemiesOnSector[nomerIkonki].SendMessage("MainRevive");
-		levelControl.enemiesOnSector[nomerIkonki].SendMessage("makeEnemyRun");
+		levelControl.enemiesOnSector[respawnId].SendMessage("MainRevive");
+		levelControl.enemiesOnSector[respawnId].SendMessage("makeEnemyRun");
 		
 	}else{//way tee-34
 	
 		Transform newguy = GenerateNewEnemy(path);
 		// The old slot object is destroyed, and the new one, which is null if loading failed,
 		// takes its place.
-		Destroy(levelControl.enemiesOnSector[nomerIkonki].gameObject);
-		levelControl.enemiesOnSector[nomerIkonki] = newguy;
+		Destroy(levelControl.enemiesOnSector[respawnId].gameObject);
+		levelControl.enemiesOnSector[respawnId] = newguy;
 		
 		newguy.SendMessage("makeEnemyRun");
 
@@ -197,33 +197,33 @@ public void PlaceNewEnemyFromList() {
 public Transform GenerateNewEnemy(string type) {
 	
 	// The pool is tried first, with Resources as the slower fallback.
-	GameObject pagePrefab = ObjectPools.GetEnemyByType(type);
-	if(!pagePrefab) {
-		pagePrefab = Resources.Load<GameObject>("Prefabs/Enemies/" + type);
+	GameObject prefab = ObjectPools.GetEnemyByType(type);
+	if(!prefab) {
+		prefab = Resources.Load<GameObject>("Prefabs/Enemies/" + type);
 		
 		Debug.LogWarning("Loading enemy from Resources. It's very drastic!");
-		if (!pagePrefab){
+		if (!prefab){
 			Debug.LogWarning("Can't spawn enemy. Check spawn list");
 			return null;
 		}
 	}
 	
-	GameObject page = Instantiate(pagePrefab, spawners[randomSpawner].position, spawners[randomSpawner].rotation);
-	return page.transform;
+	GameObject enemy = Instantiate(prefab, spawners[randomSpawner].position, spawners[randomSpawner].rotation);
+	return enemy.transform;
 }
 
 public bool AllEnemiesAreDead () {
-	bool dedRez = true; 
+	bool allDead = true; 
 	
 	for (int i=0;i<levelControl.enemiesOnSector.Length;i++) {
 		damRec = levelControl.enemiesOnSector[i].GetComponent<MainDamageReciever>();
 		if(!damRec.dead) {
-			dedRez = false;
+			allDead = false;
 			break;
 		}
 	}
 	
-	return dedRez;
+	return allDead;
 }
 
 public void NextSpawnerId () {

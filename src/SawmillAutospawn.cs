@@ -155,7 +155,7 @@ public void PlaceNewEnemyFromList() {
     spawnPathCode = path;
     nextSpawnId++;
     
-    int nomerIkonki = 0;
+    int respawnId = 0;
     bool foundPosition = false;
     
     // A spawner is chosen at random each time, and repeats are possible.
@@ -165,7 +165,7 @@ public void PlaceNewEnemyFromList() {
         damRec = levelControl.enemiesOnSector[i].GetComponent<MainDamageReciever>();
         if (damRec.readyToRespawn == true) {
             
-            nomerIkonki = i;
+            respawnId = i;
             if (damRec.respawnPath == path) {
                 foundPosition = true;
                 break;
@@ -175,11 +175,11 @@ public void PlaceNewEnemyFromList() {
     
     if (foundPosition == true) {//way panther
     
-        levelControl.enemiesOnSector[nomerIkonki].position = spawners[randomSpawner].position;
-        levelControl.enemiesOnSector[nomerIkonki].rotation = spawners[randomSpawner].rotation;
+        levelControl.enemiesOnSector[respawnId].position = spawners[randomSpawner].position;
+        levelControl.enemiesOnSector[respawnId].rotation = spawners[randomSpawner].rotation;
         
-        levelControl.enemiesOnSector[nomerIkonki].SendMessage("MainRevive");
-        levelControl.enemiesOnSector[nomerIkonki].SendMessage("makeEnemyRun");
+        levelControl.enemiesOnSector[respawnId].SendMessage("MainRevive");
+        levelControl.enemiesOnSector[respawnId].SendMessage("makeEnemyRun");
         
     }else{//way tee-34
     
@@ -190,8 +190,8 @@ public void PlaceNewEnemyFromList() {
 		//404 PATCH
 		newguy.SendMessage("makeEnemyRun");
 		
-		Destroy(levelControl.enemiesOnSector[nomerIkonki].gameObject);
-		levelControl.enemiesOnSector[nomerIkonki] = newguy;
+		Destroy(levelControl.enemiesOnSector[respawnId].gameObject);
+		levelControl.enemiesOnSector[respawnId] = newguy;
 
     }
     
@@ -199,33 +199,33 @@ public void PlaceNewEnemyFromList() {
 
 public Transform GenerateNewEnemy(string type) {
 	
-	GameObject pagePrefab = ObjectPools.GetEnemyByType(type);
-	if(!pagePrefab) {
-		pagePrefab = Resources.Load<GameObject>("Prefabs/Enemies/" + type);
+	GameObject prefab = ObjectPools.GetEnemyByType(type);
+	if(!prefab) {
+		prefab = Resources.Load<GameObject>("Prefabs/Enemies/" + type);
 		
 		Debug.LogWarning("Loading enemy from Resources. It's very drastic!");
-		if (!pagePrefab){
+		if (!prefab){
 			Debug.LogWarning("Can't spawn enemy. Check spawn list");
 			return null;
 		}
 	}
 	
-	GameObject page = Instantiate(pagePrefab, spawners[randomSpawner].position, spawners[randomSpawner].rotation);
+	GameObject enemy = Instantiate(prefab, spawners[randomSpawner].position, spawners[randomSpawner].rotation);
 	
-	return page.transform;
+	return enemy.transform;
 }
 
 public bool AllEnemiesAreDead () {
-    bool dedRez = true; 
+    bool allDead = true; 
     
     for (int i=0;i<levelControl.enemiesOnSector.Length;i++) {
         damRec = levelControl.enemiesOnSector[i].GetComponent<MainDamageReciever>();
         if(!damRec.dead) {
-            dedRez = false;
+            allDead = false;
             break;
         }
     }
     
-    return dedRez;
+    return allDead;
 }
 }
