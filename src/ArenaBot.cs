@@ -439,13 +439,13 @@ public class ArenaBot : ProtoEnemy {
 	// Rotate to target
 	public override bool RotateToTarget () {
 		if (targetObject) {
-			Quaternion _quaternion = new Quaternion();
+			Quaternion targetRotation = new Quaternion();
 			// Only the yaw is kept, so the bot stays upright. Time.deltaTime × 5 is the per-frame
 			// slerp fraction.
-			_quaternion.SetLookRotation(targetObject.position - transform.position);
-			_quaternion = Quaternion.Slerp(transform.rotation, _quaternion, Time.deltaTime * 5);
+			targetRotation.SetLookRotation(targetObject.position - transform.position);
+			targetRotation = Quaternion.Slerp(transform.rotation, targetRotation, Time.deltaTime * 5);
 			Quaternion _rotation = transform.rotation;
-			_rotation.eulerAngles = new Vector3(_rotation.eulerAngles.x, _quaternion.eulerAngles.y, _rotation.eulerAngles.z);
+			_rotation.eulerAngles = new Vector3(_rotation.eulerAngles.x, targetRotation.eulerAngles.y, _rotation.eulerAngles.z);
 			transform.rotation = _rotation;
 		}
 		return false;
@@ -464,8 +464,8 @@ public class ArenaBot : ProtoEnemy {
 
 	// Turn off colliders
 	public override void TurnCollidersOff () {
-		Component[] _transform = transform.GetComponentsInChildren(typeof(Transform));
-		foreach (Transform tr in _transform) {
+		Component[] children = transform.GetComponentsInChildren(typeof(Transform));
+		foreach (Transform tr in children) {
 			if (tr.GetComponent<Collider>() != null) {
 				tr.GetComponent<Collider>().enabled = false;
 			}
@@ -474,8 +474,8 @@ public class ArenaBot : ProtoEnemy {
 
 	// Turn colliders on
 	public override void TurnCollidersOn () {
-		Component[] _transform = transform.GetComponentsInChildren(typeof(Transform));
-		foreach (Transform tr in _transform) {
+		Component[] children = transform.GetComponentsInChildren(typeof(Transform));
+		foreach (Transform tr in children) {
 			if (tr.GetComponent<Collider>() != null) {
 				tr.GetComponent<Collider>().enabled = true;
 			}

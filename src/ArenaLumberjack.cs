@@ -152,10 +152,10 @@ public class ArenaLumberjack : ArenaBot
             navAgent.Stop();
         }
         damageDone = false;
-        int rnd = UnityEngine.Random.Range(0, attackAnimations.Length);
+        int index = UnityEngine.Random.Range(0, attackAnimations.Length);
         //Звук удара
         soundManager.MeleeGuyAttack(0);
-        thisAnimation.CrossFade(this.attackAnimations[rnd].name, 0.1f);
+        thisAnimation.CrossFade(this.attackAnimations[index].name, 0.1f);
         currentAction = MakingSimpleAttack;
         lastActionTimer.Reset();
     }

@@ -149,13 +149,13 @@ public class ArenaPistolGuy : ArenaBot
     {
         // Hits layers 8, 9 and 11. A layer-9 hit is skipped below, so walls stop a ray without
         // taking damage.
-        int layer = 1 << 11 | 1 << 9 | 1 << 8;
+        int layerMask = 1 << 11 | 1 << 9 | 1 << 8;
         Quaternion forwardDir = Quaternion.LookRotation(aimDirection);
         // Rays start 1.6 units above the bot's origin, rotated with the bot. The zero offset in
         // the next line adds nothing.
         Vector3 pos = thisTransform.rotation * new Vector3(0f, 1.6f, 0f) + thisTransform.position;
         Vector3 finalPos = forwardDir * new Vector3(0f, 0f, 0f) + pos;
-        RaycastHit tempHit = new RaycastHit();
+        RaycastHit hit = new RaycastHit();
         // Random spread of up to ±disaccuracy on each local axis, added to the aim vector. Since
         // aimDirection is not normalized, the spread matters less against farther targets.
         directions[0] = thisTransform.TransformDirection(new Vector3(UnityEngine.Random.Range(-disaccuracy, disaccuracy), UnityEngine.Random.Range(-disaccuracy, disaccuracy), 1f));
@@ -163,14 +163,14 @@ public class ArenaPistolGuy : ArenaBot
         TurnCollidersOff();
         for (int i = 0; i < directions.Length; i++)
         {
-            if (Physics.Raycast(finalPos, aimDirection + directions[i], out tempHit, 30, layer))
+            if (Physics.Raycast(finalPos, aimDirection + directions[i], out hit, 30, layerMask))
             {
-                if (tempHit.collider.gameObject.layer == 9)
+                if (hit.collider.gameObject.layer == 9)
                 {
                     continue;
                 }
-                DamageParams dmg = new DamageParams(thisTransform, tempHit.point, 20, damage);
-                tempHit.collider.SendMessage("GetDamage", dmg, SendMessageOptions.DontRequireReceiver);
+                DamageParams dmg = new DamageParams(thisTransform, hit.point, 20, damage);
+                hit.collider.SendMessage("GetDamage", dmg, SendMessageOptions.DontRequireReceiver);
             }
         }
         TurnCollidersOn();
@@ -188,9 +188,9 @@ public class ArenaPistolGuy : ArenaBot
         CancelInvoke();
         flash.enabled = true;
         int rnd = UnityEngine.Random.Range(0, 360);
-        Vector3 temp = muzzle.localEulerAngles;
-        temp.z = rnd;
-        muzzle.localEulerAngles = temp;
+        Vector3 euler = muzzle.localEulerAngles;
+        euler.z = rnd;
+        muzzle.localEulerAngles = euler;
         muzzleRenderer.enabled = true;
         Invoke("TurnLightOff", 0.05f);
     }

@@ -165,11 +165,11 @@ public class ArenaShotgunGuy : ArenaBot
 		// up the interval by then.
 		if (bulletsLeft > 0)
 		{
-	        int layer = 1 << 11 | 1 << 9 | 1 << 8;
+	        int layerMask = 1 << 11 | 1 << 9 | 1 << 8;
 	        Quaternion forwardDir = Quaternion.LookRotation(aimDirection);
 	        Vector3 pos = thisTransform.rotation * new Vector3(0f, 1.6f, 0f) + thisTransform.position;
 	        Vector3 finalPos = forwardDir * new Vector3(0f, 0f, 0f) + pos;
-	        RaycastHit tempHit = new RaycastHit();
+	        RaycastHit hit = new RaycastHit();
 	        directions[0] = thisTransform.TransformDirection(new Vector3(UnityEngine.Random.Range(-disaccuracy, disaccuracy), UnityEngine.Random.Range(-disaccuracy, disaccuracy), 1f));
 	        TurnCollidersOff();
 	        if (directions.Length > 1)
@@ -190,14 +190,14 @@ public class ArenaShotgunGuy : ArenaBot
 			}
 	        for (int i = 0; i < directions.Length; i++)
 	        {
-	            if (Physics.Raycast(finalPos, aimDirection + directions[i], out tempHit, 30, layer))
+	            if (Physics.Raycast(finalPos, aimDirection + directions[i], out hit, 30, layerMask))
 	            {
-	                if (tempHit.collider.gameObject.layer == 9)
+	                if (hit.collider.gameObject.layer == 9)
 	                {
 	                    continue;
 	                }
-	                DamageParams dmg = new DamageParams(thisTransform, tempHit.point, 20, damage);
-	                tempHit.collider.SendMessage("GetDamage", dmg, SendMessageOptions.DontRequireReceiver);
+	                DamageParams dmg = new DamageParams(thisTransform, hit.point, 20, damage);
+	                hit.collider.SendMessage("GetDamage", dmg, SendMessageOptions.DontRequireReceiver);
 	            }
 	        }
 	        TurnCollidersOn();
@@ -248,9 +248,9 @@ public class ArenaShotgunGuy : ArenaBot
         CancelInvoke();
         flash.enabled = true;
         int rnd = UnityEngine.Random.Range(0, 360);
-        Vector3 temp = muzzle.localEulerAngles;
-        temp.z = rnd;
-        muzzle.localEulerAngles = temp;
+        Vector3 euler = muzzle.localEulerAngles;
+        euler.z = rnd;
+        muzzle.localEulerAngles = euler;
         muzzleRenderer.enabled = true;
         Invoke("TurnLightOff", 0.05f);
     }

@@ -123,15 +123,15 @@ public class ArenaStore
 		Text[] allTexts = arenaTerminal.GetComponentsInChildren<Text>(true);
 		foreach(Text txt in allTexts)
 		{
-			string prewText = txt.text;
-			string translated = GetTranslate.ByCode(prewText);
+			string code = txt.text;
+			string translated = GetTranslate.ByCode(code);
 			if(translated != null)
 			{	
 				txt.text = translated;
 			}
 			else
 			{
-				System.Console.WriteLine(prewText + " not found in translation");
+				System.Console.WriteLine(code + " not found in translation");
 			}
 		}
 	}

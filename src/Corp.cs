@@ -557,9 +557,9 @@ using UnityEngine;
         /// </summary>
         public virtual void SetDamage()
         {
-            DamageParams damage = new DamageParams(playerObject, transform.position, 0,
+            DamageParams damageParams = new DamageParams(playerObject, transform.position, 0,
                 mainDamageRec.defaultHealth * 0.2f);
-            mainDamageRec.GetDamage(damage);
+            mainDamageRec.GetDamage(damageParams);
             
         }
 

@@ -88,13 +88,13 @@ using UnityEngine;
 		}
 	}
 
-	public static void GainExp(float exp, Cred cac)
+	public static void GainExp(float exp, Cred reward)
 	{
 		// Credits are rounded when added, but the message shows the unrounded amount; for example,
 		// 100 × 1.25 adds 125.
-		cache += Mathf.Round(cac.credits*cacheM);
+		cache += Mathf.Round(reward.credits*cacheM);
 		
-		InGameGUI.ArenaMessage("+"+(cac.credits*cacheM)+"$");
+		InGameGUI.ArenaMessage("+"+(reward.credits*cacheM)+"$");
 		
 		InGameGUI.UpdateArenaStats();
 		

@@ -349,22 +349,22 @@ public void BarrelOFF() {
 
 public void ThrowLeftStone() {
 	GameObject thrownStone = Instantiate(stonePrefab, leftStone.transform.position, Quaternion.identity );
-	var magnitudeOfForce = Vector3.Distance(playerObject.position, transform.position);
+	var distanceToPlayer = Vector3.Distance(playerObject.position, transform.position);
 	
 	// The aim point is lowered by 20% of the distance to the player, which aims the throw higher.
 	// For example, at 10 units away the stone aims 2 units higher before the impulse of 20.
 	var stoneDir =  Vector3.Normalize(playerObject.position - (leftStone.transform.position + 
-		new Vector3(0 , magnitudeOfForce*-0.20f , 0)));
+		new Vector3(0 , distanceToPlayer*-0.20f , 0)));
 	thrownStone.GetComponent<Rigidbody>().AddForce(stoneDir * 20, ForceMode.Impulse);
 }
 
 public void ThrowRightStone() {
 	
 	
-	var magnitudeOfForce = Vector3.Distance(playerObject.position, transform.position);
+	var distanceToPlayer = Vector3.Distance(playerObject.position, transform.position);
 	
 	var stoneDir =  Vector3.Normalize(playerObject.position - (rightStone.transform.position + 
-		new Vector3(0 , magnitudeOfForce*-0.20f , 0)));
+		new Vector3(0 , distanceToPlayer*-0.20f , 0)));
 		
 	GameObject thrownStone = Instantiate(stonePrefab, rightStone.transform.position, Quaternion.identity );
 	thrownStone.GetComponent<Rigidbody>().AddForce(stoneDir * 20, ForceMode.Impulse);
@@ -372,10 +372,10 @@ public void ThrowRightStone() {
 
 public void ThrowBarrel() {
 
-	var magnitudeOfForce = Vector3.Distance(playerObject.position, transform.position);
+	var distanceToPlayer = Vector3.Distance(playerObject.position, transform.position);
 	
 	var barrelDir =  Vector3.Normalize(playerObject.position - (barrel.transform.position + 
-		new Vector3(0 , magnitudeOfForce*-0.20f , 0)));
+		new Vector3(0 , distanceToPlayer*-0.20f , 0)));
 
 	// If the held barrel has already been destroyed, for example shot while held, the boss reacts
 	// as if it were caught in the explosion.

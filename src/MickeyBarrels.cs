@@ -41,8 +41,8 @@ if (Vector3.Distance(player.position, transform.position) < 2) {
 	if (playerDamg.health < 22){
 		playerDamg.Kill();
 	}
-	var part1 = Instantiate(particles, transform.position, Quaternion.identity);
-	Destroy(part1, 3);
+	var explosion = Instantiate(particles, transform.position, Quaternion.identity);
+	Destroy(explosion, 3);
 	Destroy(gameObject);
 	// Destroy is deferred, so the barrel is spent now: a collision in this physics step must not
 	// burst it again.
@@ -64,8 +64,8 @@ if (barActive==false){
 		Destroy(barrelAudio.gameObject, 2);
 	}
 	// The barrel bursts on any collision, even when the player is out of range.
-	var part1 = Instantiate(particles, transform.position, Quaternion.identity);
-	Destroy(part1, 3);
+	var explosion = Instantiate(particles, transform.position, Quaternion.identity);
+	Destroy(explosion, 3);
 	Destroy(gameObject);
 	barActive = false;
 }
@@ -78,20 +78,20 @@ public void GetDamage (DamageParams damage) {
 	if (damaged == true) {
 	}
 	else {
-	var sparking = Instantiate(sparks, transform.position + new Vector3(0 , 0.5f , 0), Quaternion.identity);	
-	Destroy(sparking, 1f);
+	var sparksObj = Instantiate(sparks, transform.position + new Vector3(0 , 0.5f , 0), Quaternion.identity);	
+	Destroy(sparksObj, 1f);
 	barrelHealth -=1;
 	
 	if (barrelHealth < 1){
 		damaged = true;
 		barActive = false;
 		
-		var part = Instantiate(particles, transform.position, Quaternion.identity);
+		var explosion = Instantiate(particles, transform.position, Quaternion.identity);
 		barrelAudio.gameObject.transform.parent = null;
 		barrelAudio.Play();	
 		Destroy(barrelAudio.gameObject, 2);
 
-		Destroy(part, 3);
+		Destroy(explosion, 3);
 		Destroy(gameObject);
 		
 		// Destroy is deferred, so this code still runs. An explosion within 2 units takes 25% of

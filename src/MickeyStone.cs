@@ -25,8 +25,8 @@ public void FixedUpdate () {
 		if (playerDamg.health < 7){
 			playerDamg.Kill();
 		}
-		var part = Instantiate(particles, transform.position, Quaternion.identity);
-		Destroy(part, 3);
+		var explosion = Instantiate(particles, transform.position, Quaternion.identity);
+		Destroy(explosion, 3);
 		Destroy(gameObject);
 	}
 }

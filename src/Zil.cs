@@ -219,10 +219,10 @@ public partial class Zil : MonoBehaviour
 	/// fireSpot.forward.
 	/// </summary>
 	public void MakeSingleShot() {
-		GameObject newB = Instantiate(bulletPrefab, fireSpot.position, fireSpot.rotation);
-		ZilGrenade newG = newB.GetComponent<ZilGrenade>();
-		newG.MakeActive();
-		newG.Throw(fireSpot.forward * 10);
+		GameObject newBullet = Instantiate(bulletPrefab, fireSpot.position, fireSpot.rotation);
+		ZilGrenade newGrenade = newBullet.GetComponent<ZilGrenade>();
+		newGrenade.MakeActive();
+		newGrenade.Throw(fireSpot.forward * 10);
 	}
 
 	public void SecondShot() {
