@@ -191,8 +191,8 @@ public class AmbushShootGuy : ArenaBot
 			{
 				continue;
 			}
-			DamageParams Params = new DamageParams(thisTransform, hit.point, 20, damage);
-			hit.collider.SendMessage("GetDamage", Params, SendMessageOptions.DontRequireReceiver);
+			DamageParams damageParams = new DamageParams(thisTransform, hit.point, 20, damage);
+			hit.collider.SendMessage("GetDamage", damageParams, SendMessageOptions.DontRequireReceiver);
 		}
 		TurnCollidersOn();
 		TurnLightOn();
