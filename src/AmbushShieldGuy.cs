@@ -74,11 +74,11 @@ public class AmbushShieldGuy : ArenaBot
 
 	public override void KillMain()
 	{
-		if (!Equals(mainDamageRec.dead, true))
+		if (!mainDamageRec.dead)
 		{
 			// A free shield copy is spawned at the carried shield's pose and removed after 50
 			// seconds; the carried one is hidden until MainRevive.
-			GameObject newShield = (GameObject) UnityEngine.Object.Instantiate(newShieldPref, shieldRef.transform.position, shieldRef.transform.rotation);
+			GameObject newShield = UnityEngine.Object.Instantiate(newShieldPref, shieldRef.transform.position, shieldRef.transform.rotation);
 			UnityEngine.Object.Destroy(newShield, 50f);
 			shieldRef.SetActive(false);
 			soundManager.DieSound();
@@ -228,8 +228,8 @@ public class AmbushShieldGuy : ArenaBot
 			{
 				continue;
 			}
-			DamageParams Params = new DamageParams(thisTransform, hit.point, 20, damage);
-			hit.collider.SendMessage("GetDamage", Params, SendMessageOptions.DontRequireReceiver);
+			DamageParams damageParams = new DamageParams(thisTransform, hit.point, 20, damage);
+			hit.collider.SendMessage("GetDamage", damageParams, SendMessageOptions.DontRequireReceiver);
 		}
 		TurnCollidersOn();
 		TurnLightOn();

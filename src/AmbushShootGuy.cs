@@ -57,7 +57,7 @@ public class AmbushShootGuy : ArenaBot
 
 	public override void KillMain()
 	{
-		if (!Equals(mainDamageRec.dead, true))
+		if (!mainDamageRec.dead)
 		{
 			soundManager.DieSound();
 			currentAction = Wait;
@@ -191,8 +191,8 @@ public class AmbushShootGuy : ArenaBot
 			{
 				continue;
 			}
-			DamageParams Params = new DamageParams(thisTransform, hit.point, 20, damage);
-			hit.collider.SendMessage("GetDamage", Params, SendMessageOptions.DontRequireReceiver);
+			DamageParams damageParams = new DamageParams(thisTransform, hit.point, 20, damage);
+			hit.collider.SendMessage("GetDamage", damageParams, SendMessageOptions.DontRequireReceiver);
 		}
 		TurnCollidersOn();
 		TurnLightOn();

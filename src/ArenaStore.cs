@@ -65,7 +65,7 @@ public class ArenaStore
 			Debug.LogWarning("Can't find terminal prefab");
 		}
 		// If the prefab is missing, only a warning is logged and Instantiate then receives null.
-		arenaTerminal = (GameObject)GameObject.Instantiate(arenaTerminal,Vector3.zero,Quaternion.identity);
+		arenaTerminal = GameObject.Instantiate(arenaTerminal,Vector3.zero,Quaternion.identity);
 		
 		weaponStore = arenaTerminal.transform.Find("WeaponStore");
 		ammoStore = arenaTerminal.transform.Find("AmmoStore");
@@ -120,20 +120,18 @@ public class ArenaStore
 	/// </summary>
 	public static void TranslateAllMenus()
 	{
-		Text onLevel;
 		Text[] allTexts = arenaTerminal.GetComponentsInChildren<Text>(true);
 		foreach(Text txt in allTexts)
 		{
-			onLevel = txt;
-			string prewText = onLevel.text;
-			string translated = GetTranslate.ByCode(prewText);
+			string code = txt.text;
+			string translated = GetTranslate.ByCode(code);
 			if(translated != null)
 			{	
-				onLevel.text = translated;
+				txt.text = translated;
 			}
 			else
 			{
-				System.Console.WriteLine(prewText + " not found in translation");
+				System.Console.WriteLine(code + " not found in translation");
 			}
 		}
 	}
@@ -356,7 +354,7 @@ public class ArenaStore
 		UpdateStats();
 		
 		GameObject toSpawn = (GameObject)Resources.Load(data[3],typeof(GameObject));			
-		GameObject instSupport = (GameObject)GameObject.Instantiate(toSpawn,ArenaWaveGenerator.supportSpawn.position,ArenaWaveGenerator.supportSpawn.rotation);
+		GameObject instSupport = GameObject.Instantiate(toSpawn,ArenaWaveGenerator.supportSpawn.position,ArenaWaveGenerator.supportSpawn.rotation);
 		
 		Transform[] allTr = arenaTerminal.GetComponentsInChildren<Transform>(true);
 		foreach(Transform tr in allTr)

@@ -452,8 +452,7 @@ public class ArenaTurret : MonoBehaviour
 	{
 		var sndParams = new SoundParemeters (transform, 1);
 		
-		int onlyMonsterLayers = 8192;
-		var hitColliders = Physics.OverlapSphere(transform.position, loudRadius, onlyMonsterLayers);
+		var hitColliders = Physics.OverlapSphere(transform.position, loudRadius, onlyBots);
 		for(var i = 0; i < hitColliders.Length; i++)
 		{
 			hitColliders[i].SendMessage("HearSound", sndParams, SendMessageOptions.DontRequireReceiver);
@@ -489,7 +488,7 @@ public class ArenaTurret : MonoBehaviour
 		var source = damage.shootSource;
 		if (source.tag != transform.root.tag)
 		{
-			GameObject partEffect = (GameObject)Instantiate (sparks, damage.hitPoint, Quaternion.identity);
+			GameObject partEffect = Instantiate (sparks, damage.hitPoint, Quaternion.identity);
 			Destroy (partEffect, 1f);
 			
 			// The float damage is truncated toward zero after subtracting, so 10 damage takes 200
@@ -525,7 +524,7 @@ public class ArenaTurret : MonoBehaviour
 
 	public void Kill ()
 	{
-		GameObject explodEffect = (GameObject)Instantiate (explosion, transform.position, Quaternion.identity);
+		GameObject explodEffect = Instantiate (explosion, transform.position, Quaternion.identity);
 		Destroy (explodEffect, 1f);
 		// The object is deactivated at once so it stops updating; it is destroyed after 10 s.
 		gameObject.SetActive(false);

@@ -52,16 +52,15 @@ public class ArenaZilGrenade : MonoBehaviour
         lightObj.gameObject.SetActive(true);
         // The flash lasts 0.1 s; the object is destroyed 2 s later, so LightOff runs first.
         Invoke("LightOff", 0.1f);
-        GameObject explosion = (GameObject)Instantiate(explosionParticles, transform.position, Quaternion.identity);
+        GameObject explosion = Instantiate(explosionParticles, transform.position, Quaternion.identity);
         Destroy(explosion, 2f);
         Collider[] colliderArray = Physics.OverlapSphere(transform.position, explosionRadius, layer);
         float distance;
         float hitPower;
-        Collider[] arr = colliderArray;
         int i = 0;
-        while (i < arr.Length)
+        while (i < colliderArray.Length)
         {
-            Collider collider = arr[i];
+            Collider collider = colliderArray[i];
             // Measured to the collider's pivot; a collider at the blast centre gives distance 0
             // and infinite values.
             distance = Vector3.Distance(collider.transform.position, transform.position);

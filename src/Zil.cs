@@ -102,9 +102,6 @@ public partial class Zil : MonoBehaviour
 	}
 
 	public void FreeAni() {
-		// velAngle is computed but not read anywhere in this method.
-		float velAngle = Vector3.Angle(horizontalVelocity, transform.forward);
-		
 		if(horizontalVelocity.magnitude > 0.1f)
 		{
 			// Walk playback speed scales with actual speed, e.g. 2 units/s at walkSpeed 1 plays
@@ -222,14 +219,14 @@ public partial class Zil : MonoBehaviour
 	/// fireSpot.forward.
 	/// </summary>
 	public void MakeSingleShot() {
-		GameObject newB = (GameObject)Instantiate(bulletPrefab, fireSpot.position, fireSpot.rotation);
-		ZilGrenade newG = newB.GetComponent<ZilGrenade>();
-		newG.MakeActive();
-		newG.Throw(fireSpot.forward * 10);
+		GameObject newBullet = Instantiate(bulletPrefab, fireSpot.position, fireSpot.rotation);
+		ZilGrenade newGrenade = newBullet.GetComponent<ZilGrenade>();
+		newGrenade.MakeActive();
+		newGrenade.Throw(fireSpot.forward * 10);
 	}
 
 	public void SecondShot() {
-		GameObject newBullet = (GameObject)Instantiate(bulletPrefab, fireSpot.position, fireSpot.rotation);
+		GameObject newBullet = Instantiate(bulletPrefab, fireSpot.position, fireSpot.rotation);
 		ZilGrenade newGrenade = newBullet.GetComponent<ZilGrenade>();
 		newGrenade.MakeActive();
 		newGrenade.Throw(fireSpot.forward * 15);
@@ -253,7 +250,7 @@ public partial class Zil : MonoBehaviour
 	}
 
 	public void GenerateBlood() {
-		GameObject splash = (GameObject)Instantiate(bloodSplash, transform.position + new Vector3(0, 1.2f, 0), Quaternion.identity);
+		GameObject splash = Instantiate(bloodSplash, transform.position + new Vector3(0, 1.2f, 0), Quaternion.identity);
 		Destroy(splash, 1);
 	}
 	
@@ -268,7 +265,7 @@ public partial class Zil : MonoBehaviour
 	/// Each stab leaves a grenade drop that is removed after 10 seconds.
 	/// </summary>
 	public void GetStabbed() {
-		GameObject newDrop = (GameObject)Instantiate(grenadeDrop, thisTransform.position, Quaternion.identity);
+		GameObject newDrop = Instantiate(grenadeDrop, thisTransform.position, Quaternion.identity);
 		Destroy(newDrop, 10);
 		ani.CrossFade("ZilStabReaction", 0.2f);
 		lastActionTimer.Reset();
