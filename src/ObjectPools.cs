@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using Boo.Lang.Runtime;
-using UnityScript.Lang;
 
 [Serializable]
 public class ObjectPools : MonoBehaviour
@@ -43,11 +41,9 @@ public class ObjectPools : MonoBehaviour
         // There are 15 decals, reused in a ring, so the 16th hole moves the oldest one. They are
         // spawned 100 units below the pool, out of sight.
         wallHoles = new GameObject[15];
-        for(int i = 0; i < Extensions.get_length(wallHoles); i++)
+        for(int i = 0; i < wallHoles.Length; i++)
         {
-            UnityEngine.Object holeObj;
-            holeObj = UnityEngine.Object.Instantiate(Resources.Load("Meshes/Misc/PistolHoleDecal"), (transform.position + new Vector3(0, -100, 0)), Quaternion.identity);
-            wallHoles[i] = (GameObject)holeObj;
+            wallHoles[i] = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Meshes/Misc/PistolHoleDecal"), (transform.position + new Vector3(0, -100, 0)), Quaternion.identity);
         }
 
         lastHoleId = 0;
@@ -68,7 +64,7 @@ public class ObjectPools : MonoBehaviour
         scnParams = GameObject.Find("_SceneParameters").GetComponent<SceneParams>();
         // The list file is chosen per scene by appending sceneName. It holds one prefab name per
         // line.
-        pathListFile = (TextAsset)Resources.Load(RuntimeServices.op_Addition("Settings/EnemyLoadList", scnParams.sceneName), typeof(TextAsset));
+        pathListFile = (TextAsset)Resources.Load("Settings/EnemyLoadList" + scnParams.sceneName, typeof(TextAsset));
         if(!pathListFile)
         {
             Debug.LogWarning("There's no Enemy Load List for this level");
@@ -77,12 +73,10 @@ public class ObjectPools : MonoBehaviour
         // Splitting on '\n' alone leaves any '\r' on each name, and a trailing newline adds an
         // empty entry.
         enemyPathList = pathListFile ? pathListFile.text.Split('\n') : new string[0];
-        enemies = new GameObject[Extensions.get_length(enemyPathList)];
-        for(int i = 0; i < Extensions.get_length(enemies); i++)
+        enemies = new GameObject[enemyPathList.Length];
+        for(int i = 0; i < enemies.Length; i++)
         {
-            GameObject go;
-            go = (GameObject)Resources.Load(RuntimeServices.op_Addition("Prefabs/Enemies/", enemyPathList[i]), typeof(GameObject));
-            enemies[i] = go;
+            enemies[i] = (GameObject)Resources.Load("Prefabs/Enemies/" + enemyPathList[i], typeof(GameObject));
         }
     }
 
@@ -90,26 +84,26 @@ public class ObjectPools : MonoBehaviour
     /// When a name appears more than once, the last match wins. Returns null with a warning if the
     /// name is not listed.
     /// </summary>
-    public static GameObject GetEnemyByType(string typ)
+    public static GameObject GetEnemyByType(string typeName)
     {
-        GameObject en = null;
-        for(int i = 0; i < Extensions.get_length(enemyPathList); i++)
+        GameObject enemy = null;
+        for(int i = 0; i < enemyPathList.Length; i++)
         {
-            if(enemyPathList[i] == typ)
+            if(enemyPathList[i] == typeName)
             {
-                en = enemies[i];
+                enemy = enemies[i];
             }
         }
 
         GameObject result;
-        if(en == null)
+        if(enemy == null)
         {
             Debug.LogWarning("Enemy type is not found in pool");
             result = null;
         }
         else
         {
-            result = en;
+            result = enemy;
         }
 
         return result;
@@ -119,23 +113,23 @@ public class ObjectPools : MonoBehaviour
     {
         wallHoles[lastHoleId].transform.position = pos;
         wallHoles[lastHoleId].transform.rotation = rot;
-        lastHoleId = ChangeToNextId(lastHoleId, Extensions.get_length(wallHoles));
+        lastHoleId = ChangeToNextId(lastHoleId, wallHoles.Length);
     }
 
     /// <summary>
     /// Instances are renamed to weaponName, dropping the "(Clone)" suffix.
     /// </summary>
-    public virtual GameObject[] PrepareWeaponPool(GameObject[] arr, string weaponName)
+    public virtual GameObject[] PrepareWeaponPool(GameObject[] pool, string weaponName)
     {
-        for(int i = 0; i < Extensions.get_length(arr); i++)
+        for(int i = 0; i < pool.Length; i++)
         {
             UnityEngine.Object weaponObj;
-            weaponObj = UnityEngine.Object.Instantiate(Resources.Load(RuntimeServices.op_Addition("Prefabs/Weapons/", weaponName)), (transform.position + new Vector3(0, -100, 0)), Quaternion.identity);
+            weaponObj = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Weapons/" + weaponName), (transform.position + new Vector3(0, -100, 0)), Quaternion.identity);
             weaponObj.name = weaponName;
-            arr[i] = (GameObject)weaponObj;
+            pool[i] = (GameObject)weaponObj;
         }
 
-        return arr;
+        return pool;
     }
 
     /// <summary>
@@ -220,21 +214,21 @@ public class ObjectPools : MonoBehaviour
     /// Skips instances that currently have a parent, taken to be in use, and moves on to the next
     /// slot. The pool needs at least one unparented instance.
     /// </summary>
-    public virtual void DropWeaponId(GameObject[] arr, Vector3 pos, int id)
+    public virtual void DropWeaponId(GameObject[] pool, Vector3 pos, int id)
     {
         Vector3 originPos = pos;
-        if(arr[weaponIds[id]].transform.parent == null)
+        if(pool[weaponIds[id]].transform.parent == null)
         {
-            arr[weaponIds[id]].transform.position = pos + new Vector3(0, 0.1f, 0);
-            arr[weaponIds[id]].transform.rotation = new Quaternion() {eulerAngles = new Vector3(0f, 90f, 90f)};
-            arr[weaponIds[id]].transform.Rotate(new Vector3(UnityEngine.Random.Range(0, 360), 0, 0));
-            arr[weaponIds[id]].SendMessage("Renew");
-            weaponIds[id] = ChangeToNextId(weaponIds[id], Extensions.get_length(arr));
+            pool[weaponIds[id]].transform.position = pos + new Vector3(0, 0.1f, 0);
+            pool[weaponIds[id]].transform.rotation = new Quaternion() {eulerAngles = new Vector3(0f, 90f, 90f)};
+            pool[weaponIds[id]].transform.Rotate(new Vector3(UnityEngine.Random.Range(0, 360), 0, 0));
+            pool[weaponIds[id]].SendMessage("Renew");
+            weaponIds[id] = ChangeToNextId(weaponIds[id], pool.Length);
         }
         else
         {
-            weaponIds[id] = ChangeToNextId(weaponIds[id], Extensions.get_length(arr));
-            DropWeaponId(arr, originPos, id);
+            weaponIds[id] = ChangeToNextId(weaponIds[id], pool.Length);
+            DropWeaponId(pool, originPos, id);
         }
     }
 
@@ -267,7 +261,7 @@ public class ObjectPools : MonoBehaviour
         }
         else
         {
-            Debug.Log(RuntimeServices.op_Addition("there is no such weapon as ", wName));
+            Debug.Log("there is no such weapon as " + wName);
             result = 0;
         }
 
@@ -279,7 +273,6 @@ public class ObjectPools : MonoBehaviour
     /// </summary>
     public virtual int ChangeToNextId(int id, int limit)
     {
-        int result;
         int newId;
         newId = id + 1;
         if(newId == limit)
@@ -287,8 +280,7 @@ public class ObjectPools : MonoBehaviour
             newId = 0;
         }
 
-        result = newId;
-        return result;
+        return newId;
     }
 
     public virtual void Main()
