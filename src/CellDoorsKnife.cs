@@ -30,7 +30,7 @@ public class CellDoorsKnife : ProtoEnemy
 	public override void OpenDoors()
 	{
 		cellDoorScript.OpenDoor();
-		((UnityEngine.Component)this).gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	public override UnityEngine.AnimationClip ReturnBackstabAnimation()

@@ -36,9 +36,9 @@ public class DoorUnlocker : MonoBehaviour
 		weaponController.state.EndExternalAction (true);
 		
 		// A generic door takes priority over a sector door when both are assigned.
-		if ((bool)door) {
+		if (door) {
 			EndGenericDoorAction ();
-		} else if((bool) sectorDoor){
+		} else if(sectorDoor){
 			EndSectorDoorAction ();
 		}
 	}

@@ -26,31 +26,30 @@ public class TrackTrigger : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual void OnTriggerStay(UnityEngine.Collider col)
 	{
-		UnityEngine.Transform colTransform = ((UnityEngine.Component)col).transform;
-		if (((UnityEngine.Component)col).gameObject.layer == 8)
+		UnityEngine.Transform colTransform = col.transform;
+		if (col.gameObject.layer == 8)
 		{
-			colTransform.position = colTransform.position + (-((UnityEngine.Component)this).transform.right * UnityEngine.Time.deltaTime * TrackScroller.currentSpeed * 1.5f);
+			colTransform.position = colTransform.position + (-transform.right * UnityEngine.Time.deltaTime * TrackScroller.currentSpeed * 1.5f);
 		}
-		else if (((UnityEngine.Component)colTransform.root).gameObject.layer == 13)
+		else if (colTransform.root.gameObject.layer == 13)
 		{
-			UnityEngine.NavMeshAgent agent = ((UnityEngine.Component)colTransform.root).gameObject.GetComponent<UnityEngine.NavMeshAgent>();
-			bool agentActive = ((UnityEngine.Behaviour)agent).isActiveAndEnabled;
-			if (agentActive)
+			UnityEngine.NavMeshAgent agent = colTransform.root.gameObject.GetComponent<UnityEngine.NavMeshAgent>();
+			if (agent.isActiveAndEnabled)
 			{
 				// The agent is stopped before its velocity is changed and resumed afterwards; an
 				// inactive agent only gets the velocity added.
 				agent.Stop();
-				agent.velocity = agent.velocity + (-((UnityEngine.Component)this).transform.right * UnityEngine.Time.deltaTime * TrackScroller.currentSpeed * 1.5f);
+				agent.velocity = agent.velocity + (-transform.right * UnityEngine.Time.deltaTime * TrackScroller.currentSpeed * 1.5f);
 				agent.Resume();
 			}
 			else
 			{
-				agent.velocity = agent.velocity + (-((UnityEngine.Component)this).transform.right * UnityEngine.Time.deltaTime * TrackScroller.currentSpeed * 1.5f);
+				agent.velocity = agent.velocity + (-transform.right * UnityEngine.Time.deltaTime * TrackScroller.currentSpeed * 1.5f);
 			}
 		}
-		else if (((UnityEngine.Component)col).gameObject.layer == 12 && ((UnityEngine.Component)colTransform.root).gameObject.layer != 8)
+		else if (col.gameObject.layer == 12 && colTransform.root.gameObject.layer != 8)
 		{
-			colTransform.position = colTransform.position + (-((UnityEngine.Component)this).transform.right * UnityEngine.Time.deltaTime * TrackScroller.currentSpeed * 1.5f);
+			colTransform.position = colTransform.position + (-transform.right * UnityEngine.Time.deltaTime * TrackScroller.currentSpeed * 1.5f);
 		}
 	}
 

@@ -94,7 +94,7 @@ public class TripWire : MonoBehaviour
 
 		LoudSphere();
 
-		GameObject particles = (GameObject) Instantiate(explosionParticles, transform.position, Quaternion.identity);
+		GameObject particles = Instantiate(explosionParticles, transform.position, Quaternion.identity);
 		Destroy(particles, 2);
 
 		// layer is passed as a layer mask, not a layer index.

@@ -28,14 +28,14 @@ public class VideoCutscene : MonoBehaviour
     public GameObject[] toDeactivate;
     public virtual void Awake()
     {
-        blackScreen = ((Component)GameObject.Find("_global").transform.Find("BlackScreen")).GetComponent<GUITexture>();
+        blackScreen = GameObject.Find("_global").transform.Find("BlackScreen").GetComponent<GUITexture>();
         fadeTimer = new Timer();
     }
     public virtual void StartAction(Transform owner)
     {
         // Passing this object as caller makes EndAction here run when the animation time ends.
-        LevelControl.playerStateMachine.ExternalAction(actionAnimation, actionAnimation.length, 0.1f, ((Component)this).gameObject, true);
-        LevelControl.playerStateMachine.RotateToOverTime(Quaternion.LookRotation(((Component)this).transform.position - owner.position), 0.3f);
+        LevelControl.playerStateMachine.ExternalAction(actionAnimation, actionAnimation.length, 0.1f, gameObject, true);
+        LevelControl.playerStateMachine.RotateToOverTime(Quaternion.LookRotation(transform.position - owner.position), 0.3f);
         playerTransform = owner;
         ScreenFadeIn(actionAnimation.length);
         Invoke("PlayMovie", actionAnimation.length);
@@ -43,11 +43,11 @@ public class VideoCutscene : MonoBehaviour
     public virtual void OnTriggerEnter(Collider col)
     {
         // Only colliders on layer 8 start the cutscene, and only when isTrigger is set.
-        if (((Component)col).gameObject.layer != 8 || !isTrigger) { }
+        if (col.gameObject.layer != 8 || !isTrigger) { }
         else
         {
-            LevelControl.playerStateMachine.ExternalAction(actionAnimation, 1f, 0.1f, ((Component)this).gameObject, true);
-            playerTransform = ((Component)col).transform.root;
+            LevelControl.playerStateMachine.ExternalAction(actionAnimation, 1f, 0.1f, gameObject, true);
+            playerTransform = col.transform.root;
             ScreenFadeIn(1f);
             Invoke("PlayMovie", 1f);
         }
@@ -59,7 +59,7 @@ public class VideoCutscene : MonoBehaviour
         {
             Handheld.PlayFullScreenMovie(cutsceneName + ".mp4", Color.black, FullScreenMovieControlMode.Hidden, FullScreenMovieScalingMode.AspectFit);
         }
-        if ((bool)newPos)
+        if (newPos)
         {
             playerTransform.position = newPos.position;
             float yAngle = newPos.rotation.eulerAngles.y;
@@ -89,13 +89,13 @@ public class VideoCutscene : MonoBehaviour
             LevelControl.gameGui.LoadNextLevel(0);
         }
         LevelControl.playerStateMachine.EndExternalAction(true);
-        ((Component)this).gameObject.GetComponent<Collider>().enabled = false;
+        gameObject.GetComponent<Collider>().enabled = false;
         PostCutsceneActions();
         Invoke("Deact", 2f);
     }
     public virtual void Deact()
     {
-        ((Component)this).gameObject.SetActive(false);
+        gameObject.SetActive(false);
     }
     public virtual void Update()
     {
