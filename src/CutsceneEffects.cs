@@ -39,9 +39,9 @@ public class CutsceneEffects : MonoBehaviour
         actorMuzzles[i].muzzleRenderer.enabled = true;
         actorMuzzles[i].muzzleLight.enabled = true;
         // A random roll angle makes each muzzle flash look different.
-        float temp = UnityEngine.Random.Range(0, 360);
+        float rollAngle = UnityEngine.Random.Range(0, 360);
         Vector3 angles = actorMuzzles[i].muzzleRenderer.transform.localEulerAngles;
-        angles.z = temp;
+        angles.z = rollAngle;
         actorMuzzles[i].muzzleRenderer.transform.localEulerAngles = angles;
         // Only the last actor is remembered for the pending off-switch.
         lastActor = i;
@@ -56,9 +56,9 @@ public class CutsceneEffects : MonoBehaviour
 
     public virtual void GenerateBlood(int i)
     {
-        GameObject obj = (GameObject)GameObject.Instantiate(bloodSplash, bloodPositions[i].position, Quaternion.identity);
+        GameObject splash = GameObject.Instantiate(bloodSplash, bloodPositions[i].position, Quaternion.identity);
         // The splash instance removes itself after one second.
-        GameObject.Destroy(obj, 1);
+        GameObject.Destroy(splash, 1);
     }
 
     public virtual void Main()

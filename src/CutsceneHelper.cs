@@ -18,14 +18,14 @@ public class CutsceneHelper
 
 	public static LevelControl FindLevelControl ()
 	{
-		LevelControl conRes = null;
+		LevelControl levelControl = null;
 		// GameObject.Find returns null when no object is named "_global", and the GetComponent
 		// call then throws before the null check below can run.
-		conRes = GameObject.Find("_global").GetComponent<LevelControl>() as LevelControl;
+		levelControl = GameObject.Find("_global").GetComponent<LevelControl>();
 		
-		if(conRes != null)
+		if(levelControl != null)
 		{
-			return conRes;
+			return levelControl;
 		}
 		else
 		{

@@ -22,8 +22,8 @@ public class ShootDoor : UnityEngine.MonoBehaviour
 
 	public virtual void GetDamage(DamageParams damage)
 	{
-		UnityEngine.GameObject o = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(sparks, ((UnityEngine.Component)this).transform.position, UnityEngine.Quaternion.identity);
-		UnityEngine.Object.Destroy(o, 1f);
+		UnityEngine.GameObject sparksInstance = UnityEngine.Object.Instantiate(sparks, transform.position, UnityEngine.Quaternion.identity);
+		UnityEngine.Object.Destroy(sparksInstance, 1f);
 		health--;
 		if (health < 0)
 		{
@@ -33,10 +33,10 @@ public class ShootDoor : UnityEngine.MonoBehaviour
 
 	public virtual void KillTheLock()
 	{
-		UnityEngine.GameObject o = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(breakParticles, ((UnityEngine.Component)this).transform.position, UnityEngine.Quaternion.identity);
-		UnityEngine.Object.Destroy(o, 2f);
+		UnityEngine.GameObject breakInstance = UnityEngine.Object.Instantiate(breakParticles, transform.position, UnityEngine.Quaternion.identity);
+		UnityEngine.Object.Destroy(breakInstance, 2f);
 		doorAnimation.Play();
-		((UnityEngine.Component)this).gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	public virtual void Main()
