@@ -59,10 +59,10 @@ public class GenericDoor : MonoBehaviour
 	/// </summary>
 	public virtual void OnTriggerEnter (Collider col)
 	{
-		bool player = col.gameObject.layer == 8;
+		bool isPlayer = col.gameObject.layer == 8;
 		if (lockParameters.locked) {
-			if (player) LockedDoorAction ();
-		} else if (!opened && !(botsOnly && player)) {
+			if (isPlayer) LockedDoorAction ();
+		} else if (!opened && !(botsOnly && isPlayer)) {
 			currentOwner = col.transform;
 			SetOpenDirection ();
 			OpenDoor ();
@@ -85,9 +85,9 @@ public class GenericDoor : MonoBehaviour
 		audioSrc.PlayOneShot (closeSound);
 		opened = false;
 		Quaternion q = doorTransform.localRotation;
-		Vector3 klo = q.eulerAngles;
-		klo.y = 0;
-		q.eulerAngles = klo;
+		Vector3 euler = q.eulerAngles;
+		euler.y = 0;
+		q.eulerAngles = euler;
 		doorTransform.localRotation = q;
 		currentOwner = null;
 		doorAction = new System.Action (Wait);
@@ -99,9 +99,9 @@ public class GenericDoor : MonoBehaviour
 		// the owner stands on the right side, giving openDirection +1.
 		Vector3 direction = ((currentOwner.position) - this.transform.position);
 		Debug.DrawRay (this.transform.position, direction, Color.green, 10f);  
-		float dot = Vector3.Angle (this.transform.right, direction);
+		float angle = Vector3.Angle (this.transform.right, direction);
 		
-		if (dot <= 90) {
+		if (angle <= 90) {
 			openDirection = 1f;
 		} else {
 			openDirection = -1f;
@@ -128,18 +128,18 @@ public class GenericDoor : MonoBehaviour
 			// closeTimer must have been reset just before.
 			float rotAngle = Mathf.Lerp (lastRotation, 0, (closeTimer.Seconds () * 2));
 			Quaternion q = doorTransform.localRotation;
-			Vector3 klo = q.eulerAngles;
-			klo.y = rotAngle;
-			q.eulerAngles = klo;
+			Vector3 euler = q.eulerAngles;
+			euler.y = rotAngle;
+			q.eulerAngles = euler;
 			doorTransform.localRotation = q;
 		} else {
 			// Euler angles read back as 0 to 360, so a leaf opened to -90 reads 270 and is closed
 			// toward 360 rather than 0.
 			float rotAngle = Mathf.Lerp (lastRotation, 360, (closeTimer.Seconds () * 2));
 			Quaternion q = doorTransform.localRotation;
-			Vector3 klo = q.eulerAngles;
-			klo.y = rotAngle;
-			q.eulerAngles = klo;
+			Vector3 euler = q.eulerAngles;
+			euler.y = rotAngle;
+			q.eulerAngles = euler;
 			doorTransform.localRotation = q;
 		}
 		
@@ -156,16 +156,16 @@ public class GenericDoor : MonoBehaviour
 			// first.
 			float rotAngle = Mathf.Lerp (0, -90, (closeTimer.Seconds () * 2));
 			Quaternion q = doorTransform.localRotation;
-			Vector3 klo = q.eulerAngles;
-			klo.y = rotAngle;
-			q.eulerAngles = klo;
+			Vector3 euler = q.eulerAngles;
+			euler.y = rotAngle;
+			q.eulerAngles = euler;
 			doorTransform.localRotation = q;
 		} else {
 			float rotAngle = Mathf.Lerp (0, 90, (closeTimer.Seconds () * 2));
 			Quaternion q = doorTransform.localRotation;
-			Vector3 klo = q.eulerAngles;
-			klo.y = rotAngle;
-			q.eulerAngles = klo;
+			Vector3 euler = q.eulerAngles;
+			euler.y = rotAngle;
+			q.eulerAngles = euler;
 			doorTransform.localRotation = q;
 		}
 		

@@ -20,12 +20,12 @@ public class Hosp_03CutsceneAddon : MonoBehaviour {
 	}
 	
    	public new void  CloseDoors (){ 
-   		AnimationClip temp = gatesAnimation["BigDoorOpen"].clip;
+   		AnimationClip openClip = gatesAnimation["BigDoorOpen"].clip;
    		
    		// Runs the open clip backwards at speed -1 from its end to close the gates.
-   		gatesAnimation.AddClip(temp,"BigDoorSlowClose");
+   		gatesAnimation.AddClip(openClip,"BigDoorSlowClose");
    		gatesAnimation["BigDoorSlowClose"].speed = -1;
-   		gatesAnimation["BigDoorSlowClose"].time = temp.length;
+   		gatesAnimation["BigDoorSlowClose"].time = openClip.length;
 		gatesAnimation.CrossFade("BigDoorSlowClose");
 	}
 }

@@ -19,9 +19,9 @@ public class LookForFloor : MonoBehaviour
 			transform.position = myPos;
 		} else {
 			// With no floor below, the object is moved far out of sight to y = -100.
-			int distance = -100;
+			int hiddenHeight = -100;
 			Vector3 myPos = transform.position;
-			myPos.y = distance;
+			myPos.y = hiddenHeight;
 			transform.position = myPos;
 		}
 	}

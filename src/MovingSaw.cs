@@ -33,9 +33,9 @@ public class MovingSaw : MonoBehaviour
 			// moveProgress runs from 0 to 1 on each leg; at speed 0.7 a leg takes about 1.43 s.
 			// moveDir 1 travels from start to end and 2 travels back.
 			float newPosX = Mathf.Lerp (startPos.position.x, endPos.position.x, moveProgress);
-			Vector3 newxyz = saw.position;
-			newxyz.x = newPosX;
-			saw.position = newxyz;
+			Vector3 sawPos = saw.position;
+			sawPos.x = newPosX;
+			saw.position = sawPos;
 			moveProgress += (Time.deltaTime * moveSpeed);
 			
 			// Any overshoot past 1 is dropped, so each leg restarts exactly at its endpoint.
@@ -45,9 +45,9 @@ public class MovingSaw : MonoBehaviour
 			}
 		} else if (moveDir == 2) {
 			float newPosX = Mathf.Lerp (endPos.position.x, startPos.position.x, moveProgress);
-			Vector3 newxyz = saw.position;
-			newxyz.x = newPosX;
-			saw.position = newxyz;
+			Vector3 sawPos = saw.position;
+			sawPos.x = newPosX;
+			saw.position = sawPos;
 			moveProgress += (Time.deltaTime * moveSpeed);
 			
 			if (moveProgress > 1) {
@@ -67,9 +67,9 @@ public class MovingSaw : MonoBehaviour
 		if (moveDir == 1) {
 			// The same as MoveSaw, but along z only.
 			float newPosZ = Mathf.Lerp (startPos.position.z, endPos.position.z, moveProgress);
-			Vector3 newxyz = saw.position;
-			newxyz.z = newPosZ;
-			saw.position = newxyz;
+			Vector3 sawPos = saw.position;
+			sawPos.z = newPosZ;
+			saw.position = sawPos;
 			moveProgress += (Time.deltaTime * moveSpeed);
 			
 			if (moveProgress > 1) {
@@ -79,9 +79,9 @@ public class MovingSaw : MonoBehaviour
 		} else if (moveDir == 2) {
 			float newPosZ = Mathf.Lerp (endPos.position.z, startPos.position.z, moveProgress);
 			
-			Vector3 newxyz = saw.position;
-			newxyz.z = newPosZ;
-			saw.position = newxyz;
+			Vector3 sawPos = saw.position;
+			sawPos.z = newPosZ;
+			saw.position = sawPos;
 			
 			moveProgress += (Time.deltaTime * moveSpeed);
 			

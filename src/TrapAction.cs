@@ -25,8 +25,8 @@ public class TrapAction : MonoBehaviour
 	{
 		// The player is matched on the root's layer 8, but enemies on the hit collider's own layer
 		// 11 or 12.
-		Transform tr = col.transform.root;
-		if( tr.gameObject.layer == 8)
+		Transform root = col.transform.root;
+		if( root.gameObject.layer == 8)
 		{	
 			// Both colliders go off before anything else, so the trap fires once and cannot then
 			// be damaged.
@@ -37,7 +37,7 @@ public class TrapAction : MonoBehaviour
 			LevelControl.playerStateMachine.ExternalActionForced(playerTrappedAni,playerTrappedAni.length, 0.1f ,this.gameObject,true);
 			// Snaps the player to the trap's transform for the caught animation.
 			LevelControl.playerStateMachine.PlaceRelativeExternal(transform,true,false);
-			tr.SendMessage("GetDamage",new DamageParams(transform,tr.transform.position,20,damage));
+			root.SendMessage("GetDamage",new DamageParams(transform,root.transform.position,20,damage));
 		}
 		else if(col.gameObject.layer == 12 || col.gameObject.layer == 11)
 		{
