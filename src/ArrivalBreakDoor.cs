@@ -31,7 +31,7 @@ public class ArrivalBreakDoor : MonoBehaviour {
 		for ( int i =  0; i < spawners.Length; i++)
 		{
 			EnemySpawner spawner =  spawners[ i].GetComponent<EnemySpawner>();
-			Transform newEnemy =  spawner.GenerateNewEnemy();
+			spawner.GenerateNewEnemy();
 		}
 		// Deactivate the object to kill the script, song, and collider
 		gameObject.SetActive ( false);

@@ -66,9 +66,9 @@ public void GenerateByLevelControl() {
 
 public void SimpleGeneration() {
 	for(int i=0;i<spawners.Length;i++) {
-		EnemySpawner esm = spawners[i].GetComponent<EnemySpawner>();
+		EnemySpawner spawner = spawners[i].GetComponent<EnemySpawner>();
 		// The returned enemy is not stored, and the trigger turns off afterward so it fires once.
-		Transform tr = esm.GenerateNewEnemy();
+		spawner.GenerateNewEnemy();
 	}
 	
 	gameObject.SetActive(false);
