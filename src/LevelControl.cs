@@ -203,12 +203,12 @@ public class LevelControl : MonoBehaviour
 		currentSector = (int)sectorNumber;
 		// Sector numbers here count from 1 while playerSpawners is indexed from 0, so sector 3
 		// uses playerSpawners[2].
-		int currentSectorIterator = currentSector-1;
+		int spawnerIndex = currentSector-1;
 		
-		player.transform.position = playerSpawners[currentSectorIterator].position;
+		player.transform.position = playerSpawners[spawnerIndex].position;
 		// The spawner rotation is turned 90 degrees about X before being given to both the player
 		// and the camera.
-		Quaternion rotation = playerSpawners[currentSectorIterator].rotation * Quaternion.Euler(90,0,0);
+		Quaternion rotation = playerSpawners[spawnerIndex].rotation * Quaternion.Euler(90,0,0);
 		player.transform.rotation = rotation;
 		motionInput.SetCameraRotation(rotation);
         joystick.SetAimingData();
@@ -232,13 +232,13 @@ public class LevelControl : MonoBehaviour
 
 		if (PlayerPrefs.HasKey (currentLevelCodename + "SavedData"))
 		{
-			string str = PlayerPrefs.GetString(currentLevelCodename + "SavedData");
+			string savedData = PlayerPrefs.GetString(currentLevelCodename + "SavedData");
 			
 			// The save string is colon-separated in a fixed field order written by SaveLevelData:
 			// 0-2 position, 3-6 rotation, 7 sector, 8 and 9 weapon ids, 10 current weapon, 11
 			// grenades, 12 shells, 13 mm42, 14 bullets, 15 health, 16 health pack flag, 17 arrows,
 			// 18 sub grenades. Reordering either side breaks loading of existing saves.
-			string[] data = str.Split(':');
+			string[] data = savedData.Split(':');
 			player.transform.position = new Vector3(float.Parse(data[0]), float.Parse(data[1]), float.Parse(data[2]));
 			Quaternion rotation = new Quaternion(float.Parse(data[3]), float.Parse(data[4]), float.Parse(data[5]), float.Parse(data[6]));
 			playerDamage.health = float.Parse(data[15]);
@@ -270,13 +270,11 @@ public class LevelControl : MonoBehaviour
 				// loaded when a first one exists.
 				if (int.Parse(data[8])!=0)
 				{
-					Transform wp = WeaponLoader.GetWeaponById(int.Parse(data[8]));
-					playerWeapon.LoadWeapon(wp);
+					playerWeapon.LoadWeapon(WeaponLoader.GetWeaponById(int.Parse(data[8])));
 					
 					if (int.Parse(data[9])!=0)
 					{
-						Transform wp2 = WeaponLoader.GetWeaponById(int.Parse(data[9]));
-						playerWeapon.LoadWeapon(wp2);
+						playerWeapon.LoadWeapon(WeaponLoader.GetWeaponById(int.Parse(data[9])));
 						playerWeapon.SelectWeapon(int.Parse(data[10]));
 					}
 				}
@@ -308,14 +306,12 @@ public class LevelControl : MonoBehaviour
 		
 		if (@params.givePrimaryWeapon != 0)
 		{
-			Transform wp = WeaponLoader.GetWeaponById(@params.givePrimaryWeapon);
-			playerWeapon.LoadWeapon(wp);
+			playerWeapon.LoadWeapon(WeaponLoader.GetWeaponById(@params.givePrimaryWeapon));
 			
 			
 			if (@params.giveSecondaryWeapon != 0)
 			{
-				Transform wp2 = WeaponLoader.GetWeaponById(@params.giveSecondaryWeapon);
-				playerWeapon.LoadWeapon(wp2);
+				playerWeapon.LoadWeapon(WeaponLoader.GetWeaponById(@params.giveSecondaryWeapon));
 			}
 		}
 		
@@ -340,28 +336,27 @@ public class LevelControl : MonoBehaviour
 			secondary = "0";
 			primary = "0";
 			}
-		string str ;
+		string savedData ;
 		Vector3 position = player.transform.position;
 		// Field order here must match the indices read in LoadLastSession. Values are rounded to
 		// two decimals, so a saved position of 12.3456 is restored as 12.35. Numbers go through
 		// the current culture, and the same culture must be used by float.Parse when loading.
-		str = "" + System.Math.Round(position.x,2) +  ":" +  System.Math.Round(player.transform.position.y,2)  + ":"  + System.Math.Round(player.transform.position.z,2)  + ":"
+		savedData = "" + System.Math.Round(position.x,2) +  ":" +  System.Math.Round(player.transform.position.y,2)  + ":"  + System.Math.Round(player.transform.position.z,2)  + ":"
 		+  System.Math.Round(player.transform.rotation.x,2) +  ":"  + System.Math.Round(player.transform.rotation.y,2) + ":"  + System.Math.Round(player.transform.rotation.z,2) + ":" 
 		+  System.Math.Round(player.transform.rotation.w,2) +  ":" +  currentSector + ":" + secondary + ":" + primary + ":" + playerWeapon.currentWeapon + ":" + playerWeapon.grenades + ":"
 		+ playerWeapon.shells + ":" + playerWeapon.mm42+ ":" + playerWeapon.bullets+ ":" + playerDamage.health+ ":" + playerWeapon.gotHealthPack + ":"
 		+ playerWeapon.arrows + ":" +   playerWeapon.subGrenades;
 		
-		PlayerPrefs.SetString (currentLevelCodename + "SavedData" , str);
+		PlayerPrefs.SetString (currentLevelCodename + "SavedData" , savedData);
 		
-		print ("game saved with data " + str);
+		print ("game saved with data " + savedData);
 	}
 	
 	public virtual void AutoloadSwitch (bool val)
 	{
 		loadAtStart = val;
 		// Autoload is stored as 1 for true and 0 for false.
-		int a = val==true ? 1 : 0;
-		PlayerPrefs.SetInt("Autoload", a);
+		PlayerPrefs.SetInt("Autoload", val==true ? 1 : 0);
 		
 	}
 	
@@ -498,7 +493,7 @@ public class LevelControl : MonoBehaviour
 		EnemySpawner spawnScript=null;
 		int id=0;
 		int maxEnemies =0;
-		Array array = new Array ();
+		Array firstGenSpawners = new Array ();
 		
 		for (int i=0;i<spawners.Length;i++)
 		{
@@ -510,14 +505,14 @@ public class LevelControl : MonoBehaviour
 			if (spawnScript.firstGeneration == firstGen.None) continue;
 			
 			maxEnemies += spawnScript.generationLimit;
-			array.Push (spawners[i]);
+			firstGenSpawners.Push (spawners[i]);
 		}
 		maxEnemiesInSector = maxEnemies;
 		// The array is sized by the sum of generationLimit over spawners with a first generation,
 		// so every generated enemy has a slot and id never wraps during generation.
 		enemiesOnSector = new Transform[maxEnemiesInSector];
 		
-		Transform[] availableSpawners = array.ToBuiltin(typeof(Transform)) as Transform[];
+		Transform[] availableSpawners = firstGenSpawners.ToBuiltin(typeof(Transform)) as Transform[];
 		
 		
 		for (int i=0;i<availableSpawners.Length;i++)
@@ -537,23 +532,23 @@ public class LevelControl : MonoBehaviour
 	}
 	
 	
-	public virtual Transform GenerateEnemyAtRuntime (Transform mSpawner)
+	public virtual Transform GenerateEnemyAtRuntime (Transform spawner)
 	{
-		EnemySpawner spawnScripts=null;
+		EnemySpawner spawnScript=null;
 		
-		spawnScripts = mSpawner.gameObject.GetComponent(typeof(EnemySpawner)) as EnemySpawner;
+		spawnScript = spawner.gameObject.GetComponent(typeof(EnemySpawner)) as EnemySpawner;
 		
-		Transform enemy = spawnScripts.GenerateNewEnemy ();
+		Transform enemy = spawnScript.GenerateNewEnemy ();
 		enemy.gameObject.GetComponent<MainDamageReciever>().levelControl = gameObject.GetComponent<LevelControl>();
 		
-		Array array = new Array ();
+		Array enemyList = new Array ();
 		
 		for (int i = 0; i<enemiesOnSector.Length;i++)
-		array.Add (enemiesOnSector[i]);
+		enemyList.Add (enemiesOnSector[i]);
 		
-		array.Add(enemy);
+		enemyList.Add(enemy);
 		
-		enemiesOnSector = array.ToBuiltin(typeof(Transform)) as Transform[];
+		enemiesOnSector = enemyList.ToBuiltin(typeof(Transform)) as Transform[];
 		
 		return enemy;
 	}
@@ -610,24 +605,24 @@ public class LevelControl : MonoBehaviour
 	}
 
 
-    public virtual bool IsVisibleByCamera(Camera cam, GameObject go)
+    public virtual bool IsVisibleByCamera(Camera cam, GameObject target)
     {
         Plane[] planes = GeometryUtility.CalculateFrustumPlanes(cam);
         // Uses the first skinned mesh under the enemy; its bounds stand for the whole enemy in the
         // frustum test.
-        skinnedMesh = go.GetComponentsInChildren<SkinnedMeshRenderer>()[0];
+        skinnedMesh = target.GetComponentsInChildren<SkinnedMeshRenderer>()[0];
 
 
         return GeometryUtility.TestPlanesAABB(planes, skinnedMesh.bounds);
     }
 
 
-	public virtual Transform FindBestSpawnerOfType (string eTag)
+	public virtual Transform FindBestSpawnerOfType (string enemyTag)
 	{
 		Transform optimalSpawner;	
-		if (eTag == "Swat")
+		if (enemyTag == "Swat")
 		spawnerOfType = specSpawners;
-		else if (eTag == "EveryonesEnemy" || eTag == "EveryonesEnemyInactive")
+		else if (enemyTag == "EveryonesEnemy" || enemyTag == "EveryonesEnemyInactive")
 		spawnerOfType = neutralSpawners;
 		else
 		spawnerOfType = thugSpawners;
@@ -651,9 +646,9 @@ public class LevelControl : MonoBehaviour
 			for (int i=1;i<spawnerOfType.Length;i++)
 			{
 				if (spawnerOfType[i] == lastSpawner) continue;
-				float distance1 = Vector3.Distance(player.transform.position, optimalSpawner.position );
-                float distance2 = Vector3.Distance(player.transform.position, spawnerOfType[i].position );
-				if (distance1>=distance2) continue;
+				float optimalDistance = Vector3.Distance(player.transform.position, optimalSpawner.position );
+                float distance = Vector3.Distance(player.transform.position, spawnerOfType[i].position );
+				if (optimalDistance>=distance) continue;
 				
 				optimalSpawner = spawnerOfType[i];
 			}
@@ -686,7 +681,7 @@ public class LevelControl : MonoBehaviour
 
 	public virtual void ManualPlaceEnemies (Transform[] spawners)
 	{
-		EnemySpawner mSpawner = spawners[0].gameObject.GetComponent (typeof(EnemySpawner)) as EnemySpawner;
+		EnemySpawner firstSpawner = spawners[0].gameObject.GetComponent (typeof(EnemySpawner)) as EnemySpawner;
 		int numberToRespawn = spawners.Length;
 		Array allNewEnemies = new Array();
 		Array allCleanedEnemies = new Array();
@@ -708,7 +703,7 @@ public class LevelControl : MonoBehaviour
 			if (numberToRespawn == 0) break;
 
 			// Only enemies with the tag of the first spawner's generationTag are reused.
-			if (enemiesOnSector[i].tag != mSpawner.generationTag) continue;
+			if (enemiesOnSector[i].tag != firstSpawner.generationTag) continue;
 			
 			MainDamageReciever damage = enemiesOnSector[i].gameObject.GetComponent(typeof(MainDamageReciever)) as MainDamageReciever;
 			
