@@ -5,7 +5,7 @@ public class StreetsSector4OpenGates : MonoBehaviour {
 	public Mesh offMesh ;
 	public Mesh onMesh ;
 	[System.NonSerialized]
-	public MeshFilter rend ;
+	public MeshFilter meshFilter ;
 	public string messageCode ;
 	public string messageCode2 ;
 	public string messageCode3 ;
@@ -27,19 +27,19 @@ public class StreetsSector4OpenGates : MonoBehaviour {
 	
 	// Use this for initialization
 	public new void  Start (){ 
-		rend = GetComponent(typeof(MeshFilter)) as MeshFilter;
+		meshFilter = GetComponent(typeof(MeshFilter)) as MeshFilter;
 		inGameGui= GameObject.Find("_global").GetComponent(typeof(InGameGUI)) as InGameGUI;
 		objLigth = transform.Find("ObjectiveLight");
 		
 	}
 	
 	public new void  TurnPowerOn (){ 
-		rend.sharedMesh = onMesh;
+		meshFilter.sharedMesh = onMesh;
 		isActive = true;
 	}
 	
    	public new void  TurnPowerOff (){ 
-		rend.sharedMesh = offMesh;
+		meshFilter.sharedMesh = offMesh;
 		isActive = false;
 	}
    	

@@ -25,7 +25,7 @@ public class TripWire : MonoBehaviour
 	public Transform lightObj;
 	
 	[System.NonSerialized]
-	public int layer = 6400;
+	public int damageMask = 6400;
 	
 	public bool ready = false;
 	
@@ -74,10 +74,10 @@ public class TripWire : MonoBehaviour
 		gameObject.layer = 19;
 	}
 
-	public virtual void OnTriggerEnter(Collider obj)
+	public virtual void OnTriggerEnter(Collider col)
 	{	
 		// Only an armed mine reacts; Reset clears ready, so it fires once per arming.
-		if (ready && obj.gameObject.layer == LayerMask.NameToLayer("Player"))
+		if (ready && col.gameObject.layer == LayerMask.NameToLayer("Player"))
 		{
 			//blow up
 			Explode();
@@ -97,19 +97,19 @@ public class TripWire : MonoBehaviour
 		GameObject particles = Instantiate(explosionParticles, transform.position, Quaternion.identity);
 		Destroy(particles, 2);
 
-		// layer is passed as a layer mask, not a layer index.
-		Collider[] colliders = Physics.OverlapSphere(transform.position, explosionRadius, layer);
+		// damageMask is passed as a layer mask, not a layer index.
+		Collider[] colliders = Physics.OverlapSphere(transform.position, explosionRadius, damageMask);
 		
 		float dist;
 		
-		foreach (Collider obj in colliders)
+		foreach (Collider hit in colliders)
 		{
 			// At 2 units with falloff 1.5 and damage 100, a target takes 100 / 3 ≈ 33, and the
 			// third argument is 10 / 2 = 5.
-			dist = Vector3.Distance(obj.transform.position, transform.position);
+			dist = Vector3.Distance(hit.transform.position, transform.position);
 			
 			//Inverse damage
-			obj.SendMessage("GetDamage", new DamageParams(transform, obj.transform.position, 10 / dist, damage / (dist * explosionFalloff)), SendMessageOptions.DontRequireReceiver);
+			hit.SendMessage("GetDamage", new DamageParams(transform, hit.transform.position, 10 / dist, damage / (dist * explosionFalloff)), SendMessageOptions.DontRequireReceiver);
 		}
 		
 		Reset();
@@ -125,13 +125,13 @@ public class TripWire : MonoBehaviour
 		//Distractions
 		SoundParemeters sound = new SoundParemeters(transform, 20);
 
-		int maskSP = 8192; //Light
+		int listenerMask = 8192; //Light
 		// Listeners hear it at twice the damage radius, which is 10 units by default.
-		Collider[] colliderSP = Physics.OverlapSphere(transform.position, explosionRadius * 2, maskSP);
+		Collider[] listeners = Physics.OverlapSphere(transform.position, explosionRadius * 2, listenerMask);
 		
-		foreach (Collider obj in colliderSP)
+		foreach (Collider listener in listeners)
 		{
-			obj.SendMessage("HearSound", sound, SendMessageOptions.DontRequireReceiver);
+			listener.SendMessage("HearSound", sound, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 	
