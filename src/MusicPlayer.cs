@@ -71,9 +71,9 @@ public class MusicPlayer : MonoBehaviour
         aud.volume = maximumVolume;
     }
     
-    public static void PlayMusic(AudioClip mus)
+    public static void PlayMusic(AudioClip clip)
     {
-        aud.clip = mus;
+        aud.clip = clip;
         aud.Play();
     }
     
