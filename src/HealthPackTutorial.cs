@@ -14,11 +14,10 @@ public class HealthPackTutorial : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual void OnTriggerEnter(UnityEngine.Collider col)
 	{
-		bool a = ((UnityEngine.Component)col).gameObject.layer == 8;
-		if (a)
+		if (col.gameObject.layer == 8)
 		{
 			tutorial.StartHealthSlide();
-			((UnityEngine.Component)this).gameObject.SetActive(false);
+			gameObject.SetActive(false);
 		}
 	}
 

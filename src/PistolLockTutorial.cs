@@ -25,8 +25,8 @@ public class PistolLockTutorial : UnityEngine.MonoBehaviour
 	public virtual void GetDamage(DamageParams damage)
 	{
 		// Every hit makes sparks, even the breaking one; they are removed after one second.
-		UnityEngine.GameObject o = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(sparks, ((UnityEngine.Component)this).transform.position, UnityEngine.Quaternion.identity);
-		UnityEngine.Object.Destroy(o, 1f);
+		UnityEngine.GameObject sparksInstance = UnityEngine.Object.Instantiate(sparks, transform.position, UnityEngine.Quaternion.identity);
+		UnityEngine.Object.Destroy(sparksInstance, 1f);
 		health--;
 		if (health < 0)
 		{
@@ -36,12 +36,12 @@ public class PistolLockTutorial : UnityEngine.MonoBehaviour
 
 	public virtual void KillTheLock()
 	{
-		UnityEngine.GameObject o = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(breakParticles, ((UnityEngine.Component)this).transform.position, UnityEngine.Quaternion.identity);
-		UnityEngine.Object.Destroy(o, 2f);
+		UnityEngine.GameObject breakInstance = UnityEngine.Object.Instantiate(breakParticles, transform.position, UnityEngine.Quaternion.identity);
+		UnityEngine.Object.Destroy(breakInstance, 2f);
 		// doors must hold at least two entries; only the first two are unlocked.
 		doors[0].UnlockDoor();
 		doors[1].UnlockDoor();
-		((UnityEngine.Component)this).gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	public virtual void Main()

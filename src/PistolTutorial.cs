@@ -23,7 +23,7 @@ public class PistolTutorial : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual void OnTriggerEnter(UnityEngine.Collider col)
 	{
-		((UnityEngine.Component)this).gameObject.SetActive(false);
+		gameObject.SetActive(false);
 		tutorial.StartPistolSlide();
 	}
 

@@ -12,16 +12,11 @@ public class TutorialStart : UnityEngine.MonoBehaviour
 	public virtual void OnTriggerEnter(UnityEngine.Collider col)
 	{
 		// Only a layer 8 collider starts the slide, turns off this trigger and sets its health to 90.
-		bool flag = ((UnityEngine.Component)col).gameObject.layer == 8;
-		if (flag)
+		if (col.gameObject.layer == 8)
 		{
 			tutorial.StartFirstSlide();
-			UnityEngine.GameObject gameObject = ((UnityEngine.Component)this).gameObject;
-			UnityEngine.Collider component = gameObject.GetComponent<UnityEngine.Collider>();
-			component.enabled = false;
-			gameObject = ((UnityEngine.Component)col).gameObject;
-			PlayerDamageReciever component2 = gameObject.GetComponent<PlayerDamageReciever>();
-			component2.health = 90;
+			gameObject.GetComponent<UnityEngine.Collider>().enabled = false;
+			col.gameObject.GetComponent<PlayerDamageReciever>().health = 90;
 		}
 	}
 

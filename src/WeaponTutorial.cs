@@ -22,7 +22,7 @@ public class WeaponTutorial : UnityEngine.MonoBehaviour
 	/// </summary>
 	public virtual void OnTriggerEnter(UnityEngine.Collider col)
 	{
-		((UnityEngine.Component)this).gameObject.SetActive(false);
+		gameObject.SetActive(false);
 		tutorial.StartChangeWeaponSlide();
 	}
 
