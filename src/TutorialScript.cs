@@ -40,7 +40,7 @@ public class TutorialScript : UnityEngine.MonoBehaviour
 		// before this runs.
 		updateTimer = new Timer();
 		UnityEngine.GameObject globalObject = UnityEngine.GameObject.Find("_global");
-		blackScreen = ((UnityEngine.Component)globalObject.transform.Find("BlackScreen")).GetComponent<UnityEngine.GUITexture>();
+		blackScreen = globalObject.transform.Find("BlackScreen").GetComponent<UnityEngine.GUITexture>();
 	}
 
 	public virtual void Update()
@@ -72,20 +72,19 @@ public class TutorialScript : UnityEngine.MonoBehaviour
 
 	public virtual void RevealAimTutorial()
 	{
-		((UnityEngine.Component)LevelControl.guiHolder).gameObject.SetActive(false);
+		LevelControl.guiHolder.gameObject.SetActive(false);
 		// The true flag also finds inactive Text children, since the slide is still hidden here;
 		// any text with no translation keeps its own wording.
-		UnityEngine.UI.Text[] componentsInChildren = ((UnityEngine.Component)aimwalkSlide).gameObject.GetComponentsInChildren<UnityEngine.UI.Text>(true);
-		foreach (UnityEngine.UI.Text current in componentsInChildren)
+		UnityEngine.UI.Text[] labels = aimwalkSlide.gameObject.GetComponentsInChildren<UnityEngine.UI.Text>(true);
+		foreach (UnityEngine.UI.Text label in labels)
 		{
-			string text = current.text;
-			string menuTranslatedString = LevelControl.gameGui.GetMenuTranslatedString(text);
-			if (menuTranslatedString != null)
+			string translated = LevelControl.gameGui.GetMenuTranslatedString(label.text);
+			if (translated != null)
 			{
-				current.text = menuTranslatedString;
+				label.text = translated;
 			}
 		}
-		((UnityEngine.Component)aimwalkSlide).gameObject.SetActive(true);
+		aimwalkSlide.gameObject.SetActive(true);
 		updateTimer.Reset();
 		currentAction = WalkSlideUpdate;
 	}
@@ -97,8 +96,8 @@ public class TutorialScript : UnityEngine.MonoBehaviour
 		if (!(updateTimer.Seconds() <= 4))
 		{
 			LevelControl.allowPause = true;
-			((UnityEngine.Component)LevelControl.guiHolder).gameObject.SetActive(true);
-			((UnityEngine.Component)aimwalkSlide).gameObject.SetActive(false);
+			LevelControl.guiHolder.gameObject.SetActive(true);
+			aimwalkSlide.gameObject.SetActive(false);
 			currentAction = Wait;
 		}
 	}
@@ -122,17 +121,16 @@ public class TutorialScript : UnityEngine.MonoBehaviour
 
 	public virtual void RevealPistolTutorial()
 	{
-		UnityEngine.UI.Text[] componentsInChildren = ((UnityEngine.Component)pistolSlide).gameObject.GetComponentsInChildren<UnityEngine.UI.Text>(true);
-		foreach (UnityEngine.UI.Text current in componentsInChildren)
+		UnityEngine.UI.Text[] labels = pistolSlide.gameObject.GetComponentsInChildren<UnityEngine.UI.Text>(true);
+		foreach (UnityEngine.UI.Text label in labels)
 		{
-			string text = current.text;
-			string menuTranslatedString = LevelControl.gameGui.GetMenuTranslatedString(text);
-			if (menuTranslatedString != null)
+			string translated = LevelControl.gameGui.GetMenuTranslatedString(label.text);
+			if (translated != null)
 			{
-				current.text = menuTranslatedString;
+				label.text = translated;
 			}
 		}
-		((UnityEngine.Component)pistolSlide).gameObject.SetActive(true);
+		pistolSlide.gameObject.SetActive(true);
 		updateTimer.Reset();
 		currentAction = PistolSlideUpdate;
 	}
@@ -143,8 +141,8 @@ public class TutorialScript : UnityEngine.MonoBehaviour
 		if (!(updateTimer.Seconds() <= 6))
 		{
 			LevelControl.allowPause = true;
-			((UnityEngine.Component)LevelControl.guiHolder).gameObject.SetActive(true);
-			((UnityEngine.Component)pistolSlide).gameObject.SetActive(false);
+			LevelControl.guiHolder.gameObject.SetActive(true);
+			pistolSlide.gameObject.SetActive(false);
 			currentAction = Wait;
 		}
 	}
@@ -167,17 +165,16 @@ public class TutorialScript : UnityEngine.MonoBehaviour
 
 	public virtual void RevealHealthTutorial()
 	{
-		UnityEngine.UI.Text[] componentsInChildren = ((UnityEngine.Component)healthSlide).gameObject.GetComponentsInChildren<UnityEngine.UI.Text>(true);
-		foreach (UnityEngine.UI.Text current in componentsInChildren)
+		UnityEngine.UI.Text[] labels = healthSlide.gameObject.GetComponentsInChildren<UnityEngine.UI.Text>(true);
+		foreach (UnityEngine.UI.Text label in labels)
 		{
-			string text = current.text;
-			string menuTranslatedString = LevelControl.gameGui.GetMenuTranslatedString(text);
-			if (menuTranslatedString != null)
+			string translated = LevelControl.gameGui.GetMenuTranslatedString(label.text);
+			if (translated != null)
 			{
-				current.text = menuTranslatedString;
+				label.text = translated;
 			}
 		}
-		((UnityEngine.Component)healthSlide).gameObject.SetActive(true);
+		healthSlide.gameObject.SetActive(true);
 		updateTimer.Reset();
 		currentAction = HealthSlideUpdate;
 	}
@@ -189,7 +186,7 @@ public class TutorialScript : UnityEngine.MonoBehaviour
 		if (!(updateTimer.Seconds() <= 4))
 		{
 			LevelControl.allowPause = true;
-			((UnityEngine.Component)healthSlide).gameObject.SetActive(false);
+			healthSlide.gameObject.SetActive(false);
 			currentAction = Wait;
 		}
 	}
@@ -212,17 +209,16 @@ public class TutorialScript : UnityEngine.MonoBehaviour
 
 	public virtual void RevealWeaponTutorial()
 	{
-		UnityEngine.UI.Text[] componentsInChildren = ((UnityEngine.Component)weaponSelectSlide).gameObject.GetComponentsInChildren<UnityEngine.UI.Text>(true);
-		foreach (UnityEngine.UI.Text current in componentsInChildren)
+		UnityEngine.UI.Text[] labels = weaponSelectSlide.gameObject.GetComponentsInChildren<UnityEngine.UI.Text>(true);
+		foreach (UnityEngine.UI.Text label in labels)
 		{
-			string text = current.text;
-			string menuTranslatedString = LevelControl.gameGui.GetMenuTranslatedString(text);
-			if (menuTranslatedString != null)
+			string translated = LevelControl.gameGui.GetMenuTranslatedString(label.text);
+			if (translated != null)
 			{
-				current.text = menuTranslatedString;
+				label.text = translated;
 			}
 		}
-		((UnityEngine.Component)weaponSelectSlide).gameObject.SetActive(true);
+		weaponSelectSlide.gameObject.SetActive(true);
 		updateTimer.Reset();
 		currentAction = WeaponSlideUpdate;
 	}
@@ -232,7 +228,7 @@ public class TutorialScript : UnityEngine.MonoBehaviour
 		if (!(updateTimer.Seconds() <= 4))
 		{
 			LevelControl.allowPause = true;
-			((UnityEngine.Component)weaponSelectSlide).gameObject.SetActive(false);
+			weaponSelectSlide.gameObject.SetActive(false);
 			currentAction = Wait;
 		}
 	}
