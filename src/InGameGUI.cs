@@ -251,13 +251,12 @@ public class InGameGUI : MonoBehaviour
 	}
 	
 	public void Awake() {
-		bool arena = true;
 		if (PlayerPrefs.HasKey("Language") ) {
 			chosenLanguage = "English";
 		}
 		SetQualitySettings();
 		// Arena-only HUD parts must exist before Start calls LoadArenaStats.
-		if (SceneParams.arenaStatus == arena ) {
+		if (SceneParams.arenaStatus ) {
 			SetUpArenaLog();
 			SetUpArenaStats();
 			ArenaStore.Configure();
@@ -303,7 +302,7 @@ public class InGameGUI : MonoBehaviour
 			Camera leftCamera = ((Camera)playerCameraTransform.gameObject.GetComponent(typeof(Camera)));
 			// The left eye uses the left half of the viewport; the activated right-eye camera
 			// child covers the other half.
-			leftCamera.rect = new Rect((float) 0, (float) 0, 0.5f, 1f);
+			leftCamera.rect = new Rect(0, 0, 0.5f, 1f);
 		}
 		else {
 			vr = false;
@@ -330,7 +329,6 @@ public class InGameGUI : MonoBehaviour
 	}
 	
 	public void Start() {
-		bool arena = true;
 		// Menu references must be found before TranslateAllMenus and SetPause use them.
 		SetMenuVariables();
 		TranslateAllMenus();
@@ -340,7 +338,7 @@ public class InGameGUI : MonoBehaviour
 		PlayerDamageReciever damageReciever = ((PlayerDamageReciever)LevelControl.player.GetComponent(typeof(PlayerDamageReciever)));
 		UpdateHealthText(damageReciever.health);
 		splash = ((SplashScreen)GameObject.Find("LoadScreenCanvas").GetComponent(typeof(SplashScreen)));
-		if (SceneParams.arenaStatus == arena ) {
+		if (SceneParams.arenaStatus ) {
 			LoadArenaStats();
 		}
 		// Only an explicitly saved 0 turns trigger mode off. A missing key leaves the default
@@ -419,10 +417,10 @@ public class InGameGUI : MonoBehaviour
 		if (!PlayerPrefs.HasKey("OrigSceenWidth") ) {
 			PlayerPrefs.SetInt("OrigSceenWidth", Screen.width);
 			PlayerPrefs.SetInt("OrigSceenHeight", Screen.height);
-			originalScreenSize = new Vector2((float) Screen.width, (float) Screen.height);
+			originalScreenSize = new Vector2(Screen.width, Screen.height);
 		}
 		else {
-			originalScreenSize = new Vector2((float) PlayerPrefs.GetInt("OrigSceenWidth"), (float) PlayerPrefs.GetInt("OrigSceenHeight"));
+			originalScreenSize = new Vector2(PlayerPrefs.GetInt("OrigSceenWidth"), PlayerPrefs.GetInt("OrigSceenHeight"));
 		}
 	}
 	
@@ -659,8 +657,7 @@ public class InGameGUI : MonoBehaviour
 	}
 	
 	public void RestartLevel() {
-		bool arena = true;
-		if (SceneParams.arenaStatus == arena ) {
+		if (SceneParams.arenaStatus ) {
 			Exp.SaveExp();
 		}
 		splash.ShowRestartSplash();
@@ -790,8 +787,7 @@ public class InGameGUI : MonoBehaviour
 	}
 	
 	public void Quit() {
-		bool arena = true;
-		if (SceneParams.arenaStatus == arena ) {
+		if (SceneParams.arenaStatus ) {
 			Exp.SaveExp();
 		}
 		Application.LoadLevel(0);
@@ -802,8 +798,7 @@ public class InGameGUI : MonoBehaviour
 	/// crawl forward. A fixed step of 0.001 gives about 10 physics steps per real second.
 	/// </summary>
 	public void SetPause(bool val) {
-		bool paused = true;
-		if (val == paused ) {
+		if (val ) {
 			Time.timeScale = 0.01f;
 			Time.fixedDeltaTime = 0.001f;
 			pauseStatus = true;
@@ -879,7 +874,7 @@ public class InGameGUI : MonoBehaviour
 	public void RemoveObjectiveByCode(string code) {
 		for (int i = 0; i < messagesScroll.childCount; i++ ) {
 			SmsItem item = ((SmsItem)messagesScroll.GetChild(i).gameObject.GetComponent(typeof(SmsItem)));
-			if (!(bool)item ) {
+			if (!item ) {
 				continue;
 			}
 			if (item.objectiveCode == code ) {
@@ -895,7 +890,7 @@ public class InGameGUI : MonoBehaviour
 	public void RemoveAllObjectives() {
 		for (int i = 0; i < messagesScroll.childCount; i++ ) {
 			SmsItem item = ((SmsItem)messagesScroll.GetChild(i).gameObject.GetComponent(typeof(SmsItem)));
-			if ((bool)item && item.pic.sprite == item.noteIcon ) {
+			if (item && item.pic.sprite == item.noteIcon ) {
 				Destroy(messagesScroll.GetChild(i).gameObject);
 			}
 		}
@@ -1001,8 +996,7 @@ public class InGameGUI : MonoBehaviour
 	/// </summary>
 	public string GetTranslatedStringByLevel(string code) {
 		TextManager manager = new TextManager(levelControl.currentLevelCodename + chosenLanguage);
-		string text = manager.GetText(code);
-		return text;
+		return manager.GetText(code);
 	}
 	
 	public string GetMenuTranslatedString(string code) {
@@ -1015,7 +1009,7 @@ public class InGameGUI : MonoBehaviour
 	public void TranslateAllMenus() {
 		// Each label's current text is used as its translation key. Inactive children are
 		// included.
-		Text[] labels = ((Text[])gameObject.GetComponentsInChildren<Text>(true));
+		Text[] labels = gameObject.GetComponentsInChildren<Text>(true);
 		foreach (Text label in labels) {
 			string original = label.text;
 			string translated = GetMenuTranslatedString(original);
@@ -1023,7 +1017,7 @@ public class InGameGUI : MonoBehaviour
 			if (original.Contains("LEVELDESCR") ) {
 				translated = GetTranslatedStringByLevel(original);
 			}
-			if (translated != (string)null ) {
+			if (translated != null ) {
 				label.text = translated;
 			}
 			else {
@@ -1146,7 +1140,7 @@ public class InGameGUI : MonoBehaviour
 	}
 	
 	public void HideBossHealthBar() {
-		if ((bool)bossPanel ) {
+		if (bossPanel ) {
 			bossPanel.gameObject.SetActive(false);
 		}
 	}
@@ -1156,8 +1150,7 @@ public class InGameGUI : MonoBehaviour
 	}
 	
 	public void SetHealthPack(bool val) {
-		bool hasPack = true;
-		if (val == hasPack ) {
+		if (val ) {
 			healthBackGui.texture = healthPackTexture;
 		}
 		else {
@@ -1246,7 +1239,7 @@ public class InGameGUI : MonoBehaviour
 	/// </summary>
 	public void TurnVR() {
 		bool enableVr = !vr;
-		if ((enableVr ? 1 : 0) == 1 ) {
+		if (enableVr ) {
 			PlayerPrefs.SetInt("vr", 1);
 		}
 		else {
@@ -1256,8 +1249,7 @@ public class InGameGUI : MonoBehaviour
 	}
 	
 	public void TurnTriggerMode(bool val) {
-		bool on = true;
-		if (val == on ) {
+		if (val ) {
 			PlayerPrefs.SetInt("triggermode", 1);
 			// Enabling trigger mode moves to the far camera, unless first-person mode is active.
 			if (!LevelControl.playerStateMachine.motion.fpsMode ) {
@@ -1273,8 +1265,7 @@ public class InGameGUI : MonoBehaviour
 	}
 	
 	public void TurnFPSMode(bool val) {
-		bool on = true;
-		if (val == on ) {
+		if (val ) {
 			PlayerPrefs.SetInt("fpsmode", 1);
 			LevelControl.playerStateMachine.FPSMode();
 		}
