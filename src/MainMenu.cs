@@ -91,15 +91,15 @@ public class MainMenu : MonoBehaviour {
 	public static  string GetMenuTranslatedString ( string code)
 	{
 		TextManager menuText =  new TextManager ( chosenLanguage);
-		string pass =  menuText.GetText ( code);
-		if ( !string.IsNullOrEmpty ( pass))
-			return pass;
+		string translated =  menuText.GetText ( code);
+		if ( !string.IsNullOrEmpty ( translated))
+			return translated;
 		else	// It couldn't find the string in the selected language (because the language is in development most likely)
 		{
 			menuText =  new TextManager ( "English");
-			pass =  menuText.GetText ( code);
-			if ( !string.IsNullOrEmpty ( pass))
-				return pass;
+			translated =  menuText.GetText ( code);
+			if ( !string.IsNullOrEmpty ( translated))
+				return translated;
 			else	// if the text does not exist, the method will just return ID for debugging purporses:
 				return code;
 		}
@@ -135,22 +135,22 @@ public class MainMenu : MonoBehaviour {
 
 	virtual public void LoadLevel ()
 	{
-		float screenK;
+		float resolutionScale;
 		if ( !PlayerPrefs.HasKey ( "ResolutionSet"))
 		{
-			screenK =  1;
+			resolutionScale =  1;
 			PlayerPrefs.SetFloat ( "ResolutionSet", 1);
 		}
 		else
 		{
-			screenK =  PlayerPrefs.GetFloat ( "ResolutionSet");
+			resolutionScale =  PlayerPrefs.GetFloat ( "ResolutionSet");
 		}
 		// Only a scale below 0.9 shrinks the window; for example, 0.5 on a 1920x1080 original
 		// gives 960x540.
-		if ( screenK < 0.9f)
+		if ( resolutionScale < 0.9f)
 		{
 			StoreAndLoadScreenRes();
-			Screen.SetResolution (( int)(originalScreenSize.x * screenK), ( int)(originalScreenSize.y * screenK), true);
+			Screen.SetResolution (( int)(originalScreenSize.x * resolutionScale), ( int)(originalScreenSize.y * resolutionScale), true);
 		}
 		Application.LoadLevel ( levelToContinue);
 	}
@@ -159,8 +159,7 @@ public class MainMenu : MonoBehaviour {
 	{
 		// The chapter index is looked up in levelsInOrder to get the build level number, so it
 		// must be a valid index into that array.
-		int level =  levelsInOrder[chap].levelNumber;
-		levelToContinue =  level;
+		levelToContinue =  levelsInOrder[chap].levelNumber;
 		chapterWarning.gameObject.SetActive ( true);
 	}
 
@@ -233,7 +232,7 @@ public class MainMenu : MonoBehaviour {
 			originalScreenSize = new Vector2 ( Screen.width, Screen.height);
 		}
 		else
-			originalScreenSize = new Vector2 (( float)(PlayerPrefs.GetInt ( "OrigSceenWidth")), ( float)(PlayerPrefs.GetInt ( "OrigSceenHeight")));
+			originalScreenSize = new Vector2 ( PlayerPrefs.GetInt ( "OrigSceenWidth"), PlayerPrefs.GetInt ( "OrigSceenHeight"));
 	}
 
 	virtual public void DryStart ()
