@@ -49,9 +49,7 @@ public class SplashScreen : MonoBehaviour
 	
 	public virtual void Start ()
 	{
-		string loadMesssage = "LOADSCREEN";
-		string loading = LevelControl.gameGui.GetMenuTranslatedString (loadMesssage);
-		text.text = loading;
+		text.text = LevelControl.gameGui.GetMenuTranslatedString ("LOADSCREEN");
 		TurnSplashOn ();
 	}
 

@@ -44,10 +44,7 @@ public class SplashScreenMenu : MonoBehaviour {
 
 	public virtual void Start ()
 	{
-		string levelName =  "LOADSCREEN";
-
-		string textToDisplay =  MainMenu.GetMenuTranslatedString ( levelName);
-		text.text =  textToDisplay;
+		text.text =  MainMenu.GetMenuTranslatedString ( "LOADSCREEN");
 		TurnSplashOn();// show
 	}
 
