@@ -21,8 +21,8 @@ public class DiaryHelper : MonoBehaviour
 		// Only the first child of the diary content is destroyed, and Destroy acts at frame end,
 		// so the old note still sits there when the new one is parented.
 		CleanOldDiary();
-		GameObject diaryElementThigh = (GameObject)Resources.Load("Prefabs/Gui/Diary/StandartNote" , typeof(GameObject));
-		GameObject instDiaryElement = Instantiate(diaryElementThigh);
+		GameObject diaryElementPrefab = (GameObject)Resources.Load("Prefabs/Gui/Diary/StandartNote" , typeof(GameObject));
+		GameObject instDiaryElement = Instantiate(diaryElementPrefab);
 		
 		StandardNoteElement diaryElementScript = instDiaryElement.GetComponent<StandardNoteElement>();
 		instDiaryElement.transform.SetParent(LevelControl.gameGui.diaryContent);
@@ -38,18 +38,18 @@ public class DiaryHelper : MonoBehaviour
 	/// </summary>
 	public static void SetDiaryPic(int val)
 	{
-		Sprite sp = null;
+		Sprite background = null;
 
 		if(val == (int)diaryPicType.normal)
 		{
-			sp = (Sprite)Resources.Load ("Textures/Gui/PauseMenu/NoteBackground" , typeof(Sprite));
+			background = (Sprite)Resources.Load ("Textures/Gui/PauseMenu/NoteBackground" , typeof(Sprite));
 		}
 		else if(val == (int)diaryPicType.tsanta)
 		{
-			sp = (Sprite)Resources.Load ("Textures/Gui/PauseMenu/NoteBackgroundTsantsa" , typeof(Sprite));	
+			background = (Sprite)Resources.Load ("Textures/Gui/PauseMenu/NoteBackgroundTsantsa" , typeof(Sprite));	
 		}
 		
-		LevelControl.gameGui.diaryPic.sprite = sp;
+		LevelControl.gameGui.diaryPic.sprite = background;
 	}
 	
 	public static void CleanOldDiary()
