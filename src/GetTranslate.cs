@@ -21,20 +21,20 @@ public class GetTranslate
 	{
 		if(translate == null)
 			SetUP();
-		string st = translate.GetText(code);		
-		if(!string.IsNullOrEmpty(st))
+		string translated = translate.GetText(code);		
+		if(!string.IsNullOrEmpty(translated))
 		{
-			return st;
+			return translated;
 		}
 		
 		// The fallback also switches the current language to English for every later lookup.
 		currentLanguage = "English";		
 		translate = new TextManager(currentLanguage);
 		
-		st = translate.GetText(code);
-		if(!string.IsNullOrEmpty(st))
+		translated = translate.GetText(code);
+		if(!string.IsNullOrEmpty(translated))
 		{
-			return st;
+			return translated;
 		}
 		return code;
 	}
