@@ -29,8 +29,7 @@ public class LimFPSSet : MonoBehaviour {
     }
    
     public new void  SetLimit ( bool val   ){
-    	bool on = true;
-    	if ( val == on ) 
+    	if ( val ) 
         	PlayerPrefs.SetInt("LimFPS", 40);
         else
         	PlayerPrefs.SetInt("LimFPS", 60);
