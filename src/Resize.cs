@@ -22,14 +22,14 @@ public class Resize
     public static Rect WidthRelative(Transform item, bool resize)
     {
         vrIsOn = InGameGUI.vr;
-        GUITexture temp = item.GetComponent<GUITexture>();
+        GUITexture guiTexture = item.GetComponent<GUITexture>();
 
         // A zero inset component gives a division by zero that yields infinity, and the result
         // then becomes zero rather than failing.
-        float X = Screen.width / (editorResolutoin.x / temp.pixelInset.x);
-        float Y = Screen.width / (editorResolutoin.x / temp.pixelInset.y);
-        float W = Screen.width / (editorResolutoin.x / temp.pixelInset.width);
-        float H = Screen.width / (editorResolutoin.x / temp.pixelInset.height);
+        float X = Screen.width / (editorResolutoin.x / guiTexture.pixelInset.x);
+        float Y = Screen.width / (editorResolutoin.x / guiTexture.pixelInset.y);
+        float W = Screen.width / (editorResolutoin.x / guiTexture.pixelInset.width);
+        float H = Screen.width / (editorResolutoin.x / guiTexture.pixelInset.height);
 
         // With VR on, only horizontal values are halved, which fits the overlay into one eye's
         // half of the screen.
@@ -42,7 +42,7 @@ public class Resize
         Rect rect = new Rect(X, Y, W, H);
         // When resize is false, the rect is only computed and returned, and the texture is left
         // unchanged.
-        if (resize){ temp.pixelInset = rect; }
+        if (resize){ guiTexture.pixelInset = rect; }
         return rect;
     }
     /// <summary>
@@ -52,12 +52,12 @@ public class Resize
     public static Rect ScreenRelative(Transform item, bool resize)
     {
         vrIsOn = InGameGUI.vr;
-        GUITexture temp = item.GetComponent<GUITexture>();
+        GUITexture guiTexture = item.GetComponent<GUITexture>();
 
-        float X = Screen.width / (editorResolutoin.x / temp.pixelInset.x);
-        float Y = Screen.height / (editorResolutoin.y / temp.pixelInset.y);
-        float W = Screen.width / (editorResolutoin.x / temp.pixelInset.width);
-        float H = Screen.height / (editorResolutoin.y / temp.pixelInset.height);
+        float X = Screen.width / (editorResolutoin.x / guiTexture.pixelInset.x);
+        float Y = Screen.height / (editorResolutoin.y / guiTexture.pixelInset.y);
+        float W = Screen.width / (editorResolutoin.x / guiTexture.pixelInset.width);
+        float H = Screen.height / (editorResolutoin.y / guiTexture.pixelInset.height);
 
         if (vrIsOn)
         {
@@ -66,7 +66,7 @@ public class Resize
         }
 
         Rect rect = new Rect(X, Y, W, H);
-        if (resize) { temp.pixelInset = rect; }
+        if (resize) { guiTexture.pixelInset = rect; }
         return rect;
     }
     /// <summary>
@@ -75,17 +75,17 @@ public class Resize
     public static void CenteredPosition(Transform item, Vector2 position)
     {
         vrIsOn = InGameGUI.vr;
-        GUITexture temp = item.GetComponent<GUITexture>();
+        GUITexture guiTexture = item.GetComponent<GUITexture>();
 
-        float X = position.x - temp.pixelInset.width / 2;
-        float Y = position.y - temp.pixelInset.height / 2;
+        float X = position.x - guiTexture.pixelInset.width / 2;
+        float Y = position.y - guiTexture.pixelInset.height / 2;
 
         if (vrIsOn)
         {
             X = X * 0.5f;
         }
 
-        temp.pixelInset = new Rect(X, Y, temp.pixelInset.width, temp.pixelInset.height);
+        guiTexture.pixelInset = new Rect(X, Y, guiTexture.pixelInset.width, guiTexture.pixelInset.height);
     }
     #endregion
     #region Text Changers
@@ -96,10 +96,10 @@ public class Resize
     public static void Text(Transform item)
     {
         vrIsOn = InGameGUI.vr;
-        GUIText temp = item.GetComponent<GUIText>();
+        GUIText guiText = item.GetComponent<GUIText>();
 
-        float X = Screen.width / (editorResolutoin.x / temp.pixelOffset.x);
-        float Y = Screen.height / (editorResolutoin.y / temp.pixelOffset.y);
+        float X = Screen.width / (editorResolutoin.x / guiText.pixelOffset.x);
+        float Y = Screen.height / (editorResolutoin.y / guiText.pixelOffset.y);
 
         if (vrIsOn)
         {
@@ -108,10 +108,10 @@ public class Resize
 
         Vector2 newPixelOffset = new Vector2(X, Y);
 
-        float newFontSize = Screen.width / (editorResolutoin.x / temp.fontSize);
+        float newFontSize = Screen.width / (editorResolutoin.x / guiText.fontSize);
 
-        temp.pixelOffset = newPixelOffset;
-        temp.fontSize = (int)newFontSize;
+        guiText.pixelOffset = newPixelOffset;
+        guiText.fontSize = (int)newFontSize;
     }
     #endregion
 }
