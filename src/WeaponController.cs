@@ -54,10 +54,10 @@ public class WeaponController : MonoBehaviour
 	public Transform hittedObject;
 	
 	[NonSerialized]
-	public CompilerGenerated.e action;
+	public Action action;
 	
 	[NonSerialized]
-	public CompilerGenerated.e aimAction;
+	public Action aimAction;
 	
 	public Transform[] backHolders;
 	
@@ -144,8 +144,8 @@ public class WeaponController : MonoBehaviour
 	{
 		// Both delegates start as the no-op Return so Update-driven callers can invoke them before
 		// Start has run.
-		action = new CompilerGenerated.e(Return);
-		aimAction = new CompilerGenerated.e(Return);
+		action = new Action(Return);
+		aimAction = new Action(Return);
 	}
 	
 	public virtual void Awake()
