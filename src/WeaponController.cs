@@ -160,7 +160,7 @@ public class WeaponController : MonoBehaviour
 		globalPool = state.global.GetComponent<ObjectPools>();
 		// Only builds a fresh slot array when none was assigned; with totalSlots 4 that leaves 2
 		// free slots, since slots 0 and 1 are filled by AddSpecial below.
-		if ((weapons == (null as UnityEngine.Transform[])))
+		if (weapons == null)
 		{
 			weapons = new Transform[totalSlots];
 			emptySlots = weapons.Length - 2;
@@ -250,19 +250,18 @@ public class WeaponController : MonoBehaviour
 		
 		Collider closest = colliders[0];
 		
-		bool has;
+		bool alreadyOwned;
 		
-		int r = 0;
-		Collider[] o = colliders;
-		int z = o.Length;
-		while (r < z)
+		int i = 0;
+		int count = colliders.Length;
+		while (i < count)
 		{
 			// Linear scan for the nearest collider; ties keep the earlier one.
-			if (Vector3.Distance(o[r].transform.position, transform.position) < Vector3.Distance(closest.transform.position, transform.position))
+			if (Vector3.Distance(colliders[i].transform.position, transform.position) < Vector3.Distance(closest.transform.position, transform.position))
 			{
-				closest = o[r];
+				closest = colliders[i];
 			}
-			r++;
+			i++;
 		}
 		
 		// When sameHit is set the nearest item is found but no prompt or action is changed.
@@ -278,14 +277,14 @@ public class WeaponController : MonoBehaviour
 		{
 			// A weapon already owned is not offered for pickup, but PickAmmo is still sent so its
 			// ammo can be taken.
-			has = CheckForDuplicates(closest.transform);
+			alreadyOwned = CheckForDuplicates(closest.transform);
 			closest.SendMessage(
 				"PickAmmo",
 				gameObject,
 				SendMessageOptions.DontRequireReceiver);
 			
 			hittedObject = closest.transform;
-			if (!has)
+			if (!alreadyOwned)
 			{
 				if (emptySlots > 0)
 				{
@@ -516,7 +515,7 @@ public class WeaponController : MonoBehaviour
 		int k = 1;
 		while (k < weapons.Length)
 		{
-			if (weapons[k] != (null as UnityEngine.Transform) && weapons[k].name == sample.name)
+			if (weapons[k] != null && weapons[k].name == sample.name)
 			{
 				return true;
 			}
@@ -528,16 +527,16 @@ public class WeaponController : MonoBehaviour
 	
 	public virtual void AddWeapon()
 	{
-		Transform transform = hittedObject;
-		transform.tag = "Null";
-		transform.parent = handTransform;
+		Transform weapon = hittedObject;
+		weapon.tag = "Null";
+		weapon.parent = handTransform;
 		
 		int j = 1;
 		while (j < weapons.Length)
 		{
-			if (weapons[j] == (null as UnityEngine.Transform))
+			if (weapons[j] == null)
 			{
-				weapons[j] = transform.transform;
+				weapons[j] = weapon.transform;
 				SelectWeapon(j);
 				break;
 			}
@@ -550,16 +549,16 @@ public class WeaponController : MonoBehaviour
 	
 	public virtual void LoadWeapon(Transform wep)
 	{
-		Transform transform = wep;
-		transform.tag = "Null";
-		transform.parent = handTransform;
+		Transform weapon = wep;
+		weapon.tag = "Null";
+		weapon.parent = handTransform;
 		
 		int j = 1;
 		while (j < weapons.Length)
 		{
-			if (weapons[j] == (null as UnityEngine.Transform))
+			if (weapons[j] == null)
 			{
-				weapons[j] = transform.transform;
+				weapons[j] = weapon.transform;
 				weapons[j].SendMessage("PrepareToLoad",
 										gameObject,
 										SendMessageOptions.DontRequireReceiver);
@@ -577,15 +576,15 @@ public class WeaponController : MonoBehaviour
 	
 	public virtual void SetBoughtWeapon(Transform wep, int slot)
 	{
-		Transform transform = wep;
-		transform.tag = "Null";
-		transform.parent = handTransform;
+		Transform weapon = wep;
+		weapon.tag = "Null";
+		weapon.parent = handTransform;
 		
 		// A filled slot has its old weapon disabled and destroyed; emptySlots only drops when the
 		// slot was empty.
-		if (weapons[slot] == (null as UnityEngine.Transform))
+		if (weapons[slot] == null)
 		{
-			weapons[slot] = transform.transform;
+			weapons[slot] = weapon.transform;
 			weapons[slot].SendMessage("PrepareToLoad",
 									gameObject,
 									SendMessageOptions.DontRequireReceiver);
@@ -601,7 +600,7 @@ public class WeaponController : MonoBehaviour
 				"Disable",
 				SendMessageOptions.DontRequireReceiver);
 			Destroy(weapons[slot].gameObject);
-			weapons[slot] = transform.transform;
+			weapons[slot] = weapon.transform;
 			weapons[slot].SendMessage("PrepareToLoad",
 									gameObject,
 									SendMessageOptions.DontRequireReceiver);
@@ -729,7 +728,7 @@ public class WeaponController : MonoBehaviour
 		{
 			// Selecting an empty or out-of-range slot stops the loop at once, leaving the current
 			// weapon as it was.
-			if ((i == slot && weapons[i] == (null as UnityEngine.Transform))
+			if ((i == slot && weapons[i] == null)
 				|| (slot > weapons.Length - 1))
 			{
 				break;
@@ -744,7 +743,7 @@ public class WeaponController : MonoBehaviour
 			{
 				// Other weapons are disabled only when the target slot is filled, so a bad
 				// selection never disables everything.
-				if (weapons[i] != (null as UnityEngine.Transform) && weapons[slot] != (null as UnityEngine.Transform))
+				if (weapons[i] != null && weapons[slot] != null)
 				{
 					weapons[i].SendMessage(
 						"Disable",
@@ -767,16 +766,16 @@ public class WeaponController : MonoBehaviour
 			gameObject,
 			SendMessageOptions.DontRequireReceiver);
 		
-		Transform newObj = hittedObject;
+		Transform newWeapon = hittedObject;
 		//Drop weapon
-		weapons[currentWeapon].transform.position = newObj.position;
-		weapons[currentWeapon].transform.rotation = newObj.rotation;
+		weapons[currentWeapon].transform.position = newWeapon.position;
+		weapons[currentWeapon].transform.rotation = newWeapon.rotation;
 		weapons[currentWeapon].tag = "Weapon";
-		weapons[currentWeapon] = newObj;
+		weapons[currentWeapon] = newWeapon;
 		//Replace
-		newObj.tag = "Null";
-		newObj.parent = handTransform;
-		currentWeaponScript = (newObj.GetComponent("ProtoWeapon") as ProtoWeapon);
+		newWeapon.tag = "Null";
+		newWeapon.parent = handTransform;
+		currentWeaponScript = (newWeapon.GetComponent("ProtoWeapon") as ProtoWeapon);
 		currentWeaponScript.Setup();
 		currentWeaponScript.UpdateTotalBullets();
 	}
@@ -805,7 +804,7 @@ public class WeaponController : MonoBehaviour
 		}
 		else
 		{
-			Vector3 temp = MotorMotionInput.cameraHolder.position;
+			Vector3 cameraPosition = MotorMotionInput.cameraHolder.position;
 			Vector3 halfPoint = MotorMotionInput.cameraHolder.position + MotorMotionInput.cameraHolder.TransformDirection(Vector3.forward);
 			Vector3 direction = MotorMotionInput.cameraHolder.TransformDirection(Vector3.forward);
 			float radiusCast = 0.2f;
@@ -814,7 +813,7 @@ public class WeaponController : MonoBehaviour
 			
 			if (trigger)
 			{
-				hits = Physics.CapsuleCastAll(temp, halfPoint, radiusCast, direction, 100, ignoreLayer);
+				hits = Physics.CapsuleCastAll(cameraPosition, halfPoint, radiusCast, direction, 100, ignoreLayer);
 				state.inGameGui.crossGui.color = Color.white;
 				for (int i = 0; i < hits.Length; i++)
 				{
@@ -824,10 +823,10 @@ public class WeaponController : MonoBehaviour
 						RaycastHit hitD = new RaycastHit();
 						// Anything on layer 9 between the camera and the target's center blocks
 						// it, and the next hit is tried.
-						if (Physics.Linecast(temp, hits[i].collider.bounds.center, out hitD, 1 << 9))
+						if (Physics.Linecast(cameraPosition, hits[i].collider.bounds.center, out hitD, 1 << 9))
 						{
 							MonoBehaviour.print(hitD.collider.name);
-							Debug.DrawLine(temp, hitD.point, Color.yellow);
+							Debug.DrawLine(cameraPosition, hitD.point, Color.yellow);
 							continue;
 						}
 						else
@@ -910,7 +909,7 @@ public class WeaponController : MonoBehaviour
 		}
 		else if (currentWeapon == 2)
 		{
-			if ((bool) weapons[3])
+			if (weapons[3])
 			{
 				SelectWeapon(3);
 			}
