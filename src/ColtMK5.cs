@@ -113,11 +113,10 @@ public class ColtMK5 : UnityEngine.MonoBehaviour
 
 	public virtual void Awake()
 	{
-		weaponSpot = ((UnityEngine.Component)this).transform.Find("WeaponSpot");
-		((UnityEngine.Component)weaponSpot).gameObject.SetActive(false);
-		ammoIcon = ((UnityEngine.Component)this).transform.FindChild("AmmoIcon");
-		object obj = UnityEngine.Resources.Load("Sounds/Weapons/PistolShot");
-		weaponSound = (UnityEngine.AudioClip)obj;
+		weaponSpot = transform.Find("WeaponSpot");
+		weaponSpot.gameObject.SetActive(false);
+		ammoIcon = transform.FindChild("AmmoIcon");
+		weaponSound = (UnityEngine.AudioClip)UnityEngine.Resources.Load("Sounds/Weapons/PistolShot");
 	}
 
 	public virtual void Update()
@@ -130,17 +129,16 @@ public class ColtMK5 : UnityEngine.MonoBehaviour
 
 	public virtual void Setup()
 	{
-		((UnityEngine.Component)weaponSpot).gameObject.SetActive(false);
-		mesh = ((UnityEngine.Component)this).transform.Find("Mesh");
-		meshAni = (UnityEngine.Animation)((UnityEngine.Component)mesh).GetComponent("Animation");
-		owner = ((UnityEngine.Component)this).transform.root;
-		object component = ((UnityEngine.Component)owner).GetComponent("WeaponController");
-		weaponController = (WeaponController)component;
+		weaponSpot.gameObject.SetActive(false);
+		mesh = transform.Find("Mesh");
+		meshAni = (UnityEngine.Animation)mesh.GetComponent("Animation");
+		owner = transform.root;
+		weaponController = (WeaponController)owner.GetComponent("WeaponController");
 		weaponController.state.inGameGui.SetNewWeaponIcon(weaponIcon);
-		((UnityEngine.Component)this).transform.parent = weaponController.handTransform;
-		((UnityEngine.Component)this).transform.localPosition = new UnityEngine.Vector3(0f, 0f, 0f);
+		transform.parent = weaponController.handTransform;
+		transform.localPosition = new UnityEngine.Vector3(0f, 0f, 0f);
 		UnityEngine.Vector3 eulerAngles = new UnityEngine.Vector3(0f, 90f, 90f);
-		((UnityEngine.Component)this).transform.localRotation = new UnityEngine.Quaternion
+		transform.localRotation = new UnityEngine.Quaternion
 		{
 			eulerAngles = eulerAngles
 		};
@@ -148,11 +146,11 @@ public class ColtMK5 : UnityEngine.MonoBehaviour
 		weaponController.SetAimToShooting();
 		weaponController.state.aniCont.ReplaceAnimations(stayAnimation, walkAnimation, runAnimation, aimAnimation, shootAnimation, reloadAnimation);
 		weaponHolder = weaponController.pistolHolder;
-		fleshLight = ((UnityEngine.Component)this).transform.FindChild("Flash");
-		flash = ((UnityEngine.Component)fleshLight).GetComponent<UnityEngine.Light>();
-		muzzle = ((UnityEngine.Component)this).transform.FindChild("Muzzle");
-		muzzleRenderer = ((UnityEngine.Component)muzzle).GetComponent<UnityEngine.Renderer>();
-		((UnityEngine.Component)this).GetComponent<UnityEngine.Collider>().enabled = false;
+		fleshLight = transform.FindChild("Flash");
+		flash = fleshLight.GetComponent<UnityEngine.Light>();
+		muzzle = transform.FindChild("Muzzle");
+		muzzleRenderer = muzzle.GetComponent<UnityEngine.Renderer>();
+		GetComponent<UnityEngine.Collider>().enabled = false;
 		LoadBullets();
 		UpdateBulletGui();
 		PrepareToLoad();
@@ -160,10 +158,10 @@ public class ColtMK5 : UnityEngine.MonoBehaviour
 
 	public virtual void Disable()
 	{
-		((UnityEngine.Component)this).transform.parent = weaponHolder;
-		((UnityEngine.Component)this).transform.localPosition = new UnityEngine.Vector3(0f, 0f, 0f);
+		transform.parent = weaponHolder;
+		transform.localPosition = new UnityEngine.Vector3(0f, 0f, 0f);
 		UnityEngine.Vector3 eulerAngles = new UnityEngine.Vector3(0f, 0f, 0f);
-		((UnityEngine.Component)this).transform.localRotation = new UnityEngine.Quaternion
+		transform.localRotation = new UnityEngine.Quaternion
 		{
 			eulerAngles = eulerAngles
 		};
@@ -172,31 +170,31 @@ public class ColtMK5 : UnityEngine.MonoBehaviour
 	public virtual void Fire()
 	{
 		// Every layer except layer 8 is hit by the raycast.
-		int num = 256;
-		num = ~num;
-		float num2 = UnityEngine.Time.time - lastShotTime;
+		int layerMask = 256;
+		layerMask = ~layerMask;
+		float sinceLastShot = UnityEngine.Time.time - lastShotTime;
 		// lasH keeps the count before the shot. The count only goes down, so the spread growth
 		// step below never runs.
 		lasH = bulletsInMag;
 		// The shot direction is the camera forward with random jitter of plus or minus dis on x
 		// and y.
-		UnityEngine.Vector3 position = playerCam.TransformDirection(new UnityEngine.Vector3(UnityEngine.Random.Range(0f - dis, dis), UnityEngine.Random.Range(0f - dis, dis), 1f));
-		UnityEngine.RaycastHit val = default(UnityEngine.RaycastHit);
+		UnityEngine.Vector3 direction = playerCam.TransformDirection(new UnityEngine.Vector3(UnityEngine.Random.Range(0f - dis, dis), UnityEngine.Random.Range(0f - dis, dis), 1f));
+		UnityEngine.RaycastHit hit = default(UnityEngine.RaycastHit);
 		if (bulletsInMag > 0)
 		{
 			// Shots closer together than fireRate (0.33 s) are ignored without a sound.
-			if (!(num2 <= fireRate))
+			if (!(sinceLastShot <= fireRate))
 			{
-				if (UnityEngine.Physics.Raycast(playerCam.position, position, out val, maxDistance, num))
+				if (UnityEngine.Physics.Raycast(playerCam.position, direction, out hit, maxDistance, layerMask))
 				{
-					DamageReciever component = ((UnityEngine.Component)val.collider).gameObject.GetComponent<DamageReciever>();
-					if (component != null)
+					DamageReciever damageRec = hit.collider.gameObject.GetComponent<DamageReciever>();
+					if (damageRec != null)
 					{
-						DamageParams obj = new DamageParams(playerCam, val.point, 30, damage * weaponController.overallDamage);
-						component.GetDamage(obj);
+						DamageParams damageParams = new DamageParams(playerCam, hit.point, 30, damage * weaponController.overallDamage);
+						damageRec.GetDamage(damageParams);
 					}
 				}
-				weaponController.LoudSphere((float)loudRadius, (object)2);
+				weaponController.LoudSphere(loudRadius, 2);
 				lastShotTime = UnityEngine.Time.time;
 				this.weaponController.sound.PlayOneShot(weaponSound);
 				bulletsInMag--;
@@ -222,14 +220,11 @@ public class ColtMK5 : UnityEngine.MonoBehaviour
 	public virtual void CheckBullets()
 	{
 		// A reload starts only when spare bullets remain and the magazine is not full.
-		int num = totalBulletsOfType;
-		if (num > 0)
+		if (totalBulletsOfType > 0)
 		{
-			num = bulletsInMag;
-			if (num < magazineSize)
+			if (bulletsInMag < magazineSize)
 			{
-				PlayerStateMachine state = weaponController.state;
-				state.ReloadState();
+				weaponController.state.ReloadState();
 			}
 		}
 	}
@@ -241,12 +236,8 @@ public class ColtMK5 : UnityEngine.MonoBehaviour
 			weaponController.sound.PlayOneShot(weaponReloadSound, 0.5f);
 			// The clip restarts from time 0 so that a reload cut short does not pick up halfway
 			// through.
-			UnityEngine.AnimationState animationState = meshAni["Reload"];
-			float normalizedTime = 0f;
-			animationState.normalizedTime = normalizedTime;
-			string text = "Reload";
-			float fadeLength = 0.2f;
-			meshAni.CrossFade(text, fadeLength);
+			meshAni["Reload"].normalizedTime = 0f;
+			meshAni.CrossFade("Reload", 0.2f);
 			lastRealodTime = UnityEngine.Time.time;
 			reloading = true;
 		}
@@ -254,9 +245,9 @@ public class ColtMK5 : UnityEngine.MonoBehaviour
 
 	public virtual void CheckReloading()
 	{
-		float num = UnityEngine.Time.time - lastRealodTime;
+		float sinceReloadStart = UnityEngine.Time.time - lastRealodTime;
 		// The reload ends once the reload clip's length has passed; bullets are loaded only then.
-		if (!(num <= reloadAnimation.length))
+		if (!(sinceReloadStart <= reloadAnimation.length))
 		{
 			weaponController.state.EndReloading();
 			reloading = false;
@@ -284,27 +275,24 @@ public class ColtMK5 : UnityEngine.MonoBehaviour
 	{
 		// The spare count is mm42 minus the magazine, kept between 0 and the pistol maximum.
 		totalBulletsOfType = weaponController.mm42 - bulletsInMag;
-		totalBulletsOfType = (int)UnityEngine.Mathf.Clamp((float)totalBulletsOfType, 0f, weaponController.maximumBullets.pistolBullets);
+		totalBulletsOfType = (int)UnityEngine.Mathf.Clamp(totalBulletsOfType, 0f, weaponController.maximumBullets.pistolBullets);
 		UpdateBulletGui();
 	}
 
 	public virtual void PickAmmo(UnityEngine.GameObject picker)
 	{
-		int num = bulletsToPickUp;
 		// Ammo is taken only while mm42 is under the maximum; the whole bulletsToPickUp is added
 		// in one go, and any cap is left to AddMm42.
-		if (num > 0)
+		if (bulletsToPickUp > 0)
 		{
 			// This replaces weaponController with the picker's controller.
 			weaponController = picker.GetComponent<WeaponController>();
-			int num2 = weaponController.mm42;
-			float pistolBullets = weaponController.maximumBullets.pistolBullets;
-			if (num2 < pistolBullets)
+			if (weaponController.mm42 < weaponController.maximumBullets.pistolBullets)
 			{
 				weaponController.AddMm42(bulletsToPickUp);
 				bulletsToPickUp = 0;
-				((UnityEngine.Component)ammoIcon).gameObject.SetActive(false);
-				((UnityEngine.Component)weaponSpot).gameObject.SetActive(true);
+				ammoIcon.gameObject.SetActive(false);
+				weaponSpot.gameObject.SetActive(true);
 			}
 		}
 	}
@@ -312,8 +300,8 @@ public class ColtMK5 : UnityEngine.MonoBehaviour
 	public virtual void PrepareToLoad()
 	{
 		bulletsToPickUp = 0;
-		((UnityEngine.Component)ammoIcon).gameObject.SetActive(false);
-		((UnityEngine.Component)weaponSpot).gameObject.SetActive(false);
+		ammoIcon.gameObject.SetActive(false);
+		weaponSpot.gameObject.SetActive(false);
 	}
 
 	public virtual void TurnLightOn()
@@ -321,24 +309,24 @@ public class ColtMK5 : UnityEngine.MonoBehaviour
 		// CancelInvoke removes every pending invoke on this component, so rapid shots restart the
 		// 0.05 s flash and do not cut it short.
 		CancelInvoke();
-		((UnityEngine.Behaviour)flash).enabled = true;
-		int num = UnityEngine.Random.Range(0, 360);
-		UnityEngine.Vector3 localEulerAngles = muzzle.localEulerAngles;
-		localEulerAngles.z = num;
-		muzzle.localEulerAngles = localEulerAngles;
+		flash.enabled = true;
+		int randomZ = UnityEngine.Random.Range(0, 360);
+		UnityEngine.Vector3 muzzleAngles = muzzle.localEulerAngles;
+		muzzleAngles.z = randomZ;
+		muzzle.localEulerAngles = muzzleAngles;
 		muzzleRenderer.enabled = true;
 		Invoke("TurnLightOff", 0.05f);
 	}
 
 	public virtual void TurnLightOff()
 	{
-		((UnityEngine.Behaviour)flash).enabled = false;
+		flash.enabled = false;
 		muzzleRenderer.enabled = false;
 	}
 
 	public virtual void Renew()
 	{
-		((UnityEngine.Component)ammoIcon).gameObject.SetActive(true);
+		ammoIcon.gameObject.SetActive(true);
 		// A renewed pickup gives 5 bullets, not the 15 set at the start.
 		bulletsToPickUp = 5;
 	}
