@@ -45,27 +45,19 @@ public class LauncherGrenade : UnityEngine.MonoBehaviour
 	public virtual void Explode()
 	{
 		audSrc.Play();
-		((UnityEngine.Component)lightObj).gameObject.SetActive(true);
+		lightObj.gameObject.SetActive(true);
 		Invoke("LightOff", 0.1f);
 		LoudSphere();
-		UnityEngine.GameObject gameObject = (UnityEngine.GameObject)(object)UnityEngine.Object.Instantiate((UnityEngine.Object)explosionParticles, ((UnityEngine.Component)this).transform.position, UnityEngine.Quaternion.identity);
-		UnityEngine.Object.Destroy((UnityEngine.Object)gameObject, (float)2);
+		UnityEngine.GameObject explosion = (UnityEngine.GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)explosionParticles, transform.position, UnityEngine.Quaternion.identity);
+		UnityEngine.Object.Destroy(explosion, 2);
 		// Damage shrinks with distance: at 2 units, force 10/2 = 5 and damage 150/(2*1.5) = 50. At
 		// a distance of 0 the divisions give infinity.
-		UnityEngine.Collider[] array = UnityEngine.Physics.OverlapSphere(((UnityEngine.Component)this).transform.position, explosionRadius, layer);
-		float num = default(float);
-		int num2 = default(int);
-		int num3 = default(int);
-		for (num2 = 0; num2 < array.Length; num2++)
+		UnityEngine.Collider[] neighbourObjects = UnityEngine.Physics.OverlapSphere(transform.position, explosionRadius, layer);
+		for (int i = 0; i < neighbourObjects.Length; i++)
 		{
-			num3 = num2;
-			UnityEngine.Component component = array[num2];
-			UnityEngine.Transform transform = component.transform;
-			UnityEngine.Transform transform2 = ((UnityEngine.Component)this).transform;
-			num = UnityEngine.Vector3.Distance(transform.position, transform2.position);
-			gameObject = array[num3].gameObject;
-			DamageParams obj = new DamageParams(((UnityEngine.Component)this).transform, array[num3].transform.position, 10 / num, 150 / (num * explosionFalloff));
-			gameObject.SendMessage("GetDamage", (object)obj, UnityEngine.SendMessageOptions.DontRequireReceiver);
+			float distance = UnityEngine.Vector3.Distance(neighbourObjects[i].transform.position, transform.position);
+			DamageParams damageParams = new DamageParams(transform, neighbourObjects[i].transform.position, 10 / distance, 150 / (distance * explosionFalloff));
+			neighbourObjects[i].gameObject.SendMessage("GetDamage", damageParams, UnityEngine.SendMessageOptions.DontRequireReceiver);
 		}
 		// Hidden and collider off at once, with the object removed after five seconds so the sound
 		// and light can finish.
@@ -74,29 +66,26 @@ public class LauncherGrenade : UnityEngine.MonoBehaviour
 
 	public virtual void LightOff()
 	{
-		((UnityEngine.Component)lightObj).gameObject.SetActive(false);
+		lightObj.gameObject.SetActive(false);
 	}
 
 	public virtual void MakeFullyInactive()
 	{
-		((UnityEngine.Renderer)grenadeRenderer).enabled = false;
+		grenadeRenderer.enabled = false;
 		thisCollider.enabled = false;
 		// The delay must outlast the 0.1 s LightOff invoke and the explosion sound.
-		UnityEngine.Object.Destroy((UnityEngine.Object)((UnityEngine.Component)this).gameObject, (float)5);
+		UnityEngine.Object.Destroy(gameObject, 5);
 	}
 
 	public virtual void LoudSphere()
 	{
-		SoundParemeters obj = new SoundParemeters(((UnityEngine.Component)this).transform, 20);
-		int num = 8192;
+		SoundParemeters sound = new SoundParemeters(transform, 20);
+		int layerMask = 8192;
 		// Alerts reach twice the damage radius, 10 units with the default 5.
-		UnityEngine.Collider[] array = UnityEngine.Physics.OverlapSphere(((UnityEngine.Component)this).transform.position, explosionRadius * 2, num);
-		int num2 = default(int);
-		int num3 = default(int);
-		for (num2 = 0; num2 < array.Length; num2++)
+		UnityEngine.Collider[] neighbourObjects = UnityEngine.Physics.OverlapSphere(transform.position, explosionRadius * 2, layerMask);
+		for (int i = 0; i < neighbourObjects.Length; i++)
 		{
-			num3 = num2;
-			array[num3].gameObject.SendMessage("HearSound", (object)obj, UnityEngine.SendMessageOptions.DontRequireReceiver);
+			neighbourObjects[i].gameObject.SendMessage("HearSound", sound, UnityEngine.SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
