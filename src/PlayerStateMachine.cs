@@ -76,7 +76,7 @@ public class PlayerStateMachine : MonoBehaviour
         maxRunSpeed = 5f;
         // Ground checking runs every frame beside currentAction; it cycles CheckForFalling,
         // CheckForPreFallTime, CheckRealFallTime, UnlockingFall.
-        currentAction2 = new Action(((PlayerStateMachine)this).CheckForFalling);
+        currentAction2 = new Action(CheckForFalling);
         fallTimer = new Timer();
         triggerIsOn = true;
     }
@@ -86,20 +86,20 @@ public class PlayerStateMachine : MonoBehaviour
     public virtual void Awake()
     {
         // Static handle used by the static camera fly-by methods; the last instance to wake wins.
-        stateMachine = ((Component)this).gameObject.GetComponent<PlayerStateMachine>();
+        stateMachine = gameObject.GetComponent<PlayerStateMachine>();
         rotationTimer = new Timer();
         cameraTimer = new Timer();
         fallTimer = new Timer();
         @global = GameObject.Find("_global");
         inGameGui = @global.GetComponent<InGameGUI>();
-        damage = ((Component)this).GetComponent<PlayerDamageReciever>();
-        charMot = (CharacterMotor)(object)((Component)this).GetComponent("CharacterMotor");
-        weaponCont = (WeaponController)(object)((Component)this).GetComponent("WeaponController");
-        motion = (MotorMotionInput)(object)((Component)this).GetComponent("MotorMotionInput");
-        aniCont = (AnimationController)(object)((Component)this).GetComponent("AnimationController");
-        charCont = ((Component)this).GetComponent<CharacterController>();
+        damage = GetComponent<PlayerDamageReciever>();
+        charMot = (CharacterMotor)GetComponent("CharacterMotor");
+        weaponCont = (WeaponController)GetComponent("WeaponController");
+        motion = (MotorMotionInput)GetComponent("MotorMotionInput");
+        aniCont = (AnimationController)GetComponent("AnimationController");
+        charCont = GetComponent<CharacterController>();
         // Needs a _global object with a Gui/Joystick child; without it Awake throws.
-        joystick = ((Component)@global.transform.Find("Gui/Joystick")).gameObject.GetComponent<UniversalJoystick>();
+        joystick = @global.transform.Find("Gui/Joystick").gameObject.GetComponent<UniversalJoystick>();
         FreeRun();
     }
     public virtual void Update()
@@ -137,12 +137,12 @@ public class PlayerStateMachine : MonoBehaviour
     {
         // Probes two units down from one unit above the feet against layer mask 512 only; no hit
         // plus a downward speed past -0.2 starts the pre-fall timer.
-        if (!Physics.Raycast(((Component)this).transform.position + new Vector3(0, 1, 0), -Vector3.up, out fallHit, 2f, 512))
+        if (!Physics.Raycast(transform.position + new Vector3(0, 1, 0), -Vector3.up, out fallHit, 2f, 512))
         {
             if (!(charCont.velocity.y >= -0.2f))
             {
                 fallTimer.Reset();
-                currentAction2 = new Action(((PlayerStateMachine)this).CheckForPreFallTime);
+                currentAction2 = new Action(CheckForPreFallTime);
             }
         }
     }
@@ -152,7 +152,7 @@ public class PlayerStateMachine : MonoBehaviour
     /// </summary>
     public virtual void CheckForPreFallTime()
     {
-        if (!Physics.Raycast(((Component)this).transform.position + new Vector3(0, 1, 0), -Vector3.up, out fallHit, 1.5f, 512)
+        if (!Physics.Raycast(transform.position + new Vector3(0, 1, 0), -Vector3.up, out fallHit, 1.5f, 512)
             && charCont.velocity.y <= -0.1f)
         {
             if (!(fallTimer.Seconds() <= 0.5f))
@@ -170,21 +170,21 @@ public class PlayerStateMachine : MonoBehaviour
     }
     public virtual void FallState()
     {
-        fallPosition = ((Component)this).transform.position;
+        fallPosition = transform.position;
         fallDamage = 0;
         stateMachine.CameraDisaim();
         charMot.canControl = false;
         LockState();
         aniCont.StartFalling();
-        currentAction2 = new Action(((PlayerStateMachine)this).CheckRealFallTime);
+        currentAction2 = new Action(CheckRealFallTime);
     }
     public virtual void CheckRealFallTime()
     {
         // Damage is zero for drops of 3 units or less, otherwise six per unit of drop, e.g. a 10
         // unit drop gives 60 and a 20 unit drop gives 120.
-        if (!(fallPosition.y - ((Component)this).transform.position.y <= 3))
+        if (!(fallPosition.y - transform.position.y <= 3))
         {
-            fallDamage = (fallPosition.y - ((Component)this).transform.position.y) * 6;
+            fallDamage = (fallPosition.y - transform.position.y) * 6;
         }
         // Above 100 the death animation starts while still in the air; the kill itself waits for
         // landing.
@@ -192,7 +192,7 @@ public class PlayerStateMachine : MonoBehaviour
         {
             aniCont.StartFallingToDeath();
         }
-        if (Physics.Raycast(((Component)this).transform.position + new Vector3(0, 1, 0), -Vector3.up, out fallHit, 1.5f, 512)
+        if (Physics.Raycast(transform.position + new Vector3(0, 1, 0), -Vector3.up, out fallHit, 1.5f, 512)
            || !(charCont.velocity.y <= -0.1f))
         {
             // Exactly 100 counts as lethal here, so landing damage passed on is always below 100.
@@ -216,12 +216,12 @@ public class PlayerStateMachine : MonoBehaviour
         // fall end.
         if (!(idamage <= 0))
         {
-            DamageParams damageParams = new DamageParams(((Component)this).transform, ((Component)this).transform.position + new Vector3(0, 1, 0), 200, idamage);
+            DamageParams damageParams = new DamageParams(transform, transform.position + new Vector3(0, 1, 0), 200, idamage);
             damage.GetDamage(damageParams);
         }
         charMot.canControl = false;
         aniCont.StopFalling();
-        currentAction2 = new Action(((PlayerStateMachine)this).UnlockingFall);
+        currentAction2 = new Action(UnlockingFall);
     }
     public virtual void UnlockingFall()
     {
@@ -231,14 +231,14 @@ public class PlayerStateMachine : MonoBehaviour
         {
             UnlockState();
             charMot.canControl = true;
-            currentAction2 = new Action(((PlayerStateMachine)this).CheckForFalling);
+            currentAction2 = new Action(CheckForFalling);
         }
     }
     public virtual void FreeRun()
     {
         aimed = false;
         SetSpeed(maxRunSpeed);
-        aniCont.currentAnimation = new Action(((AnimationController)aniCont).Free);
+        aniCont.currentAnimation = new Action(aniCont.Free);
     }
     public virtual void AimButtonAction()
     {
@@ -295,13 +295,13 @@ public class PlayerStateMachine : MonoBehaviour
         {
             // Slerp uses the current rotation as start, so the turn eases in faster than linear;
             // only yaw is applied, pitch and roll stay.
-            Quaternion slerped = Quaternion.Slerp(((Component)this).transform.rotation, rotationTarget, rotationTimer.Seconds() / rotationTime);
+            Quaternion slerped = Quaternion.Slerp(transform.rotation, rotationTarget, rotationTimer.Seconds() / rotationTime);
             float yAngle = slerped.eulerAngles.y;
-            Quaternion rotation = ((Component)this).transform.rotation;
+            Quaternion rotation = transform.rotation;
             Vector3 euler = rotation.eulerAngles;
             euler.y = yAngle;
             rotation.eulerAngles = euler;
-            ((Component)this).transform.rotation = rotation;
+            transform.rotation = rotation;
         }
         else
         {
@@ -314,7 +314,7 @@ public class PlayerStateMachine : MonoBehaviour
         {
             if (!cameraIsLocked)
             {
-                aniCont.currentAnimation = new Action(((AnimationController)aniCont).SideWalks);
+                aniCont.currentAnimation = new Action(aniCont.SideWalks);
                 SetSpeed(1.5f);
             }
             aimed = true;
@@ -325,7 +325,7 @@ public class PlayerStateMachine : MonoBehaviour
     }
     public virtual void CloseCameraMode()
     {
-        aniCont.currentAnimation = new Action(((AnimationController)aniCont).NonTriggerWalks);
+        aniCont.currentAnimation = new Action(aniCont.NonTriggerWalks);
         cameraIsLocked = true;
         motion.GetNearNoZoom();
         inGameGui.ShowCross();
@@ -490,17 +490,17 @@ public class PlayerStateMachine : MonoBehaviour
     {
         if (updateExternalPosition)
         {
-            ((Component)this).transform.position = Vector3.Lerp(((Component)this).transform.position, externalTransform.position, Time.deltaTime * 5);
+            transform.position = Vector3.Lerp(transform.position, externalTransform.position, Time.deltaTime * 5);
         }
         if (updateExternalRotation)
         {
-            Quaternion slerped = Quaternion.Slerp(((Component)this).transform.rotation, externalTransform.rotation, Time.deltaTime * 5);
+            Quaternion slerped = Quaternion.Slerp(transform.rotation, externalTransform.rotation, Time.deltaTime * 5);
             float yAngle = slerped.eulerAngles.y;
-            Quaternion rotation = ((Component)this).transform.rotation;
+            Quaternion rotation = transform.rotation;
             Vector3 euler = rotation.eulerAngles;
             euler.y = yAngle;
             rotation.eulerAngles = euler;
-            ((Component)this).transform.rotation = rotation;
+            transform.rotation = rotation;
         }
     }
     public virtual void StopExternalPositionChange()
@@ -533,11 +533,11 @@ public class PlayerStateMachine : MonoBehaviour
     }
     public virtual void KillMain()
     {
-        ((Behaviour)joystick).enabled = false;
+        joystick.enabled = false;
         charMot.canControl = false;
-        ((Behaviour)aniCont).enabled = false;
-        ((Behaviour)weaponCont).enabled = false;
-        ((Behaviour)this).enabled = false;
+        aniCont.enabled = false;
+        weaponCont.enabled = false;
+        enabled = false;
     }
     public virtual void DisablePlayerAndCameraControl()
     {
@@ -609,7 +609,7 @@ public class PlayerStateMachine : MonoBehaviour
         cameraTimeToMove = timeToMove;
         cameraTimeToHold = timeToHold;
         cameraTimer.Reset();
-        MotorMotionInput.cameraObject.parent = (Transform)null;
+        MotorMotionInput.cameraObject.parent = null;
         currentAction = new Action(MovingCamera);
     }
     public static void MovingCamera()
