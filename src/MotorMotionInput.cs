@@ -198,13 +198,13 @@ public class MotorMotionInput : MonoBehaviour {
 		Quaternion newCamRot = Quaternion.Euler (cameraVector.y, cameraVector.x, 0);
 
 		orbitCenter = transform.rotation * new Vector3(0, cameraPosition.y, 0) + transform.position;
-		Vector3 vvv = newCamRot * new Vector3 (cameraPosition.x, 0, -cameraDistance) + orbitCenter;
+		Vector3 targetPosition = newCamRot * new Vector3 (cameraPosition.x, 0, -cameraDistance) + orbitCenter;
 
 		cameraHolder.rotation = newCamRot;
 		if (!springCamera) {
-			cameraHolder.position = vvv;
+			cameraHolder.position = targetPosition;
 		} else {
-			cameraHolder.position = Vector3.Lerp(cameraHolder.position, vvv, Time.deltaTime * springCameraSpeed);
+			cameraHolder.position = Vector3.Lerp(cameraHolder.position, targetPosition, Time.deltaTime * springCameraSpeed);
 		}
 	}
 

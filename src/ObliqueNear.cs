@@ -22,7 +22,7 @@ public class ObliqueNear : MonoBehaviour {
     {
         // The projection set last frame stays until reset; the oblique plane is worked from the camera's own.
         GetComponent<Camera>().ResetProjectionMatrix();
-        Matrix4x4 projInverse = GetComponent<Camera>().projectionMatrix;
+        Matrix4x4 projection = GetComponent<Camera>().projectionMatrix;
         Matrix4x4 worldToCam = GetComponent<Camera>().worldToCameraMatrix;
 
         //Get clip plane
@@ -31,10 +31,10 @@ public class ObliqueNear : MonoBehaviour {
         Vector3 normal = worldToCam.MultiplyVector(-plane.up);
         normal.Normalize();
 
-        Vector4 cplane = normal;
-        cplane.w = -Vector3.Dot(normal, pt);
+        Vector4 clipPlane = normal;
+        clipPlane.w = -Vector3.Dot(normal, pt);
 
         //Set new oblique near to cull objects behind the clip plane
-        GetComponent<Camera>().projectionMatrix = CalculateObliqueMatrix(projInverse, cplane);
+        GetComponent<Camera>().projectionMatrix = CalculateObliqueMatrix(projection, clipPlane);
     }
 }
