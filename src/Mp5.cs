@@ -208,8 +208,8 @@ public class Mp5 : MonoBehaviour {
 	/// does the magazine refill.
 	/// </summary>
 	public virtual void CheckReloading() {
-		float deltaShotTime = Time.time - lastRealodTime;
-		if (!(deltaShotTime <= reloadAnimation.length)) {
+		float deltaReloadTime = Time.time - lastRealodTime;
+		if (!(deltaReloadTime <= reloadAnimation.length)) {
 			weaponController.state.EndReloading();
 			reloading = false;
 			LoadBullets();

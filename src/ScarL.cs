@@ -123,7 +123,7 @@ public class ScarL : MonoBehaviour {
 			if (deltaShotTime > fireRate) {
 				if (Physics.Raycast(playerCam.position, dir, out hit, maxDistance, layerMask)) {
 					// The receiver is looked up on every hit, with no caching by collider.
-					DamageReciever damageRec = (DamageReciever)hit.collider.gameObject.GetComponent<DamageReciever>();
+					DamageReciever damageRec = hit.collider.gameObject.GetComponent<DamageReciever>();
 					if (damageRec) {
 						// Final damage is base times the controller multiplier, e.g. 40 * 1.5 =
 						// 60.
@@ -165,8 +165,8 @@ public class ScarL : MonoBehaviour {
 	/// The reload completes only once elapsed time exceeds the reload clip length.
 	/// </summary>
 	public virtual void CheckReloading() {
-		float deltaShotTime = Time.time - lastRealodTime;
-		if (!(deltaShotTime <= reloadAnimation.length)) {
+		float deltaReloadTime = Time.time - lastRealodTime;
+		if (!(deltaReloadTime <= reloadAnimation.length)) {
 			weaponController.state.EndReloading();
 			reloading = false;
 			LoadBullets();

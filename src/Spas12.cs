@@ -307,9 +307,9 @@ public class Spas12 : MonoBehaviour
 		
 		// The muzzle sprite is turned to a random angle so repeated flashes look different.
 		var randomZ = Random.Range(0, 360);
-		var v = muzzle.localEulerAngles;
-		v.z = randomZ;
-		muzzle.localEulerAngles = new Vector3(v.x, v.y, v.z);
+		var muzzleAngles = muzzle.localEulerAngles;
+		muzzleAngles.z = randomZ;
+		muzzle.localEulerAngles = new Vector3(muzzleAngles.x, muzzleAngles.y, muzzleAngles.z);
 
 		muzzleRenderer.enabled = true;
 		Invoke("TurnLightOff", 0.05f);

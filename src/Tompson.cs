@@ -285,9 +285,9 @@ public class Tompson : MonoBehaviour
 		flash.enabled = true;
 		
 		var randomZ = Random.Range(0, 360);
-		var v = muzzle.localEulerAngles;
-		v.z = randomZ;
-		muzzle.localEulerAngles = new Vector3(v.x, v.y, v.z);
+		var muzzleAngles = muzzle.localEulerAngles;
+		muzzleAngles.z = randomZ;
+		muzzle.localEulerAngles = new Vector3(muzzleAngles.x, muzzleAngles.y, muzzleAngles.z);
 
 		muzzleRenderer.enabled = true;
 		Invoke("TurnLightOff", 0.05f);
