@@ -124,7 +124,7 @@ public partial class UniversalJoystick : MonoBehaviour {
 		sensivity = viewSensivity;
 		
 		
-		mainGui = transform.root.gameObject.GetComponent<InGameGUI>() as InGameGUI;
+		mainGui = transform.root.gameObject.GetComponent<InGameGUI>();
 		
 		// find others scripts and save links
 		player = GameObject.Find("Player");
@@ -138,21 +138,21 @@ public partial class UniversalJoystick : MonoBehaviour {
 		// findind joystick buttons
 		joystickFrame = transform.Find("JoystickFrame");
 		joystickButton = transform.Find("JoystickButton");
-		joystickButtonGui =joystickButton.GetComponent<GUITexture>() as GUITexture;
+		joystickButtonGui =joystickButton.GetComponent<GUITexture>();
 		joystickArea = transform.Find("JoystickArea");
 		aimArea = transform.Find("AimArea");
 		aimButton = transform.Find("AimButton");
-		aimButtonGui =aimButton.GetComponent<GUITexture>() as GUITexture;
+		aimButtonGui =aimButton.GetComponent<GUITexture>();
 		
 		aimButtonAimTexture = Resources.Load("Textures/Gui/AimButton") as Texture2D;
 		aimButtonStabTexture = Resources.Load("Textures/Gui/StabButton") as Texture2D;
 		
 		actionButton = transform.Find("ActionButton");
 		actionArea = transform.Find("ActionArea");
-		actionButtonGui = actionButton.GetComponent<GUITexture>() as GUITexture;
+		actionButtonGui = actionButton.GetComponent<GUITexture>();
 		
 		grenadeButton = transform.Find("GrenadeButton");
-		grenadeButtonGui = grenadeButton.GetComponent<GUITexture>() as GUITexture;
+		grenadeButtonGui = grenadeButton.GetComponent<GUITexture>();
 		
 		weaponChangeButton = transform.root.Find("/_global/Gui/Onscreen/WeaponIcon");
 		Resize.WidthRelative( joystickFrame, true );
@@ -230,10 +230,9 @@ public partial class UniversalJoystick : MonoBehaviour {
 	}
 	
 	public virtual void  CalculateJoystickData (){
-		bool bl = true;
 		// A dead player always gets a zero vector, so keyboard input alone still moves the motor
 		// through KeyBoardInput.
-		if(state.damage.dead==bl){
+		if(state.damage.dead){
 			joystickData = new Vector2(0, 0);
 			return;
 		}
@@ -247,11 +246,11 @@ public partial class UniversalJoystick : MonoBehaviour {
 		
 		// The button fades as it moves off center: magnitude 0 gives alpha 1, and 1 or more gives
 		// alpha 0 or below.
-		float magnituteRed = 1 - joystickData.magnitude;
+		float alpha = 1 - joystickData.magnitude;
 		
-		Color emeColor = joystickButtonGui.color;
-		emeColor.a =  magnituteRed;
-		joystickButtonGui.color = emeColor;
+		Color buttonColor = joystickButtonGui.color;
+		buttonColor.a =  alpha;
+		joystickButtonGui.color = buttonColor;
 	}
 	
 	// calculate true delta, if delta from last frame is using
