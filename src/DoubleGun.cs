@@ -230,7 +230,7 @@ public class DoubleGun : MonoBehaviour
 		totalBulletsOfType = weaponController.shells - bulletsInMag;
 		// The reserve shown is kept between 0 and the shotgun maximum, even if the pool goes over
 		// it.
-		totalBulletsOfType = (int)Mathf.Clamp((float)totalBulletsOfType, 0f, weaponController.maximumBullets.shotgunBullets);
+		totalBulletsOfType = (int)Mathf.Clamp(totalBulletsOfType, 0f, weaponController.maximumBullets.shotgunBullets);
 		UpdateBulletGui();
 	}
 	

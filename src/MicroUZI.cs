@@ -184,7 +184,7 @@ public class MicroUZI : MonoBehaviour
 	{
 		totalBulletsOfType = weaponController.mm42 - bulletsInMag;
 		// The reserve shown is kept between 0 and the pistolBullets maximum.
-		totalBulletsOfType = (int)Mathf.Clamp((float)totalBulletsOfType, 0f, weaponController.maximumBullets.pistolBullets);
+		totalBulletsOfType = (int)Mathf.Clamp(totalBulletsOfType, 0f, weaponController.maximumBullets.pistolBullets);
 		UpdateBulletGui();
 	}
 	

@@ -9,7 +9,7 @@ public class PWDoublegun : ProtoWeapon
 public Collider lastHitCollider;
 public override void Awake()
 {
-	weaponSpot = transform.Find("WeaponSpot") as Transform;
+	weaponSpot = transform.Find("WeaponSpot");
 	weaponSpot.gameObject.SetActive(false);
 	
 	// Seven pellet directions, filled anew on every Fire.

@@ -12,7 +12,7 @@ public class PWMelee : ProtoWeapon
 public override void Awake(){}
 public override void Setup()
 {
-	owner = transform.root as Transform;
+	owner = transform.root;
 	weaponController = owner.GetComponent("WeaponController") as WeaponController;
 
 	transform.parent = weaponController.handTransform;

@@ -8,7 +8,7 @@ public class PWShotgun : ProtoWeapon
 {
 public override void Awake()
 {
-	weaponSpot = transform.Find("WeaponSpot") as Transform;
+	weaponSpot = transform.Find("WeaponSpot");
 	weaponSpot.gameObject.SetActive(false);
 	
 	// Seven pellet directions, recomputed each shot.

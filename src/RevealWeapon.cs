@@ -12,7 +12,7 @@ public class RevealWeapon : MonoBehaviour {
 		// Disabled first so the reveal happens once.
 		gameObject.GetComponent<Collider>().enabled = false;
 		WeaponController weaponControl = col.gameObject.GetComponent<WeaponController>();
-		(weaponControl.weapons[weaponControl.currentWeapon] as Component).gameObject.SetActive(true);
+		weaponControl.weapons[weaponControl.currentWeapon].gameObject.SetActive(true);
 		
 		LevelControl.gameGui.weaponIcon.gameObject.SetActive(true);
 	}

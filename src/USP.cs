@@ -74,7 +74,7 @@ public class USP : MonoBehaviour
 	{
 		// WeaponSpot is hidden until the dropped weapon's ammo has been picked up, so it starts
 		// inactive.
-		weaponSpot = transform.Find("WeaponSpot") as Transform;
+		weaponSpot = transform.Find("WeaponSpot");
 		weaponSpot.gameObject.SetActive(false);
 		ammoIcon = transform.FindChild("AmmoIcon");
 	}
@@ -90,12 +90,12 @@ public class USP : MonoBehaviour
 		weaponSpot.gameObject.SetActive(false);
 
 		
-		mesh = transform.Find("Mesh") as Transform;
+		mesh = transform.Find("Mesh");
 		meshAni = mesh.GetComponent("Animation") as Animation;
 
 		// The weapon must already be parented under the player hierarchy, because the root is
 		// taken as the owner and must carry a WeaponController.
-		owner = transform.root as Transform;
+		owner = transform.root;
 		weaponController = owner.GetComponent("WeaponController") as WeaponController;
 		weaponController.state.inGameGui.SetNewWeaponIcon(weaponIcon);
 

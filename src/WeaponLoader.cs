@@ -20,7 +20,7 @@ public class WeaponLoader : MonoBehaviour
             setFile = (TextAsset) Resources.Load("Settings/WeaponLoadInfo", typeof(TextAsset));
             // The text is split on newline only, so CRLF files leave a trailing carriage return on
             // each entry.
-            setList = setFile.text.Split("\n"[0]);
+            setList = setFile.text.Split('\n');
         }
     }
     
@@ -29,7 +29,7 @@ public class WeaponLoader : MonoBehaviour
         LoadWeaponFile();
         // Each line has colon-separated fields, and the third field is the prefab's Resources
         // path. The id is the line index, counting from zero.
-        string[] data = setList[id].Split(":"[0]);
+        string[] data = setList[id].Split(':');
         GameObject prefab = (GameObject) Resources.Load(data[2], typeof(GameObject));
         GameObject weapon = (GameObject) GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
         // This drops the "(Clone)" suffix that Instantiate adds.
