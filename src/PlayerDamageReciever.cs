@@ -172,8 +172,8 @@ public class PlayerDamageReciever : MonoBehaviour
 
         if (showBlood)
         {
-            GameObject ob = (GameObject) Instantiate(bloodSplash, damage.hitPoint, Quaternion.identity);
-            Destroy(ob, 1);
+            GameObject blood = (GameObject) Instantiate(bloodSplash, damage.hitPoint, Quaternion.identity);
+            Destroy(blood, 1);
             state.aniCont.AnimateGettingHit();
         }
 

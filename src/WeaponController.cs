@@ -459,16 +459,16 @@ public class WeaponController : MonoBehaviour
 			return false;
 		}
 		
-		GameObject[] closests = inSight.ToBuiltin(typeof(GameObject)) as GameObject[];
+		GameObject[] visible = inSight.ToBuiltin(typeof(GameObject)) as GameObject[];
 		// Only the first visible collider is considered; it counts as a target only if its tag
 		// differs from ours and is not "Swat".
-		bool cond = (closests[0].tag != transform.tag && closests[0].tag != "Swat");
+		bool isTarget = (visible[0].tag != transform.tag && visible[0].tag != "Swat");
 		
-		if (cond)
+		if (isTarget)
 		{
-			enemy = closests[0];
+			enemy = visible[0];
 		}
-		return cond;
+		return isTarget;
 	}
 	
 	public virtual void StabEnemy()
