@@ -1,5 +1,5 @@
 // Stand-in for the UnityScript runtime members that the scripts call; no registry serves that runtime.
-// Array is UnityScript's growable array; Extensions holds the `length` property of built-in arrays;
+// Array is UnityScript's growable array;
 // UnityRuntimeServices.EmptyEnumerator is an enumerator with nothing in it.
 using System;
 using System.Collections;
@@ -29,11 +29,6 @@ namespace UnityScript.Lang
 		public System.Array ToBuiltin(Type type) { return items.ToArray(type); }
 
 		public IEnumerator GetEnumerator() { return items.GetEnumerator(); }
-	}
-
-	public static class Extensions
-	{
-		public static int get_length(System.Array array) { return array.Length; }
 	}
 
 	public static class UnityRuntimeServices
