@@ -48,7 +48,7 @@ public class AmmoBox : MonoBehaviour {
     /// </summary>
     public void KillBox() {
     	opened = true;
-    	GameObject newSmoke = (GameObject)Instantiate(smoke, transform.position, Quaternion.identity);
+    	GameObject newSmoke = Instantiate(smoke, transform.position, Quaternion.identity);
     	Destroy(newSmoke, 2);
     	objLight.SetActive(false);
         triggerCollider.enabled = false;

@@ -62,7 +62,7 @@ public class Grenade : MonoBehaviour {// grenade for grom special
 		LoudSphere();
 		
 		// particles
-		GameObject expPartPref = Instantiate(explosionParticles, transform.position, Quaternion.identity) as GameObject;
+		GameObject expPartPref = Instantiate(explosionParticles, transform.position, Quaternion.identity);
 		Destroy(expPartPref, 2);
 		
 		// make damage to every object in radius

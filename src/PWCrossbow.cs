@@ -33,7 +33,7 @@ RaycastHit hit;
 
 	   	if(Physics.Raycast(playerCam.position, direction, out hit, maxDistance, mask)) 
 	   	{
-	 		GameObject _arrow = (GameObject)Instantiate(arrow, hit.point, transform.rotation);
+	 		GameObject _arrow = Instantiate(arrow, hit.point, transform.rotation);
 	 		// Parenting the arrow to the hit transform makes it move with a moving target.
 	 		_arrow.transform.parent = hit.transform;
 	 		

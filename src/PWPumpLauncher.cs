@@ -29,7 +29,7 @@ RaycastHit hit;
 	 if(bulletsInMag<=0){weaponController.state.TryToReload();}
 	 else if(time_ > fireRate)
 	  {
-	   	GameObject _grenade = (GameObject)Instantiate(grenade, starter.position, starter.rotation);
+	   	GameObject _grenade = Instantiate(grenade, starter.position, starter.rotation);
 	   	Rigidbody rb = _grenade.GetComponent<Rigidbody>();
 	   	
 	   	// The impulse follows the camera forward with no spread, so disaccuracy has no effect

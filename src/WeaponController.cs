@@ -870,7 +870,7 @@ public class WeaponController : MonoBehaviour
 	public virtual void ThrowGrenade()
 	{
 		grenades--;
-		GameObject newGrenade = (GameObject) Instantiate(grenade, handTransform.position, Quaternion.identity);
+		GameObject newGrenade = Instantiate(grenade, handTransform.position, Quaternion.identity);
 		Destroy(newGrenade, 7);
 		grenadeScript = (Grenade) newGrenade.GetComponent("Grenade");
 		// Throw direction is camera forward raised by 0.3 on y, scaled by 10; the grenade object
