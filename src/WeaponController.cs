@@ -814,6 +814,7 @@ public class WeaponController : MonoBehaviour
 			if (trigger)
 			{
 				hits = Physics.CapsuleCastAll(cameraPosition, halfPoint, radiusCast, direction, 100, ignoreLayer);
+				// White unless the loop below breaks on a visible target.
 				state.inGameGui.crossGui.color = Color.white;
 				for (int i = 0; i < hits.Length; i++)
 				{
@@ -848,9 +849,6 @@ public class WeaponController : MonoBehaviour
 							break;
 						}
 					}
-					// Runs for every hit that is not a target; the crosshair turns red only when the
-					// loop breaks on a visible target.
-					state.inGameGui.crossGui.color = Color.white;
 				}
 			}
 			else
