@@ -69,7 +69,7 @@ public class CutsceneManager : MonoBehaviour
     public virtual void  Update()
     {        
         // Fades run only when the first cutscene camera is assigned.
-        if (updateFading && cutsceneCameras.Length > 0 && cutsceneCameras[0])
+        if (updateFading && HasFirstCamera())
         {
             FadingScreen();
         }
@@ -99,7 +99,7 @@ public class CutsceneManager : MonoBehaviour
 
         // The screen goes fully black before switching cameras, so the cut happens behind black
         // until a fade-out is called.
-        if (cutsceneCameras.Length > 0 && cutsceneCameras[0])
+        if (HasFirstCamera())
         {
             Color screenColor = blackScreen.color;
             screenColor.a = 1;
@@ -159,6 +159,12 @@ public class CutsceneManager : MonoBehaviour
         from = 1;
         to = 0;
         updateFading = true;
+    }
+
+    /// <summary>An empty camera list counts as no first camera.</summary>
+    public virtual bool HasFirstCamera()
+    {
+        return cutsceneCameras.Length > 0 && cutsceneCameras[0];
     }
 
     public virtual void TurnCamera(bool onOff)
@@ -249,7 +255,7 @@ public class CutsceneManager : MonoBehaviour
         {   
             Cursor.visible = false;
          
-            if (cutsceneCameras.Length > 0 && cutsceneCameras[0])
+            if (HasFirstCamera())
             {
                 TurnCamera(false);
             }
