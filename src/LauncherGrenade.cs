@@ -48,7 +48,7 @@ public class LauncherGrenade : UnityEngine.MonoBehaviour
 		lightObj.gameObject.SetActive(true);
 		Invoke("LightOff", 0.1f);
 		LoudSphere();
-		UnityEngine.GameObject explosion = (UnityEngine.GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)explosionParticles, transform.position, UnityEngine.Quaternion.identity);
+		UnityEngine.GameObject explosion = UnityEngine.Object.Instantiate(explosionParticles, transform.position, UnityEngine.Quaternion.identity);
 		UnityEngine.Object.Destroy(explosion, 2);
 		// Damage shrinks with distance: at 2 units, force 10/2 = 5 and damage 150/(2*1.5) = 50. At
 		// a distance of 0 the divisions give infinity.

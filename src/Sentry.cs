@@ -187,7 +187,7 @@ public class Sentry : MonoBehaviour {
 			euler.y = yAxisYRotation;
 			rotation.eulerAngles = euler;
 		
-			yAxis.rotation = new Quaternion(rotation.x, rotation.y, rotation.z, rotation.w);	
+			yAxis.rotation = rotation;	
 			// The sweep turns back once the barrel's angle from the base's right axis passes 90 ±
 			// rotateMaxAngle, so with 50 it stays within 40–140 degrees.
 			if (Vector3.Angle(transform.right, -yAxis.up) < 90 - rotateMaxAngle){
@@ -200,7 +200,7 @@ public class Sentry : MonoBehaviour {
 			euler.y = yAxisYRotation;
 			rotation.eulerAngles = euler;
 
-			yAxis.rotation = new Quaternion(rotation.x, rotation.y, rotation.z, rotation.w);			
+			yAxis.rotation = rotation;			
 		 	if (Vector3.Angle(transform.right, -yAxis.up) > 90 + rotateMaxAngle){
 				rotateSide = 1;
 			}

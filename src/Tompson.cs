@@ -287,7 +287,7 @@ public class Tompson : MonoBehaviour
 		var randomZ = Random.Range(0, 360);
 		var muzzleAngles = muzzle.localEulerAngles;
 		muzzleAngles.z = randomZ;
-		muzzle.localEulerAngles = new Vector3(muzzleAngles.x, muzzleAngles.y, muzzleAngles.z);
+		muzzle.localEulerAngles = muzzleAngles;
 
 		muzzleRenderer.enabled = true;
 		Invoke("TurnLightOff", 0.05f);
